@@ -1,0 +1,8 @@
+namespace Modbus.Garlavia.AS950.Enumerations
+{
+	public enum AuxPortModeType : int
+	{
+		SampleEvent = 0,
+		ProgramComplete = 1,
+	};
+}

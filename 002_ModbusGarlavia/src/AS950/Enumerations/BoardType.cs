@@ -1,0 +1,8 @@
+namespace Modbus.Garlavia.AS950.Enumerations
+{
+    public enum BoardType : byte
+    {
+        Basic       = 0,
+        Full        = 1
+    };
+}

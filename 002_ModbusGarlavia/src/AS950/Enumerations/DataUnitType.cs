@@ -1,0 +1,8 @@
+namespace Modbus.Garlavia.AS950.Enumerations
+{
+	public enum DataUnitType : int
+	{
+		BaseUnit = 0,
+		UserUnit,
+	};
+}

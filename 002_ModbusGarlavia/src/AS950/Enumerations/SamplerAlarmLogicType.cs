@@ -1,0 +1,8 @@
+namespace Modbus.Garlavia.AS950.Enumerations
+{
+	public enum SamplerAlarmLogicType : int
+	{
+		AllAlarms = 0,
+		AnyAlarms = 1,
+	}
+}

@@ -1,0 +1,173 @@
+using System;
+using System.Linq;
+using System.IO;
+using Modbus.Garlavia.AS950.Enumerations;
+
+namespace Modbus.Garlavia.AS950.MfgSettings
+{
+    /// <summary>
+    /// Manufacturer settings interface.
+    /// </summary>
+    public interface IMfgSettings
+    {
+        #region Properties
+
+        #region Constant Properties
+
+        /// <summary>
+        /// Gets the current version.
+        /// </summary>
+        byte CurrentVersion { get; }
+
+        /// <summary>
+        /// Gets the file number.
+        /// </summary>
+        byte FileNumber { get; }
+
+        /// <summary>
+        /// Gets the manufacturer id.
+        /// </summary>
+        ManufacturerIdType ManufacturerId { get; }
+
+        /// <summary>
+        /// Gets the instrument id.
+        /// </summary>
+        InstrumentIdType InstrumentId { get; }
+
+        #endregion
+
+        #region File Properties
+
+        /// <summary>
+        /// Gets or sets the file version.
+        /// </summary>
+        byte Version { get; set; }
+
+        /// <summary>
+        /// Gets the body crc.
+        /// </summary>
+        ushort BodyCrc { get; }
+
+        /// <summary>
+        /// Gets the header crc.
+        /// </summary>
+        ushort HeaderCrc { get; }
+
+        #endregion
+
+        #region Protocol Properties
+
+        /// <summary>
+        /// Gets or sets the manufacturing time.
+        /// </summary>
+        DateTime ManufacturingTime { get; set; }
+
+        /// <summary>
+        /// Gets or sets the serial number.
+        /// </summary>
+        string SerialNumber { get; set; }
+
+        /// <summary>
+        /// Gets or sets the model type.
+        /// </summary>
+        ModelType ModelType { get; set; }
+
+        /// <summary>
+        /// Gets or sets the power supply 8v adc counts.
+        /// </summary>
+        ushort AdcCounts8Vdc { get; set; }
+
+        /// <summary>
+        /// Gets or sets the power supply 15v adc counts.
+        /// </summary>
+        ushort AdcCounts15Vdc { get; set; }
+
+        /// <summary>
+        /// Gets or sets the liquid detect type.
+        /// </summary>
+        LiquidDetectType LiquidDetectType { get; set; }
+
+        /// <summary>
+        /// Gets or sets the 4ma aux input adc counts.
+        /// </summary>
+        ushort Aux4mAInputAdcCounts { get; set; }
+
+        /// <summary>
+        /// Gets or sets the 20ma aux input adc counts.
+        /// </summary>
+        ushort Aux20mAInputAdcCounts { get; set; }
+
+        /// <summary>
+        /// Gets or sets the board type.
+        /// </summary>
+        BoardType BoardType { get; set; }
+
+        #endregion
+
+        #endregion
+
+        #region Events
+
+        /// <summary>
+        /// Data changed event.
+        /// </summary>
+        event EventHandler<DataChangedEventArgs> OnDataChanged;
+
+        #endregion
+
+        #region Protocol Methods
+
+        /// <summary>
+        /// Clear the manufacturer data.
+        /// </summary>
+        void Clear();
+
+        #region Load Methods
+
+        /// <summary>
+        /// Load from file.
+        /// </summary>
+        /// <param name="fileName">File to load from.</param>
+        void LoadFromFile(string fileName);
+
+        /// <summary>
+        /// Load from stream.
+        /// </summary>
+        /// <param name="stream">Stream to load from.</param>
+        void LoadFromStream(Stream stream);
+
+        #endregion
+
+        #region Save Methods
+
+        /// <summary>
+        /// Save to current version file.
+        /// </summary>
+        /// <param name="fileName">File to save to.</param>
+        void SaveToFile(string fileName);
+
+        /// <summary>
+        /// Save to current version stream.
+        /// </summary>
+        /// <param name="stream">Stream to save to.</param>
+        void SaveToStream(Stream stream);
+
+        /// <summary>
+        /// Save to specific version file.
+        /// </summary>
+        /// <param name="fileName">File to save to.</param>
+        /// <param name="version">Version to save to.</param>
+        void SaveToFile(string fileName, byte version);
+
+        /// <summary>
+        /// Save to current version stream.
+        /// </summary>
+        /// <param name="stream">Stream to save to.</param>
+        /// <param name="version">Version to save to.</param>
+        void SaveToStream(Stream stream, byte version);
+
+        #endregion
+
+        #endregion
+    }
+}

@@ -1,0 +1,152 @@
+using Garlavia.Melmedor.PrimaryDevice;
+
+namespace Modbus.Garlavia.FS950.ProgramSettings
+{
+    /// <summary>
+    /// Maps each PrimaryDeviceType to a new calculation object; every call returns a fresh
+    /// instance, so callers never share device state through this factory.
+    /// </summary>
+    public static class PrimaryDeviceCreator
+    {
+        /// <summary>
+        /// Returns null for any value without a case, including an integer cast to the enum that
+        /// names no member. Callers must check for null before use.
+        /// </summary>
+        public static IPrimaryDevice CreatePrimaryDevice(PrimaryDeviceType pdType)
+        {
+            // Every branch assigns retDevice, so the single return below always sees a definite
+            // value.
+            IPrimaryDevice retDevice;
+
+            switch (pdType)
+            {
+                case PrimaryDeviceType.AreaVelCirc:
+                    retDevice = new AreaVelCirc();
+                    break;
+                // AreaVelCompRect is the one area-velocity type not built from a same-named class;
+                // it uses LevelAreaPrimaryDevice.
+                case PrimaryDeviceType.AreaVelCompRect:
+                    retDevice = new LevelAreaPrimaryDevice();
+                    break;
+                case PrimaryDeviceType.AreaVelRect:
+                    retDevice = new AreaVelRect();
+                    break;
+                case PrimaryDeviceType.AreaVelTrap:
+                    retDevice = new AreaVelTrap();
+                    break;
+                case PrimaryDeviceType.AreaVelUShape:
+                    retDevice = new AreaVelUShape();
+                    break;
+                case PrimaryDeviceType.BritFlumeRect:
+                    retDevice = new FlumeBritRect();
+                    break;
+                case PrimaryDeviceType.CutThroatFlume:
+                    retDevice = new FlumeCutThroat();
+                    break;
+                case PrimaryDeviceType.FlumeHL:
+                    retDevice = new FlumeHL();
+                    break;
+                case PrimaryDeviceType.Flumehm:
+                    retDevice = new FlumeHM();
+                    break;
+                case PrimaryDeviceType.Flumehs:
+                    retDevice = new FlumeHS();
+                    break;
+                case PrimaryDeviceType.FlumeLeo:
+                    retDevice = new FlumeLeo();
+                    break;
+                case PrimaryDeviceType.FlumeMontana:
+                    retDevice = new FlumeMontana();
+                    break;
+                case PrimaryDeviceType.FlumePB:
+                    retDevice = new FlumePB();
+                    break;
+                case PrimaryDeviceType.FlumePar:
+                    retDevice = new FlumePar();
+                    break;
+                case PrimaryDeviceType.FlumeRBC:
+                    retDevice = new FlumeRBC();
+                    break;
+                case PrimaryDeviceType.FlumeSanDimas:
+                    retDevice = new FlumeSanDimas();
+                    break;
+                case PrimaryDeviceType.FlumeTrap12in45Deg:
+                    retDevice = new FlumeTrap12Inch45Deg();
+                    break;
+                case PrimaryDeviceType.FlumeTrap2in45Deg:
+                    retDevice = new FlumeTrap2Inch45Deg();
+                    break;
+                case PrimaryDeviceType.FlumeTrap8in60deg:
+                    retDevice = new FlumeTrap8Inch60Deg();
+                    break;
+                case PrimaryDeviceType.FlumeTrapLarge60Deg:
+                    retDevice = new FlumeTrapLarge60Deg();
+                    break;
+                case PrimaryDeviceType.FlumeTrapSmall60Deg:
+                    retDevice = new FlumeTrapSmall60Deg();
+                    break;
+                case PrimaryDeviceType.FlumeTrapXLarge60Deg:
+                    retDevice = new FlumeTrapXLarge60Deg();
+                    break;
+                // HeadFlow builds HeadFlowPrimaryDevice, the table-based device, not a class named
+                // after the enum member.
+                case PrimaryDeviceType.HeadFlow:
+                    retDevice = new HeadFlowPrimaryDevice();
+                    break;
+                case PrimaryDeviceType.ManningCirc:
+                    retDevice = new ManningCirc();
+                    break;
+                case PrimaryDeviceType.ManningRect:
+                    retDevice = new ManningRect();
+                    break;
+                case PrimaryDeviceType.ManningTrap:
+                    retDevice = new ManningTrap();
+                    break;
+                case PrimaryDeviceType.ManningUShape:
+                    retDevice = new ManningUShape();
+                    break;
+                case PrimaryDeviceType.NozzCal:
+                    retDevice = new NozzCal();
+                    break;
+                case PrimaryDeviceType.Nozzken:
+                    retDevice = new NozzKen();
+                    break;
+                // The enum name and the class name differ here (WeirCompound builds WeirComp), so
+                // search by class name will not find this mapping.
+                case PrimaryDeviceType.WeirCompound:
+                    retDevice = new WeirComp();
+                    break;
+                case PrimaryDeviceType.WeirCr:
+                    retDevice = new WeirCr();
+                    break;
+                case PrimaryDeviceType.WeirNoCr:
+                    retDevice = new WeirNoCr();
+                    break;
+                case PrimaryDeviceType.WeirThelMar:
+                    retDevice = new WeirThelMar();
+                    break;
+                case PrimaryDeviceType.WeirTrapCIP:
+                    retDevice = new WeirTrapCIP();
+                    break;
+                case PrimaryDeviceType.WeirV:
+                    retDevice = new WeirV();
+                    break;
+                case PrimaryDeviceType.PowerEquation:
+                    retDevice = new PowerEquation();
+                    break;
+                // None still gets a real object, so a device selection of none is distinct from
+                // the null returned for an unknown type.
+                case PrimaryDeviceType.None:
+                    retDevice = new None();
+                    break;
+                default:
+                    // An unrecognised type yields null instead of throwing, so adding a member to
+                    // PrimaryDeviceType without a matching case here silently produces no device.
+                    retDevice = null;
+                    break;
+            }
+
+            return retDevice;
+        }
+    }
+}
