@@ -324,7 +324,7 @@ namespace IODevice.IOSerial
 			byte i = 0;
 			do
 			{
-				uiActBytes += _serialPort.Write(data, uiBytes);
+				uiActBytes += _serialPort.Write(data[(int)uiActBytes..], uiBytes - uiActBytes);
 				// The loop stops once the total reaches uiBytes or the port drops. Otherwise it
 				// runs at most _numRetries + 1 passes.
 				if (!_serialPort.Connected || uiActBytes >= uiBytes)
