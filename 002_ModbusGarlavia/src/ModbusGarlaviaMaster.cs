@@ -40,14 +40,14 @@ namespace Modbus.Garlavia
 			{
 				switch ( arQuery[1] )
 				{
-					case (int)FunctionCodes.Garlavia_ReportSlaveID: 
+					case (int)ModbusFunctions.FunctionCodes.ReportSlaveID: 
 					{
 						// Report Slave ID replies are only checked for a matching address and
 						// function code. Their length is fixed by the caller's rxLength.
 						if ( wResponseLength > 1 && arQuery[0] == arResponse[0] && arQuery[1] == arResponse[1] ) return ModbusErrors.ModbusErrorCodes.Success;
 						break;
 					}
-					case (int)FunctionCodes.ReadGeneralReference:
+					case (int)ModbusFunctions.FunctionCodes.ReadLargeFile:
 					{
 						// Read replies must echo the device address, the function code and the
 						// requested byte count. The query holds the count at byte 8 and the reply
@@ -55,7 +55,7 @@ namespace Modbus.Garlavia
 						if (wQueryLength > 8 && wResponseLength > 3 && arQuery[0] == arResponse[0] && arQuery[1] == arResponse[1] && arQuery[8] == arResponse[2]) return ModbusErrors.ModbusErrorCodes.Success;
 						break;
 					}
-					case (int)FunctionCodes.WriteGeneralReference:
+					case (int)ModbusFunctions.FunctionCodes.WriteLargeFile:
 					{
 						// Write replies are accepted only if the 4-byte start address echoed in
 						// bytes 2..5 matches the query's address bytes 4..7. The query bytes are
@@ -210,7 +210,7 @@ namespace Modbus.Garlavia
 			ushort rxLength = 15;
 			ushort txLength = 2;
 			BufferTX[0] = (byte)usDevAddr;
-			BufferTX[1] = (byte)FunctionCodes.Garlavia_ReportSlaveID;
+			BufferTX[1] = (byte)ModbusFunctions.FunctionCodes.ReportSlaveID;
 
 			ModbusErrors.ModbusErrorCodes mbCode = MBMessage(BufferTX, txLength, ref BufferRX, rxLength);
 			if ( mbCode == ModbusErrors.ModbusErrorCodes.Success )
@@ -373,7 +373,7 @@ namespace Modbus.Garlavia
 				return ModbusErrors.ModbusErrorCodes.BufferOverflow;
 
 			BufferTX[0] = (byte)usDevAddr;
-			BufferTX[1] = (byte)FunctionCodes.ReadGeneralReference;
+			BufferTX[1] = (byte)ModbusFunctions.FunctionCodes.ReadLargeFile;
 			BufferTX[2] = (byte)(usFileNum >> 8);
 			BufferTX[3] = (byte)(usFileNum);
 			BufferTX[4] = (byte)(uiStartAddr >> 24);
@@ -783,7 +783,7 @@ namespace Modbus.Garlavia
 				return ModbusErrors.ModbusErrorCodes.BufferOverflow;
 
 			BufferTX[0] = (byte)usDevAddr;
-			BufferTX[1] = (byte)FunctionCodes.WriteGeneralReference;
+			BufferTX[1] = (byte)ModbusFunctions.FunctionCodes.WriteLargeFile;
 			BufferTX[2] = (byte)(usFileNum >> 8);
 			BufferTX[3] = (byte)(usFileNum);
 			BufferTX[4] = (byte)(uiStartAddr >> 24);

@@ -1,4 +1,4 @@
-namespace Modbus.Garlavia.FS950
+namespace Modbus.Garlavia
 {
 	/// <summary>
 	/// Device timestamps count seconds from 2000-01-01, with DateTimeKind left unspecified.

@@ -493,11 +493,8 @@ namespace Modbus
 					sb.Append(command[i].ToString("X2"));
 				}
 
-				// BeginInvoke needs a delegate with a single handler. WaitOne then blocks, so the
-				// handlers run one at a time with the command loop.
-				IAsyncResult ar = this.OnCommandFailedEvent.BeginInvoke(this, sb.ToString(), null, null);
-				ar.AsyncWaitHandle.WaitOne();
-				this.OnCommandFailedEvent.EndInvoke(ar);
+				// The handlers run one at a time with the command loop.
+				this.OnCommandFailedEvent(this, sb.ToString());
 			}
 		}
 

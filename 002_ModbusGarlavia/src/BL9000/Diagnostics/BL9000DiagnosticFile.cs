@@ -202,7 +202,7 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
         {
             reader.MoveToContent();
             bool isEmpty = reader.IsEmptyElement;
-            reader.ReadStartElement("AV9000DiagnosticFile");
+            reader.ReadStartElement();
             if (!isEmpty)
             {
                 XmlSerializer s1 = new XmlSerializer(typeof(Statistics));
