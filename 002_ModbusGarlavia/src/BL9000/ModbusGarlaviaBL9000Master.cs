@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Modbus.Garlavia.BL9000.Diagnostics;
 using IODevice;
-using ModbusErrors;
+using static Modbus.ModbusErrors;
 using System.IO;
 using IODevice.IOSerial;
 using Modbus.Garlavia.BL9000;
@@ -40,7 +40,7 @@ namespace Modbus.Garlavia.BL9000
             //Attempt to read the device's diagnostics file;
             ModbusErrorCodes nErr = ReadFile(usDevAddr, BL9000FileID.Diagnostics, false, ref diagStream);
 
-            if (nErr == ModbusErrorCodes.OK)
+            if (nErr == ModbusErrorCodes.Success)
             {
                 //Set diagnostics file to front of stream
                 diagStream.Seek(0, System.IO.SeekOrigin.Begin);
@@ -74,7 +74,7 @@ namespace Modbus.Garlavia.BL9000
                 // The start command must succeed before polling; its result value is not checked,
                 // only the transport error.
                 nErr = RunProgramSequence(usDevAddr, ProgramSequenceCodes.MeasureFlow.Code, ProgramSequenceCodes.MeasureFlow.Param_Start, 5000, out usResult, true);
-                if (nErr != ModbusErrorCodes.OK)
+                if (nErr != ModbusErrorCodes.Success)
                 {
                     return nErr;
                 }
@@ -87,7 +87,7 @@ namespace Modbus.Garlavia.BL9000
                     // Any communication error during polling aborts at once instead of retrying
                     // until the timeout.
                     nErr = RunProgramSequence(usDevAddr, ProgramSequenceCodes.MeasureFlow.Code, ProgramSequenceCodes.MeasureFlow.Param_QueryStatus, 5000, out usResult, true);
-                    if (nErr != ModbusErrorCodes.OK)
+                    if (nErr != ModbusErrorCodes.Success)
                     {
                         return nErr;
                     }
@@ -109,7 +109,7 @@ namespace Modbus.Garlavia.BL9000
             //Read the diagnostics file
             nErr = ReadFile(usDevAddr, BL9000FileID.Diagnostics, false, ref diagStream);
             
-            if (nErr == ModbusErrorCodes.OK)
+            if (nErr == ModbusErrorCodes.Success)
             {
                 //Set diagnostics file to front of stream
                 diagStream.Seek(0, System.IO.SeekOrigin.Begin);

@@ -99,7 +99,7 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
             end = IOHelper.ReadUInt32(data, m_BigEndian);
             end += start;
 
-            string type = m_Encoding.GetString(data.ReadBytes(4));
+            string type = m_Encoding.GetString(data.ReadBytes(RiffChunkIDs.RiffTypeFormat1.Length));
             if (type != "MELMEDOR")
             {
                 throw new Exception("Unrecognized RIFF type in file header.\r\nCheck if there is a software update available.");

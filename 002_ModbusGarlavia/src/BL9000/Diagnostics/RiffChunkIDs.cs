@@ -13,7 +13,7 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
         public const string IDLittleEndian = "RIFF";
         public const string IDBigEndian = "RIFX";
         /// <summary>
-        /// Seven characters, so unlike the chunk IDs it does not fit IDSize.
+        /// Eight characters, so unlike the chunk IDs it does not fit IDSize.
         /// </summary>
         public const string RiffTypeFormat1 = "MELMEDOR";
 
