@@ -554,10 +554,9 @@ namespace Modbus.Garlavia
 				// Validate stream size on success; report a transfer error if not equal
 				if (mbCode == ModbusErrors.ModbusErrorCodes.Success)
 				{
-					// The stream length is compared with the size, and the size is counted in
-					// registers, not bytes. The stream must also start empty for this comparison
-					// to hold.
-					if ((UInt16)AStream.Length != fileBlockSize)
+					// The size counts registers, two bytes each. The stream must start empty for
+					// this comparison to hold.
+					if (AStream.Length != fileBlockSize * 2)
 						mbCode = ModbusErrors.ModbusErrorCodes.FileXfer;
 				}
 			}
@@ -914,10 +913,8 @@ namespace Modbus.Garlavia
 						else
 							curBufferSize = (ushort)(fileBlockSize - numRegs);
 
-						// The read count here is curBufferSize, which is in registers, while
-						// WriteGeneralRef is given the same number as its length. The stream
-						// position therefore advances one byte per register.
-						if (AStream.Read(txBuffer, 0, curBufferSize) != curBufferSize)
+						// curBufferSize counts registers, two bytes each.
+						if (AStream.Read(txBuffer, 0, curBufferSize * 2) != curBufferSize * 2)
 						{
 							mbCode = ModbusErrors.ModbusErrorCodes.StreamRead;
 						}

@@ -431,7 +431,7 @@ namespace Modbus
 			returnStatus = Utility.ASCII2RTU(strTemp, (ushort)strTemp.Length, ref arResponse, wResponseLength);
 
 			// response contained modbus exception?
-			if (returnStatus == ModbusErrors.ModbusErrorCodes.Success && arResponse[2] == (byte)(arQuery[1] | 0x80)) {
+			if (returnStatus == ModbusErrors.ModbusErrorCodes.Success && arResponse[1] == (byte)(arQuery[1] | 0x80)) {
 				return ModbusErrors.ModbusErrorCodes.ModbusError;
 			} else {
 				return returnStatus;

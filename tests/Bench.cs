@@ -1,0 +1,43 @@
+using System;
+using Instrument;
+using IODevice.IOSerial;
+
+namespace Tests
+{
+	/// <summary>
+	/// The stand-in instrument on one end of a pty pair and the library's serial port on the other.
+	/// </summary>
+	public sealed class Bench : IDisposable
+	{
+		private readonly PtyPair _pty = new PtyPair();
+		private TIOSerial _serial;
+
+		public Bench(bool largeFileTransfer = true)
+		{
+			Instrument = new SimulatedInstrument(_pty.PortB, 1, largeFileTransfer);
+		}
+
+		public SimulatedInstrument Instrument { get; private set; }
+
+		/// <summary>Opens the port of a serial master class on the pty.</summary>
+		public T Open<T>(T serial) where T : TIOSerial
+		{
+			serial.SerialPortName = _pty.PortA;
+			serial.ReadTimeout = 300;
+			if (!serial.SerialOpen())
+			{
+				throw new InvalidOperationException("port did not open");
+			}
+			_serial = serial;
+			return serial;
+		}
+
+		public void Dispose()
+		{
+			_serial?.SerialClose();
+			_serial?.Dispose();
+			Instrument.Dispose();
+			_pty.Dispose();
+		}
+	}
+}
