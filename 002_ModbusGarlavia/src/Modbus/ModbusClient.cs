@@ -189,7 +189,7 @@ namespace Modbus
             byte functionCode = command[1];
             switch (functionCode)
             {
-                case (byte)ModbusFunctionCodes.ReadHoldingRegisters:
+                case (byte)ModbusFunctions.FunctionCodes.ReadHoldingReg:
                     byte[] Data;
                     startReg = Utility.MakeWord(command[3], command[2]);
                     regCount = Utility.MakeWord(command[5], command[4]);
@@ -217,7 +217,7 @@ namespace Modbus
                     response[idx - 2] = (byte)crc;
                     response[idx - 1] = (byte)(crc >> 8);
                     break;
-                case (byte)ModbusFunctionCodes.WriteHoldingRegister:
+                case (byte)ModbusFunctions.FunctionCodes.PresetSingleReg:
                     if (startReg + 40001 == Registers.LargeFileNumber)
                     {
                         m_CurrentFileNumber = Utility.MakeWord(command[5], command[4]);
@@ -234,7 +234,7 @@ namespace Modbus
                     response[idx - 1] = (byte)(crc >> 8);
                     retMessage = ModbusErrors.ModbusErrorCodes.Success;
                     break;
-                case (byte)ModbusFunctionCodes.WriteMultipleRegisters:
+                case (byte)ModbusFunctions.FunctionCodes.PresetMultipleReg:
                     idx = 8;
                     response = new byte[idx];
                     for (int j = 0; j < 6; j++)
@@ -416,7 +416,7 @@ namespace Modbus
                         retMessage = ModbusErrors.ModbusErrorCodes.Success;
                         break;
                     }
-                case (byte)SDCLCodes.ClearStatus:   //107
+                case (byte)ModbusNBLFunctions.FunctionCodes.ReadCustomHoldingRegisters:   //107
                     {
                         ushort NumReg = (ushort)Utility.MakeWord(command[5], command[4]);
                         retMessage = ReadHoldingRegisters(startReg, NumReg, out Data);

@@ -1,4 +1,3 @@
-using Modbus.Device;
 using Microsoft.Win32;
 using System.Security.Cryptography;
 

@@ -5,10 +5,6 @@ namespace Modbus.Garlavia.NBL
 	using IODevice;
 
 	using Modbus;
-	using Modbus.Device;
-	using Modbus.IO;
-	using Modbus.Message;
-	using Modbus.Utility;
 
 	/// <summary>
 	/// Class representing an instance of the GARLAVIA Modbus Client

@@ -7,10 +7,6 @@ namespace Modbus.Garlavia.NBL
 	using System.Threading;
 
 	using Modbus;
-	using Modbus.Device;
-	using Modbus.IO;
-	using Modbus.Message;
-	using Modbus.Utility;
 
 	using IODevice;
 
@@ -591,7 +587,7 @@ namespace Modbus.Garlavia.NBL
 							}
 
                             //UPDATE WHERE WE ARE DURING THE TRANSFER.
-							if (Environment.TickCount - iTimeout > (int)this.Xfer_Progress_Interval)
+							if (Environment.TickCount - iTimeout > (int)Xfer_Progress_Interval)
 							{
 								DoXferProgress(FileTransferState.FileReadProgress, uiPosition, uiEndPosition);
 								iTimeout = Environment.TickCount;
@@ -754,7 +750,7 @@ namespace Modbus.Garlavia.NBL
 
 			//We need to prevent an off by 1 error if we're in ASCII mode.
 			//Both Read and Write Var Blocks require an even number of sent bytes.
-			if (Mode == Modbus.Device.ModbusMaster.ModbusMode.ASCII)
+			if (Mode == ModbusMaster.ModbusMode.ASCII)
 			{
                 // ASCII framing roughly doubles the size, hence halving after a larger header
                 // allowance. With 1082 bytes this gives 528.
@@ -930,7 +926,7 @@ namespace Modbus.Garlavia.NBL
 						}
 
                         //UPDATE WHERE WE ARE DURING THE TRANSFER.
-						if (Environment.TickCount - iTimeout > (int)this.Xfer_Progress_Interval)
+						if (Environment.TickCount - iTimeout > (int)Xfer_Progress_Interval)
 						{
 							DoXferProgress(FileTransferState.FileWriteProgress, position, startPosition);
 							iTimeout = Environment.TickCount;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Linq;
 using Garlavia.Melmedor.PrimaryDevice;
-using Garlavia.Melmedor.DeviceProfile;
 
 namespace Modbus.Garlavia.NBL
 {

@@ -1,4 +1,4 @@
-namespace Modbus.Garlavia.LORDATRA.DataLog
+namespace Modbus.Garlavia.NBL.DataLog
 {
 	using System;
 	using System.Collections.Generic;

@@ -1,11 +1,10 @@
-namespace Modbus.Garlavia.LORDATRA.EventLog
+namespace Modbus.Garlavia.NBL.EventLog
 {
 	using System;
 	using System.IO;
 	using System.Text;
 	using System.Globalization;
 	using System.Collections.Generic;
-	using Modbus.IO;
 
 	/// <summary>
 	/// Parses an event log from a stream: a 14-byte header followed by records that each begin with
@@ -331,7 +330,7 @@ namespace Modbus.Garlavia.LORDATRA.EventLog
 						// The CRC covers every record byte except the final two, which hold the
 						// stored CRC. For example, a size of 30 means bytes 0..27 are checked and
 						// the CRC sits at bytes 28..29.
-						UInt16 calcCRC = CRC16.CalculateCrc(m_Reader.ReadBytes(RecordSize - 2), (UInt32)RecordSize - 2);
+						UInt16 calcCRC = ModbusChecksum.CalculateCrc(m_Reader.ReadBytes(RecordSize - 2), (UInt32)RecordSize - 2);
 						UInt16 recCRC = m_Reader.ReadUInt16();
 
 						if (recCRC != calcCRC)

@@ -4,7 +4,7 @@ using System.Text;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 
-namespace Modbus.Garlavia.LORDATRA.FileLog
+namespace Modbus.Garlavia.NBL.FileLog
 {
     /// <summary>
     /// One logged instrument record. It converts to and from a fixed 2100-byte V1 body, readable

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 
 
-namespace Modbus.Garlavia.LORDATRA.RPTemplate {
+namespace Modbus.Garlavia.NBL.RPTemplate {
     /// <summary>
     /// Fixed set of alarm recipients. The V0 block is 5 e-mail slots of 44 bytes, then 5 mobile
     /// slots of 22 bytes, for 5*44 + 5*22 = 330 bytes in all.

@@ -192,7 +192,7 @@ namespace Modbus.Garlavia.NBL.AlarmLog
                     if (isValid)
                     {
                         crc = Utility.MakeWord(record[MessageLength - 2], record[MessageLength - 1]);
-                        cpsize = CRC16.CalculateCrc(record, 0, (ushort)(MessageLength - 2)); // calculate CRC from payload source
+                        cpsize = ModbusChecksum.CalculateCrc(record, 0, (ushort)(MessageLength - 2)); // calculate CRC from payload source
                         // The display text length at byte 10 must fit within the spare bytes above
                         // the fixed minimum, so the alarm id and value offsets stay inside the
                         // record.

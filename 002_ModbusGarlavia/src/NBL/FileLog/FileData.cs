@@ -1,4 +1,3 @@
-using Modbus.Device;
 using Modbus.Garlavia.AV9000.Diagnostics;
 using Modbus.Sigma;
 using System;

@@ -19,75 +19,75 @@ namespace Modbus.Garlavia.NBL.RPTemplate
             // PrimaryDeviceType must get a case here or it falls to the default.
             switch (pdType)
             {
-                case PrimaryDeviceType.AreaVelCirc:
+                case PrimaryDeviceType.AreaVelocityCircular:
                     return new AreaVelCirc();
-                case PrimaryDeviceType.LevelAreaPrimaryDevice:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     return new LevelAreaPrimaryDevice();
-                case PrimaryDeviceType.AreaVelRect:
+                case PrimaryDeviceType.AreaVelocityRectangular:
                     return new AreaVelRect();
-                case PrimaryDeviceType.AreaVelTrap:
+                case PrimaryDeviceType.AreaVelocityTrapezoidal:
                     return new AreaVelTrap();
-                case PrimaryDeviceType.AreaVelUShape:
+                case PrimaryDeviceType.AreaVelocityUShape:
                     return new AreaVelUShape();
-                case PrimaryDeviceType.FlumeBritRect:
+                case PrimaryDeviceType.FlumeBritishRectangular:
                     return new FlumeBritRect();
                 case PrimaryDeviceType.FlumeCutThroat:
                     return new FlumeCutThroat();
-                case PrimaryDeviceType.FlumeHL:
+                case PrimaryDeviceType.FlumeHLarge:
                     return new FlumeHL();
-                case PrimaryDeviceType.FlumeHM:
+                case PrimaryDeviceType.FlumeHMedium:
                     return new FlumeHM();
-                case PrimaryDeviceType.FlumeHS:
+                case PrimaryDeviceType.FlumeHSmall:
                     return new FlumeHS();
-                case PrimaryDeviceType.FlumeLeo:
+                case PrimaryDeviceType.FlumeLeopoldLagco:
                     return new FlumeLeo();
                 case PrimaryDeviceType.FlumeMontana:
                     return new FlumeMontana();
-                case PrimaryDeviceType.FlumePB:
+                case PrimaryDeviceType.FlumePalmerBowlus:
                     return new FlumePB();
-                case PrimaryDeviceType.FlumePar:
+                case PrimaryDeviceType.FlumeParshall:
                     return new FlumePar();
                 case PrimaryDeviceType.FlumeRBC:
                     return new FlumeRBC();
                 case PrimaryDeviceType.FlumeSanDimas:
                     return new FlumeSanDimas();
-                case PrimaryDeviceType.FlumeTrap12Inch45Deg:
+                case PrimaryDeviceType.FlumeTrap12Inch45Degree:
                     return new FlumeTrap12Inch45Deg();
-                case PrimaryDeviceType.FlumeTrap2Inch45Deg:
+                case PrimaryDeviceType.FlumeTrap2Inch45Degree:
                     return new FlumeTrap2Inch45Deg();
-                case PrimaryDeviceType.FlumeTrap8Inch60Deg:
+                case PrimaryDeviceType.FlumeTrap8Inch60Degree:
                     return new FlumeTrap8Inch60Deg();
-                case PrimaryDeviceType.FlumeTrapLarge60Deg:
+                case PrimaryDeviceType.FlumeTrapLarge60Degree:
                     return new FlumeTrapLarge60Deg();
-                case PrimaryDeviceType.FlumeTrapSmall60Deg:
+                case PrimaryDeviceType.FlumeTrapSmall60Degree:
                     return new FlumeTrapSmall60Deg();
-                case PrimaryDeviceType.FlumeTrapXLarge60Deg:
+                case PrimaryDeviceType.FlumeTrapXLarge60Degree:
                     return new FlumeTrapXLarge60Deg();
-                case PrimaryDeviceType.HeadFlowPrimaryDevice:
+                case PrimaryDeviceType.HeadFlow:
                     return new HeadFlowPrimaryDevice();
-                case PrimaryDeviceType.ManningCirc:
+                case PrimaryDeviceType.ManningCircular:
                     return new ManningCirc();
-                case PrimaryDeviceType.ManningRect:
+                case PrimaryDeviceType.ManningRectangular:
                     return new ManningRect();
-                case PrimaryDeviceType.ManningTrap:
+                case PrimaryDeviceType.ManningTrapezoidal:
                     return new ManningTrap();
                 case PrimaryDeviceType.ManningUShape:
                     return new ManningUShape();
-                case PrimaryDeviceType.NozzCal:
+                case PrimaryDeviceType.NozzleCalifornia:
                     return new NozzCal();
-                case PrimaryDeviceType.NozzKen:
+                case PrimaryDeviceType.NozzleKennison:
                     return new NozzKen();
-                case PrimaryDeviceType.WeirComp:
+                case PrimaryDeviceType.WeirComposite:
                     return new WeirComp();
-                case PrimaryDeviceType.WeirCr:
+                case PrimaryDeviceType.WeirContractedRectangular:
                     return new WeirCr();
-                case PrimaryDeviceType.WeirNoCr:
+                case PrimaryDeviceType.WeirNonContractedRectangular:
                     return new WeirNoCr();
                 case PrimaryDeviceType.WeirThelMar:
                     return new WeirThelMar();
-                case PrimaryDeviceType.WeirTrapCIP:
+                case PrimaryDeviceType.WeirTrapezoidCipolleti:
                     return new WeirTrapCIP();
-                case PrimaryDeviceType.WeirV:
+                case PrimaryDeviceType.WeirVNotch:
                     return new WeirV();
                 // None gives an actual object of type None rather than null, so callers can still
                 // use the result.

@@ -1,10 +1,7 @@
 using System;
 using System.Text;
 
-using Garlavia.MELMEDOR.PrimaryDevice;
-using Garlavia.MELMEDOR.ModBusDevice.Data;
 
-using Garlavia.MELMEDOR.NBL.RPTemplate;
 
 namespace Modbus.Garlavia.NBL.RPTemplate
 {

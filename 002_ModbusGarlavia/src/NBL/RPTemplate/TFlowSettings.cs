@@ -3,7 +3,6 @@ using System.Text;
 
 using Garlavia.Melmedor.PrimaryDevice;
 
-using IODevice.Utility;
 
 namespace Modbus.Garlavia.NBL.RPTemplate
 {
@@ -73,9 +72,9 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 
 		public PrimaryDeviceType PrimaryDeviceID
 		{
-			// Unknown is returned only before any device has been created. After construction the
+			// None is returned only before any device has been created. After construction the
 			// device is never null.
-			get { return _primaryDevice != null ? _primaryDevice.Type : PrimaryDeviceType.Unknown; }
+			get { return _primaryDevice != null ? _primaryDevice.Type : PrimaryDeviceType.None; }
 
 			set
 			{
@@ -92,7 +91,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 
 				switch (_primaryDevice.Type)
 				{
-					case PrimaryDeviceType.LevelAndArea:
+					case PrimaryDeviceType.AreaVelocityLevelArea:
 						_table = new TableLevelArea();
 						break;
 
@@ -129,7 +128,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 			{
 				switch (PrimaryDeviceID)
 				{
-					case PrimaryDeviceType.LevelAndArea:
+					case PrimaryDeviceType.AreaVelocityLevelArea:
 						return 2;
 
 					case PrimaryDeviceType.HeadFlow:
@@ -233,7 +232,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 		{
 			switch (PrimaryDeviceID)
 			{
-				case PrimaryDeviceType.LevelAndArea:
+				case PrimaryDeviceType.AreaVelocityLevelArea:
 					var levelArea = _table as ITableLevelArea;
 					if (levelArea != null)
 						switch (colIndex)
@@ -273,7 +272,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 
 			switch (PrimaryDeviceID)
 			{
-				case PrimaryDeviceType.LevelAndArea:
+				case PrimaryDeviceType.AreaVelocityLevelArea:
 
 					var levelArea = _table as ITableLevelArea;
 
@@ -316,7 +315,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 
 			switch (PrimaryDeviceID)
 			{
-				case PrimaryDeviceType.LevelAndArea:
+				case PrimaryDeviceType.AreaVelocityLevelArea:
 
 					var levelArea = _table as ITableLevelArea;
 
@@ -558,7 +557,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 
 				// Version 1 reads the maxima and table only for a level-and-area device. For other
 				// devices the table stays unread, though the save still writes it.
-				if (PrimaryDeviceID == PrimaryDeviceType.LevelAndArea)
+				if (PrimaryDeviceID == PrimaryDeviceType.AreaVelocityLevelArea)
 				{
 					MaxLevel = System.BitConverter.ToSingle(data, 21 + dataPos);
 					maxColumnValues[0] = System.BitConverter.ToSingle(data, 25 + dataPos);
@@ -1229,7 +1228,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 				{
 					switch (PrimaryDeviceID)
 					{
-						case PrimaryDeviceType.LevelAndArea:
+						case PrimaryDeviceType.AreaVelocityLevelArea:
 							// A level-and-area row holds two scaled 16-bit words, one for area and
 							// one for the velocity multiplier.
 							SetTableValue(0, row, ScaledWordToValue(System.BitConverter.ToUInt16(data, offset), maxColumnValues[0]));
@@ -1276,7 +1275,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 				// unchanged.
 				switch (PrimaryDeviceID)
 				{
-					case PrimaryDeviceType.LevelAndArea:
+					case PrimaryDeviceType.AreaVelocityLevelArea:
 						Arguments[0].Argument = MaxLevel;
 						Arguments[1].Argument = GetMaxColumnValue(0);
 						Arguments[2].Argument = GetMaxColumnValue(1);
@@ -1302,7 +1301,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 				{
 					switch (PrimaryDeviceID)
 					{
-						case PrimaryDeviceType.LevelAndArea:
+						case PrimaryDeviceType.AreaVelocityLevelArea:
 							// The scaling maxima come from the slots just written, which keeps
 							// save and load symmetric.
 							System.Buffer.BlockCopy(System.BitConverter.GetBytes(ValueToScaledWord(GetTableValue(0, row), Arguments[1].Argument)), 0, data, offset, 2);

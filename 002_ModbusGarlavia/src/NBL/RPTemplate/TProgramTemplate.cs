@@ -4,9 +4,7 @@ using System.Text;
 using System.IO;
 using System.Xml;
 
-using NBLTimeZones;
-using NBLSensorTypes;
-using NBLUnits;
+using Modbus.Garlavia.NBL.NBLTimeZones;
 using Modbus.Garlavia.NBL.AlarmLog;
 using Garlavia.Melmedor.PrimaryDevice;
 
@@ -682,16 +680,16 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 
                         xw.WriteStartElement("LevelAreaTable");
                         // The level-area table always has 60 records so the XML shape stays fixed.
-                        // Real values are written only for UFM_5004, and every other device gets
-                        // zeros. The reader also fills this table only when the device is
-                        // UFM_5004.
+                        // Real values are written only for a level-and-area device, and every other
+                        // device gets zeros. The reader also fills this table only when the device
+                        // is level-and-area.
                         for (int k = 0; k < 60; k++)
                         {
                             xw.WriteStartElement("Record");
                             xw.WriteAttributeString("RecNum", ((short)(k + 1)).ToString(cInfo));
                             // GetTableValue column 0 holds area and column 1 holds the velocity
                             // multiplier for this device type.
-                            if (flow.PrimaryDeviceID == PrimaryDeviceType.UFM_5004)
+                            if (flow.PrimaryDeviceID == PrimaryDeviceType.AreaVelocityLevelArea)
                             {
                                 xw.WriteAttributeString("Area", flow.GetTableValue(0, k).ToString(cInfo));
                                 xw.WriteAttributeString("VMult", flow.GetTableValue(1, k).ToString(cInfo));
@@ -706,13 +704,13 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                         xw.WriteEndElement();
 
                         xw.WriteStartElement("HeadFlowTable");
-                        // The head-flow table also always has 60 records. Only FLOTRONIC_500 keeps
+                        // The head-flow table also always has 60 records. Only a head-flow device keeps
                         // real flow rates, stored in table column 0.
                         for (int k = 0; k < 60; k++)
                         {
                             xw.WriteStartElement("Record");
                             xw.WriteAttributeString("RecNum", ((short)(k + 1)).ToString(cInfo));
-                            xw.WriteAttributeString("FlowRate", flow.PrimaryDeviceID != PrimaryDeviceType.FLOTRONIC_500 ? 0.0f.ToString(cInfo) : flow.GetTableValue(0, k).ToString(cInfo));
+                            xw.WriteAttributeString("FlowRate", flow.PrimaryDeviceID != PrimaryDeviceType.HeadFlow ? 0.0f.ToString(cInfo) : flow.GetTableValue(0, k).ToString(cInfo));
                             xw.WriteEndElement();
                         }
                         xw.WriteEndElement();
@@ -1172,7 +1170,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                     // device types are written as zeros on export and are ignored here.
                     switch (flowSettingFile.PrimaryDeviceID)
                     {
-                        case PrimaryDeviceType.UFM_5004:
+                        case PrimaryDeviceType.AreaVelocityLevelArea:
                             {
                                 subNode = child["LevelAreaTable"];
                                 for (short j = 0; j < subNode.ChildNodes.Count; j++)
@@ -1189,7 +1187,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                                 }
                                 break;
                             }
-                        case PrimaryDeviceType.FLOTRONIC_500:
+                        case PrimaryDeviceType.HeadFlow:
                             {
                                 subNode = child["HeadFlowTable"];
                                 for (short j = 0; j < subNode.ChildNodes.Count; j++)

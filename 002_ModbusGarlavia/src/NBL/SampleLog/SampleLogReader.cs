@@ -299,7 +299,7 @@ namespace Modbus.Garlavia.NBL.SampleLog
             m_Reader.BaseStream.Seek(offset, SeekOrigin.Begin);
             // The CRC covers datalen - 2 bytes from the sync word on, and the stored CRC follows
             // directly after them.
-            ushort crcCalc = CRC16.CalculateCrc(m_Reader.ReadBytes(datalen - 2), (uint)(datalen - 2));
+            ushort crcCalc = ModbusChecksum.CalculateCrc(m_Reader.ReadBytes(datalen - 2), (uint)(datalen - 2));
             ushort crcActual = m_Reader.ReadUInt16();
             if (crcActual != crcCalc)
             {
