@@ -98,6 +98,7 @@ namespace Tests
 				bench.Instrument.Files[FileID.EventLog] = content;
 				var master = Master(bench);
 				var states = new List<FileTransferState>();
+				// A transfer that takes over a second also reports progress between these.
 				master.OnXferProgressEvent += (s, state, cur, max) => states.Add(state);
 
 				Stream download = new MemoryStream();
@@ -108,7 +109,8 @@ namespace Tests
 				Assert.Equal(Codes.Success, master.WriteFile(Dev, FileID.DataLog, false, new MemoryStream(upload)));
 				Assert.Equal(upload, bench.Instrument.Files[FileID.DataLog]);
 				Assert.Equal(new[] { FileTransferState.FileReadInit, FileTransferState.FileReadDone,
-					FileTransferState.FileWriteInit, FileTransferState.FileWriteDone }, states);
+					FileTransferState.FileWriteInit, FileTransferState.FileWriteDone },
+					states.Where(state => state != FileTransferState.FileReadProgress && state != FileTransferState.FileWriteProgress));
 			}
 		}
 
