@@ -17,7 +17,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
 
         public TableType TableKind
         {
-            get { return TableType.LevelArea; }
+            get { return this is ITableHeadFlow ? TableType.HeadFlow : TableType.LevelArea; }
         }
 
         private double _maxHeight;

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using Modbus.Garlavia.AS950.InstrumentDescriptor;
-using Modbus.Hardware;
 using IODevice;
 
 namespace Modbus.Garlavia.AS950

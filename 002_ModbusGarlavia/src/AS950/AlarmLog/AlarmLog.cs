@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Modbus.Garlavia.AS950.Enumerations;
 
 namespace Modbus.Garlavia.AS950.AlarmLog
 {
@@ -122,7 +123,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
         /// </summary>
         private void Clear(bool callDataChangedEvent)
         {
-            FileNumber = (byte)FileType.AlarmLogWithStrings;
+            FileNumber = (byte)FileType.AlarmLog;
 
             ManufacturerId = ManufacturerIdType.Garlavia;
             InstrumentId = InstrumentIdType.AS950;
@@ -296,13 +297,13 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             uint bodySize = BitConverter.ToUInt32(data, 6);
             _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 10));
 
-            if (FileNumber != (byte)FileType.AlarmLogWithStrings && FileNumber != (byte)FileType.AlarmLogNoStrings) { throw new InvalidOperationException("File number mismatch."); }
+            if (FileNumber != (byte)FileType.AlarmLog && FileNumber != (byte)FileType.AlarmLogWithoutStringTable) { throw new InvalidOperationException("File number mismatch."); }
             if (ManufacturerId != ManufacturerIdType.Garlavia) { throw new InvalidOperationException("Manufacturer mismatch."); }
             if (InstrumentId != InstrumentIdType.AS950) { throw new InvalidOperationException("Device mismatch."); }
             if (_version != 1) { throw new InvalidOperationException("File version mismatch."); }
 
-            if (FileNumber == (byte)FileType.AlarmLogWithStrings)
-            {//if(FileNumber == FileType.AlarmLogWithStrings)
+            if (FileNumber == (byte)FileType.AlarmLog)
+            {//if(FileNumber == FileType.AlarmLog)
                 byte[] stringsHeader = new byte[4 * sizeof(byte)];
                 stream.Read(stringsHeader, 0, 4);
                 UInt16 stringCount = BitConverter.ToUInt16(stringsHeader, 0);
@@ -326,7 +327,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
                 // Moves past the 14-byte header, the 4-byte strings header and the string bytes,
                 // whether or not they were read.
                 stream.Position = streamStart + 4 + 14 + stringsSize;
-            }//if(FileNumber == FileType.AlarmLogWithStrings)
+            }//if(FileNumber == FileType.AlarmLog)
 
             long recordPosition = stream.Position;
             long fileLength = recordPosition + bodySize;
@@ -335,7 +336,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             // 16-byte records fit (100 to 132); a trailing pad byte is ignored.
             while (recordPosition + AlarmRecordSizeVersion1 <= fileLength)
             {//while(recordPosition + AlarmRecordSizeVersion1 <= fileLength...
-                stream.Read(alarmData, 0, AlarmRecordSizeVersion1);
+                if (stream.Read(alarmData, 0, AlarmRecordSizeVersion1) != AlarmRecordSizeVersion1) { break; }
                 // Records start with the marker 0xAAAA. Without it the reader moves one byte
                 // forward and tries again, so it can resync after junk.
                 if (BitConverter.ToUInt16(alarmData, 0) != 0xAAAA)
@@ -372,7 +373,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             // Saving always writes version 1 and picks the file type from whether any strings
             // exist.
             this._version = 1;
-            this.FileNumber = AlarmStrings.Count > 0 ? (byte)FileType.AlarmLogWithStrings : (byte)FileType.AlarmLogNoStrings;
+            this.FileNumber = AlarmStrings.Count > 0 ? (byte)FileType.AlarmLog : (byte)FileType.AlarmLogWithoutStringTable;
             // A placeholder body CRC for files with no strings; the header is written first and
             // rewritten later.
             this._bodyCrc = 0xFFFF;
@@ -386,8 +387,8 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             // it is rewritten at the end.
             stream.Write(headerBytes, 0, 14);
 
-            if (FileNumber == (byte)FileType.AlarmLogWithStrings)
-            {//if(FileNumber == FileType.AlarmLogWithStrings)
+            if (FileNumber == (byte)FileType.AlarmLog)
+            {//if(FileNumber == FileType.AlarmLog)
                 StringBuilder sb = new StringBuilder();
                 foreach (string alarmString in AlarmStrings)
                 {//foreach(string alarmString in AlarmStrings)
@@ -405,7 +406,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
 
                 _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(stringsHeaderAndItem, 0u, (uint)stringsHeaderAndItem.Length));
                 Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, headerBytes, 10, 2);
-            }//if(FileNumber == FileType.AlarmLogWithStrings)
+            }//if(FileNumber == FileType.AlarmLog)
 
             // Every record has to be an AlarmLogRecord, because the cast needs it for GetBytes.
             IEnumerable<byte[]> recordBytesSet = AlarmRecords.Select(rec => ((AlarmLogRecord)rec).GetBytes(Version));

@@ -1,4 +1,3 @@
-using ModbusHelper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

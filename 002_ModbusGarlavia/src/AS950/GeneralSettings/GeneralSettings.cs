@@ -1064,9 +1064,9 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             // Only version 1 stores Rs485Enabled, at byte 37. Later versions use that byte for
             // LanguageId.
             _rs485Enabled = (buffer[37] != 0) ? true : false;
-            // All 16 site id bytes are decoded as stored, including any zero padding written by
-            // the save methods.
-            _siteId = Encoding.UTF8.GetString(buffer, 38, 16);
+            // All 16 site id bytes are decoded, and the zero padding written by the save methods
+            // is trimmed off.
+            _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
             _modbusAddress = (byte)buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             // The floats are 4-byte IEEE 754 single-precision values at 56..59 and 60..63, in
@@ -1228,7 +1228,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             // Rs485Enabled. Rs485Enabled is not stored in versions 2–4, so after loading one of
             // those it keeps its cleared value of false.
             _languageId = buffer[37];
-            _siteId = Encoding.UTF8.GetString(buffer, 38, 16);
+            _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
             _modbusAddress = (byte)buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             _awrsRefrigerationSetpoint = BitConverter.ToSingle(buffer, 56);
@@ -1375,7 +1375,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             _rs485BaudRate = (BaudRateType)BitConverter.ToUInt32(buffer, 32);
             _rs485Parity = (ParityType)buffer[36];
             _languageId = buffer[37];
-            _siteId = Encoding.UTF8.GetString(buffer, 38, 16);
+            _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
             _modbusAddress = (byte)buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             _awrsRefrigerationSetpoint = BitConverter.ToSingle(buffer, 56);
@@ -1526,7 +1526,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             _rs485BaudRate = (BaudRateType)BitConverter.ToUInt32(buffer, 32);
             _rs485Parity = (ParityType)buffer[36];
             _languageId = buffer[37];
-            _siteId = Encoding.UTF8.GetString(buffer, 38, 16);
+            _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
             _modbusAddress = (byte)buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             _awrsRefrigerationSetpoint = BitConverter.ToSingle(buffer, 56);

@@ -721,9 +721,10 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
                 rawData, 14, 4);
 
             rawData[18] = (byte)this._modelType;
-            // Character pair i of the serial string goes to byte 19+i, so "0A0B0C0D0E0F" puts 0x0A
-            // at byte 19. A pair that is missing because the string is short becomes 0. A pair
-            // that is not hex makes byte.Parse throw, and SaveToStream wraps that error.
+            // Character pair i of the serial string goes to byte 24-i, so "0A0B0C0D0E0F" puts 0x0A
+            // at byte 24, where the loader starts. A pair that is missing because the string is
+            // short becomes 0. A pair that is not hex makes byte.Parse throw, and SaveToStream
+            // wraps that error.
             for (int i = 5; i >= 0; i--)
             {
                 string twoDigits;
@@ -738,7 +739,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
                     // is null. In that case the byte is written as zero.
                     twoDigits = "0";
                 }
-                rawData[19 + i] = byte.Parse(twoDigits, NumberStyles.HexNumber);
+                rawData[24 - i] = byte.Parse(twoDigits, NumberStyles.HexNumber);
             }
             Array.Copy(BitConverter.GetBytes(this.InputACountsAdc4mA), 0, rawData, 25, 2);
             Array.Copy(BitConverter.GetBytes(this.InputACountsAdc20mA), 0, rawData, 27, 2);

@@ -986,7 +986,7 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
             int deviceStatus = BitConverter.ToInt16(idData, 108);
 
             _sensorConfigurationError = ((deviceStatus & 0x0001) != 0);
-            _powerSupplyStatus = ((PowerSupplyStatusType)((deviceStatus >> 1) & 0x000E));
+            _powerSupplyStatus = ((PowerSupplyStatusType)((deviceStatus & 0x000E) >> 1));
             // Version 1 status has no rain connector bit, so _isRainConnectorDetected keeps its
             // cleared value.
             _isIoModuleDetected = ((deviceStatus & 0x0010) != 0);
@@ -1126,9 +1126,9 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
             // 4 IO Module Detected
             // 5-15 Unused
             int deviceStatus = _sensorConfigurationError ? 1 : 0;
-            // The power supply status is masked and shifted into the status word in step with the
-            // masking done by the version 1 loader.
-            deviceStatus |= (((int)_powerSupplyStatus & 0x000E) << 1);
+            // The power supply status is shifted into bits 1-3 of the status word, where the
+            // loader reads it back.
+            deviceStatus |= (((int)_powerSupplyStatus << 1) & 0x000E);
             deviceStatus |= (_isIoModuleDetected ? 0x0010 : 0);
 
             // Only the low 16 bits of the status are stored, at offsets 108 to 109.
@@ -1314,7 +1314,7 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
             int deviceStatus = BitConverter.ToUInt16(idData, 113);
 
             _sensorConfigurationError = ((deviceStatus & 0x0001) != 0);
-            _powerSupplyStatus = ((PowerSupplyStatusType)((deviceStatus >> 1) & 0x000E));
+            _powerSupplyStatus = ((PowerSupplyStatusType)((deviceStatus & 0x000E) >> 1));
             _isIoModuleDetected = ((deviceStatus & 0x0010) != 0);
             // Bit 5 for the rain connector exists only in version 2.
             _isRainConnectorDetected = ((deviceStatus & 0x0020) != 0);
@@ -1475,7 +1475,7 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
             // 5 Rain Gauge Connector Detected
             // 6-15 Unused
             int deviceStatus = _sensorConfigurationError ? 1 : 0;
-            deviceStatus |= (((int)_powerSupplyStatus & 0x000E) << 1);
+            deviceStatus |= (((int)_powerSupplyStatus << 1) & 0x000E);
             deviceStatus |= (_isIoModuleDetected ? 0x0010 : 0);
             deviceStatus |= (_isRainConnectorDetected ? 0x0020 : 0);
 

@@ -56,10 +56,10 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                 _primaryDevice = PrimaryDeviceCreator.CreatePrimaryDevice(value);
                 switch (_primaryDevice.Type)
                 {
-                    case PrimaryDeviceType.WeirCipLevelArea:
+                    case PrimaryDeviceType.AreaVelocityLevelArea:
                         _table = new TableLevelArea();
                         break;
-                    case PrimaryDeviceType.FlowHeadFlow:
+                    case PrimaryDeviceType.HeadFlow:
                         _table = new TableHeadFlow();
                         break;
                     default:
@@ -90,9 +90,9 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             {
                 switch (PrimaryDeviceId)
                 {
-                    case PrimaryDeviceType.WeirCipLevelArea:
+                    case PrimaryDeviceType.AreaVelocityLevelArea:
                         return 2;
-                    case PrimaryDeviceType.FlowHeadFlow:
+                    case PrimaryDeviceType.HeadFlow:
                         return 1;
                     default:
                         return 0;
@@ -206,7 +206,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             if (columnIndex > 1) throw new IndexOutOfRangeException("columnIndex");
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.WeirCipLevelArea:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     if (_table is ITableLevelArea)
                     {
                         switch (columnIndex)
@@ -220,7 +220,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                         }
                     }
                     break;
-                case PrimaryDeviceType.FlowHeadFlow:
+                case PrimaryDeviceType.HeadFlow:
                     if (_table is ITableHeadFlow)
                     {
                         if (columnIndex == 0) return (float) (((ITableHeadFlow) _table).MaxFlow);
@@ -245,7 +245,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             if (rowIndex >= TableRowCount) throw new IndexOutOfRangeException("Table row index out of range");
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.WeirCipLevelArea:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     if (_table is ITableLevelArea)
                     {
                         switch (columnIndex)
@@ -257,7 +257,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                         }
                     }
                     break;
-                case PrimaryDeviceType.FlowHeadFlow:
+                case PrimaryDeviceType.HeadFlow:
                     if (_table is ITableHeadFlow)
                     {
                         if (columnIndex == 0) return (float) (((ITableHeadFlow) _table).GetFlow(rowIndex));
@@ -273,7 +273,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             if (rowIndex >= TableRowCount) throw new IndexOutOfRangeException("Table row index out of range");
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.WeirCipLevelArea:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     if (_table is ITableLevelArea)
                     {
                         switch (columnIndex)
@@ -289,7 +289,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                         }
                     }
                     break;
-                case PrimaryDeviceType.FlowHeadFlow:
+                case PrimaryDeviceType.HeadFlow:
                     if (_table is ITableHeadFlow)
                     {
                         if (columnIndex == 0)

@@ -17,7 +17,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             {
                 case PrimaryDeviceType.AreaVelocityCircular:
                     return new AreaVelCirc();
-                case PrimaryDeviceType.WeirCipLevelArea:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     return new LevelAreaPrimaryDevice();
                 case PrimaryDeviceType.AreaVelocityRectangular:
                     return new AreaVelRect();
@@ -29,37 +29,37 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                     return new FlumeBritRect();
                 case PrimaryDeviceType.FlumeCutThroat:
                     return new FlumeCutThroat();
-                case PrimaryDeviceType.FlumeHalf:
+                case PrimaryDeviceType.FlumeHLarge:
                     return new FlumeHL();
-                case PrimaryDeviceType.FlumeHalfModified:
+                case PrimaryDeviceType.FlumeHMedium:
                     return new FlumeHM();
-                case PrimaryDeviceType.FlumeStandard:
+                case PrimaryDeviceType.FlumeHSmall:
                     return new FlumeHS();
-                case PrimaryDeviceType.FlumeLeopold:
+                case PrimaryDeviceType.FlumeLeopoldLagco:
                     return new FlumeLeo();
                 case PrimaryDeviceType.FlumeMontana:
                     return new FlumeMontana();
-                case PrimaryDeviceType.FlumePalledTaper:
+                case PrimaryDeviceType.FlumePalmerBowlus:
                     return new FlumePB();
                 case PrimaryDeviceType.FlumeParshall:
                     return new FlumePar();
-                case PrimaryDeviceType.FlumeRevollingBucket:
+                case PrimaryDeviceType.FlumeRBC:
                     return new FlumeRBC();
                 case PrimaryDeviceType.FlumeSanDimas:
                     return new FlumeSanDimas();
-                case PrimaryDeviceType.FlumeTrap12Inch45Deg:
+                case PrimaryDeviceType.FlumeTrap12Inch45Degree:
                     return new FlumeTrap12Inch45Deg();
-                case PrimaryDeviceType.FlumeTrap2Inch45Deg:
+                case PrimaryDeviceType.FlumeTrap2Inch45Degree:
                     return new FlumeTrap2Inch45Deg();
-                case PrimaryDeviceType.FlumeTrap8Inch60Deg:
+                case PrimaryDeviceType.FlumeTrap8Inch60Degree:
                     return new FlumeTrap8Inch60Deg();
-                case PrimaryDeviceType.FlumeTrapLarge60Deg:
+                case PrimaryDeviceType.FlumeTrapLarge60Degree:
                     return new FlumeTrapLarge60Deg();
-                case PrimaryDeviceType.FlumeTrapSmall60Deg:
+                case PrimaryDeviceType.FlumeTrapSmall60Degree:
                     return new FlumeTrapSmall60Deg();
-                case PrimaryDeviceType.FlumeTrapXLarge60Deg:
+                case PrimaryDeviceType.FlumeTrapXLarge60Degree:
                     return new FlumeTrapXLarge60Deg();
-                case PrimaryDeviceType.FlowHeadFlow:
+                case PrimaryDeviceType.HeadFlow:
                     return new HeadFlowPrimaryDevice();
                 case PrimaryDeviceType.ManningCircular:
                     return new ManningCirc();
@@ -69,19 +69,19 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                     return new ManningTrap();
                 case PrimaryDeviceType.ManningUShape:
                     return new ManningUShape();
-                case PrimaryDeviceType.NozzleCalibrated:
+                case PrimaryDeviceType.NozzleCalifornia:
                     return new NozzCal();
-                case PrimaryDeviceType.NozzleKentawayKnife:
+                case PrimaryDeviceType.NozzleKennison:
                     return new NozzKen();
-                case PrimaryDeviceType.WeirCompound:
+                case PrimaryDeviceType.WeirComposite:
                     return new WeirComp();
                 case PrimaryDeviceType.WeirContractedRectangular:
                     return new WeirCr();
-                case PrimaryDeviceType.WeirRectangularSuppressed:
+                case PrimaryDeviceType.WeirNonContractedRectangular:
                     return new WeirNoCr();
-                case PrimaryDeviceType.WeirThompsonMarsh:
+                case PrimaryDeviceType.WeirThelMar:
                     return new WeirThelMar();
-                case PrimaryDeviceType.WeirTrapCip:
+                case PrimaryDeviceType.WeirTrapezoidCipolleti:
                     return new WeirTrapCIP();
                 case PrimaryDeviceType.WeirVNotch:
                     return new WeirV();

@@ -1735,13 +1735,13 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             }
             #endregion
             #region Sample Program Settings
-            Array.Copy(BitConverter.GetBytes((byte)_sampleProgramTemplate),       0, bytes, 1312,  1);
-            Array.Copy(BitConverter.GetBytes((byte)_totalBottleQuantity),         0, bytes, 1313,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_sampleProgramTemplate),       0, bytes, 1312,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_totalBottleQuantity),         0, bytes, 1313,  1);
             Array.Copy(BitConverter.GetBytes(_totalBottleVolume),                 0, bytes, 1314,  4);
-            Array.Copy(BitConverter.GetBytes((byte)_bottleVolumeUnit),            0, bytes, 1318,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_bottleVolumeUnit),            0, bytes, 1318,  1);
             Array.Copy(BitConverter.GetBytes(_intakeTubeLength),                  0, bytes, 1319,  4);
-            Array.Copy(BitConverter.GetBytes((byte)_intakeTubeLengthUnit),        0, bytes, 1323,  1);
-            Array.Copy(BitConverter.GetBytes((byte)_intakeTubeSize),              0, bytes, 1324,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_intakeTubeLengthUnit),        0, bytes, 1323,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_intakeTubeSize),              0, bytes, 1324,  1);
             for (var i = 0; i < 2; i++)
             {
                 var offset = 1325 + i * 531;
@@ -1769,10 +1769,10 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                                   ( _isAcRelay2Enabled ? 0x02 : 0x00 ) |
                                   ( _isAcRelay3Enabled ? 0x04 : 0x00 ) |
                                   ( _isAcRelay4Enabled ? 0x08 : 0x00 ));
-            Array.Copy(BitConverter.GetBytes(acRelays), 0, bytes, 2489, 1);
+            Array.Copy(BitConverter.GetBytes((short)acRelays), 0, bytes, 2489, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowProcessValue), 0, bytes, 2490, 4);
             Array.Copy(BitConverter.GetBytes(_auxHighProcessValue), 0, bytes, 2494, 4);
-            Array.Copy(BitConverter.GetBytes((byte)_auxAnalogFlowInputUnit), 0, bytes, 2498, 1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_auxAnalogFlowInputUnit), 0, bytes, 2498, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowCalibrationAdcCounts), 0, bytes, 2499, 2);
             Array.Copy(BitConverter.GetBytes(_auxHighCalibrationAdcCounts), 0, bytes, 2501, 2);
             // The reserved word at 2503..2504 is written as 200. It lies outside the body CRC
@@ -2115,13 +2115,13 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             }
             #endregion
             #region Sample Program Settings
-            Array.Copy(BitConverter.GetBytes((byte)_sampleProgramTemplate),       0, bytes, 1312,  1);
-            Array.Copy(BitConverter.GetBytes((byte)_totalBottleQuantity),         0, bytes, 1313,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_sampleProgramTemplate),       0, bytes, 1312,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_totalBottleQuantity),         0, bytes, 1313,  1);
             Array.Copy(BitConverter.GetBytes(_totalBottleVolume),                 0, bytes, 1314,  4);
-            Array.Copy(BitConverter.GetBytes((byte)_bottleVolumeUnit),            0, bytes, 1318,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_bottleVolumeUnit),            0, bytes, 1318,  1);
             Array.Copy(BitConverter.GetBytes(_intakeTubeLength),                  0, bytes, 1319,  4);
-            Array.Copy(BitConverter.GetBytes((byte)_intakeTubeLengthUnit),        0, bytes, 1323,  1);
-            Array.Copy(BitConverter.GetBytes((byte)_intakeTubeSize),              0, bytes, 1324,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_intakeTubeLengthUnit),        0, bytes, 1323,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_intakeTubeSize),              0, bytes, 1324,  1);
             for (var i = 0; i < 2; i++)
             {
                 var offset = 1325 + i * 532;
@@ -2149,10 +2149,10 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                                   ( _isAcRelay4Enabled ? 0x08 : 0x00 ) );
             // The relay byte goes to offset 2491, through the same constant the V2 and V3 loaders
             // read from.
-            Array.Copy(BitConverter.GetBytes(acRelays), 0, bytes, Version1BodySize, 1);
+            Array.Copy(BitConverter.GetBytes((short)acRelays), 0, bytes, Version1BodySize, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowProcessValue), 0, bytes, 2492, 4);
             Array.Copy(BitConverter.GetBytes(_auxHighProcessValue), 0, bytes, 2496, 4);
-            Array.Copy(BitConverter.GetBytes((byte)_auxAnalogFlowInputUnit), 0, bytes, 2500, 1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_auxAnalogFlowInputUnit), 0, bytes, 2500, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowCalibrationAdcCounts), 0, bytes, 2501, 2);
             Array.Copy(BitConverter.GetBytes(_auxHighCalibrationAdcCounts), 0, bytes, 2503, 2);
             // The reserved word at 2505..2506 is written as 200 and lies outside the CRC range.
@@ -2483,13 +2483,13 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             }
             #endregion
             #region Sample Program Settings
-            Array.Copy(BitConverter.GetBytes((byte)_sampleProgramTemplate),       0, bytes, 1312,  1);
-            Array.Copy(BitConverter.GetBytes((byte)_totalBottleQuantity),         0, bytes, 1313,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_sampleProgramTemplate),       0, bytes, 1312,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_totalBottleQuantity),         0, bytes, 1313,  1);
             Array.Copy(BitConverter.GetBytes(_totalBottleVolume),                 0, bytes, 1314,  4);
-            Array.Copy(BitConverter.GetBytes((byte)_bottleVolumeUnit),            0, bytes, 1318,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_bottleVolumeUnit),            0, bytes, 1318,  1);
             Array.Copy(BitConverter.GetBytes(_intakeTubeLength),                  0, bytes, 1319,  4);
-            Array.Copy(BitConverter.GetBytes((byte)_intakeTubeLengthUnit),        0, bytes, 1323,  1);
-            Array.Copy(BitConverter.GetBytes((byte)_intakeTubeSize),              0, bytes, 1324,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_intakeTubeLengthUnit),        0, bytes, 1323,  1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_intakeTubeSize),              0, bytes, 1324,  1);
             for (var i = 0; i < 2; i++)
             {
                 var offset = 1325 + i * 532;
@@ -2515,10 +2515,10 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                                   ( _isAcRelay2Enabled ? 0x02 : 0x00 ) |
                                   ( _isAcRelay3Enabled ? 0x04 : 0x00 ) |
                                   ( _isAcRelay4Enabled ? 0x08 : 0x00 ) );
-            Array.Copy(BitConverter.GetBytes(acRelays), 0, bytes, Version1BodySize, 1);
+            Array.Copy(BitConverter.GetBytes((short)acRelays), 0, bytes, Version1BodySize, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowProcessValue), 0, bytes, 2492, 4);
             Array.Copy(BitConverter.GetBytes(_auxHighProcessValue), 0, bytes, 2496, 4);
-            Array.Copy(BitConverter.GetBytes((byte)_auxAnalogFlowInputUnit), 0, bytes, 2500, 1);
+            Array.Copy(BitConverter.GetBytes((short)(byte)_auxAnalogFlowInputUnit), 0, bytes, 2500, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowCalibrationAdcCounts), 0, bytes, 2501, 2);
             Array.Copy(BitConverter.GetBytes(_auxHighCalibrationAdcCounts), 0, bytes, 2503, 2);
             // The reserved word is written as 200 at 2505..2506, outside the body CRC.

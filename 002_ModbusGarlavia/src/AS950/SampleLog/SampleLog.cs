@@ -332,7 +332,7 @@ namespace Modbus.Garlavia.AS950.SampleLog
             // ignored.
             while (sampleStart + 16 <= sampleLimit)
             {
-                stream.Read(tempData3, 0, 16);
+                if (stream.Read(tempData3, 0, 16) != 16) break;
                 if (BitConverter.ToUInt16(tempData3, 0) != 0xAAAA)
                 {
                     // On a bad marker or CRC the scan slides one byte forward to resynchronise on

@@ -38,7 +38,7 @@ namespace Modbus.Garlavia.AS950.SiteFile
             else
             {
                 //Channel parameter (on analog candidates)
-                int portIndex = (byte)logChannel.LogChannelParameter - (byte)ChannelType.AnalogInput1;
+                int portIndex = (byte)logChannel.LogChannelParameter - (byte)ChannelType.AnalogInputA;
                 ChannelParameter = programSettings.AnalogInputSettings[portIndex].ParameterType;
             }
 
