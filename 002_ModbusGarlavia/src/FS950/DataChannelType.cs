@@ -13,7 +13,7 @@ namespace Modbus.Garlavia.FS950
         /// <summary>
         /// The resource prefix for the data channel type
         /// </summary>
-        private const string ResourcePrefix = "Modbus_Garlavia_FS950_DataChannelType_";
+        private const string ResourcePrefix = "Modbus_Garlavia_AS950_DataChannelType_";
 
         /// <summary>
         /// Gets or sets the culture info for obtaining resources.
@@ -42,7 +42,7 @@ namespace Modbus.Garlavia.FS950
             get
             {
                 // The resource key is the prefix, the enum name and the property suffix, e.g.
-                // Modbus_Garlavia_FS950_DataChannelType_X_Abbreviation for a member named X.
+                // Modbus_Garlavia_AS950_DataChannelType_X_Abbreviation for a member named X.
                 string resource = ResourcePrefix + ChannelType + PropertyNames.Abbreviation;
                 // With CultureInfo unset, the resource manager falls back to the current UI
                 // culture.

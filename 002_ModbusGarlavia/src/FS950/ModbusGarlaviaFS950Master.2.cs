@@ -1,4 +1,3 @@
-using Modbus.Garlavia.FH950;
 
 namespace Modbus.Garlavia.FS950
 {

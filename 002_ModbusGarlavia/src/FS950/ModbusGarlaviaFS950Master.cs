@@ -3,9 +3,7 @@
 using System;
 using System.IO;
 using System.Threading;
-using Modbus.FileFormat;
 using Modbus.Garlavia.FS950.InstrumentDescriptor;
-using Modbus.Extensions;
 
 #endregion
 

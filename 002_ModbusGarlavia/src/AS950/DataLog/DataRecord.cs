@@ -6,7 +6,7 @@ namespace Modbus.Garlavia.AS950.DataLog
     /// One logged measurement whose ordering, equality and hash all use only the timestamp, so two
     /// records with the same time but different channel, type or value compare equal.
     /// </summary>
-    public class DataRecord : IDataRecord, IComparable, IComparable<DataRecord>
+    public class DataRecord : IDataRecord, FS950.DataLog.IDataRecord, IComparable, IComparable<DataRecord>
     {
         #region Constructors
 
@@ -33,6 +33,11 @@ namespace Modbus.Garlavia.AS950.DataLog
             LogChannelIndex = logChannelIndex;
             RecordDataType = recordDataType;
             DataValue = dataValue;
+        }
+
+        public DataRecord(DateTime recordTime, sbyte logChannelIndex, FS950.DataLog.DataType recordDataType, float dataValue)
+            : this(recordTime, logChannelIndex, (DataType)recordDataType, dataValue)
+        {
         }
 
         #endregion Constructors
@@ -72,6 +77,12 @@ namespace Modbus.Garlavia.AS950.DataLog
         public sbyte LogChannelIndex { get; set; }
 
         public DataType RecordDataType { get; set; }
+
+        FS950.DataLog.DataType FS950.DataLog.IDataRecord.RecordDataType
+        {
+            get { return (FS950.DataLog.DataType)RecordDataType; }
+            set { RecordDataType = (DataType)value; }
+        }
 
         public float DataValue { get; set; }
 

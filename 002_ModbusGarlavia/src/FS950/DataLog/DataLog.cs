@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Modbus.Garlavia.FS950.Enumerations;
-using Modbus.IOProtocol.ModbusProtocol;
+using DataRecord = Modbus.Garlavia.AS950.DataLog.DataRecord;
 
 namespace Modbus.Garlavia.FS950.DataLog
 {

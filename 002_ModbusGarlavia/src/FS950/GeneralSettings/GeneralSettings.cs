@@ -5,7 +5,6 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
     using System.Xml;
     using System.IO;
     using Modbus.Garlavia.FS950.Enumerations;
-    using GarlaviaCommon.MathTools;
 
     public class GeneralSettings : IGeneralSettings
     {
@@ -1063,7 +1062,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             // Saving always stamps the identification fields and version 1 onto this instance,
             // even when it was loaded with other values.
             FileNumber = 0x19;
-            ManufacturerId = Enumerations.ManufacturerIdType.Garlavia;
+            ManufacturerId = ManufacturerIdType.Garlavia;
             InstrumentId = InstrumentIdType.FS950;
             _version = 1;
 

@@ -1,6 +1,5 @@
 using System;
 using Modbus.Garlavia.FS950.Enumerations;
-using Modbus.Garlavia.FS950.ProgramSettings.Organization;
 
 namespace Modbus.Garlavia.FS950.ProgramSettings
 {

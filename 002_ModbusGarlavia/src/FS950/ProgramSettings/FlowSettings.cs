@@ -140,12 +140,12 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 switch (_primaryDevice.Type)
                 {
                     // Level/Area
-                    case PrimaryDeviceType.ParshallFlume:
+                    case PrimaryDeviceType.AreaVelocityLevelArea:
                         _table = new global::Garlavia.Melmedor.PrimaryDevice.TableLevelArea();
                         break;
 
                     // Head/Flow
-                    case PrimaryDeviceType.Weir_90Degree:
+                    case PrimaryDeviceType.HeadFlow:
                         _table = new global::Garlavia.Melmedor.PrimaryDevice.TableHeadFlow();
                         break;
 
@@ -190,10 +190,10 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             {
                 switch (PrimaryDeviceId)
                 {
-                    case PrimaryDeviceType.ParshallFlume:
+                    case PrimaryDeviceType.AreaVelocityLevelArea:
                         return 2;   // Level and Area
 
-                    case PrimaryDeviceType.Weir_90Degree:
+                    case PrimaryDeviceType.HeadFlow:
                         return 1;   // Level only
 
                     default:
@@ -288,7 +288,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             // Clear resets the device to Circular directly and does not go through
             // PrimaryDeviceId, so no table is made and _table stays null.
-            _primaryDevice = PrimaryDeviceCreator.CreatePrimaryDevice(PrimaryDeviceType.Circular);
+            _primaryDevice = PrimaryDeviceCreator.CreatePrimaryDevice(PrimaryDeviceType.AreaVelocityCircular);
             _flowTotalizerUnit = UnitType.Gallons;
             
             if (callDataChangedEvent)
@@ -342,7 +342,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.ParshallFlume:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                 {
                     var table = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableLevelArea;
                     if (table != null)
@@ -362,7 +362,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     break;
                 }
 
-                case PrimaryDeviceType.Weir_90Degree:
+                case PrimaryDeviceType.HeadFlow:
                 {
                     var table = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableHeadFlow;
                     if (table != null)
@@ -394,7 +394,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.ParshallFlume:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                 {
                     var table = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableLevelArea;
                     if (table != null)
@@ -411,7 +411,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     break;
                 }
 
-                case PrimaryDeviceType.Weir_90Degree:
+                case PrimaryDeviceType.HeadFlow:
                 {
                     var table = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableHeadFlow;
                     if (table != null)
@@ -438,7 +438,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.ParshallFlume:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     {
                         global::Garlavia.Melmedor.PrimaryDevice.ITableLevelArea table = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableLevelArea;
                         if (table != null)
@@ -459,7 +459,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                         break;
                     }
 
-                case PrimaryDeviceType.Weir_90Degree:
+                case PrimaryDeviceType.HeadFlow:
                     {
                         global::Garlavia.Melmedor.PrimaryDevice.ITableHeadFlow table = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableHeadFlow;
                         if (table != null)
@@ -549,7 +549,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.ParshallFlume:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     var tableLvlArea = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableLevelArea;
                     if (tableLvlArea == null)
                     {
@@ -566,7 +566,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     }
                     break;
 
-                case PrimaryDeviceType.Weir_90Degree:
+                case PrimaryDeviceType.HeadFlow:
                     var tableHeadFlow = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableHeadFlow;
                     if (tableHeadFlow == null)
                     {
@@ -595,7 +595,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             // Write the table height and column data to the primary device parameter list, which has more available cells.
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.ParshallFlume:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     // The table maximums are written into the arguments before those arguments are
                     // serialized, so the arguments kept in memory also change.
                     _primaryDeviceArguments[0] = MaxLevel;         // MaxHeight.
@@ -603,7 +603,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     _primaryDeviceArguments[2] = GetMaxColumnValue(1); // MaxVelocityMultiplier.
                     break;
 
-                case PrimaryDeviceType.Weir_90Degree:
+                case PrimaryDeviceType.HeadFlow:
                     _primaryDeviceArguments[0] = MaxLevel;         // MaxHeight.
                     _primaryDeviceArguments[1] = GetMaxColumnValue(0); // MaxFlow.
                     break;
@@ -638,7 +638,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             // We write all 60 entries out whether they are filled or not. Saves having variable length blocks.
             switch (PrimaryDeviceId)
             {
-                case PrimaryDeviceType.ParshallFlume:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     var tableLvlArea = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableLevelArea;
                     if (tableLvlArea == null)
                     {
@@ -653,7 +653,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     }
                     break;
 
-                case PrimaryDeviceType.Weir_90Degree:
+                case PrimaryDeviceType.HeadFlow:
                     var tableHeadFlow = _table as global::Garlavia.Melmedor.PrimaryDevice.ITableHeadFlow;
                     if (tableHeadFlow == null)
                     {

@@ -20,48 +20,48 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             switch (pdType)
             {
-                case PrimaryDeviceType.AreaVelCirc:
+                case PrimaryDeviceType.AreaVelocityCircular:
                     retDevice = new AreaVelCirc();
                     break;
-                // AreaVelCompRect is the one area-velocity type not built from a same-named class;
+                // AreaVelocityLevelArea is the one area-velocity type not built from a same-named class;
                 // it uses LevelAreaPrimaryDevice.
-                case PrimaryDeviceType.AreaVelCompRect:
+                case PrimaryDeviceType.AreaVelocityLevelArea:
                     retDevice = new LevelAreaPrimaryDevice();
                     break;
-                case PrimaryDeviceType.AreaVelRect:
+                case PrimaryDeviceType.AreaVelocityRectangular:
                     retDevice = new AreaVelRect();
                     break;
-                case PrimaryDeviceType.AreaVelTrap:
+                case PrimaryDeviceType.AreaVelocityTrapezoidal:
                     retDevice = new AreaVelTrap();
                     break;
-                case PrimaryDeviceType.AreaVelUShape:
+                case PrimaryDeviceType.AreaVelocityUShape:
                     retDevice = new AreaVelUShape();
                     break;
-                case PrimaryDeviceType.BritFlumeRect:
+                case PrimaryDeviceType.FlumeBritishRectangular:
                     retDevice = new FlumeBritRect();
                     break;
-                case PrimaryDeviceType.CutThroatFlume:
+                case PrimaryDeviceType.FlumeCutThroat:
                     retDevice = new FlumeCutThroat();
                     break;
-                case PrimaryDeviceType.FlumeHL:
+                case PrimaryDeviceType.FlumeHLarge:
                     retDevice = new FlumeHL();
                     break;
-                case PrimaryDeviceType.Flumehm:
+                case PrimaryDeviceType.FlumeHMedium:
                     retDevice = new FlumeHM();
                     break;
-                case PrimaryDeviceType.Flumehs:
+                case PrimaryDeviceType.FlumeHSmall:
                     retDevice = new FlumeHS();
                     break;
-                case PrimaryDeviceType.FlumeLeo:
+                case PrimaryDeviceType.FlumeLeopoldLagco:
                     retDevice = new FlumeLeo();
                     break;
                 case PrimaryDeviceType.FlumeMontana:
                     retDevice = new FlumeMontana();
                     break;
-                case PrimaryDeviceType.FlumePB:
+                case PrimaryDeviceType.FlumePalmerBowlus:
                     retDevice = new FlumePB();
                     break;
-                case PrimaryDeviceType.FlumePar:
+                case PrimaryDeviceType.FlumeParshall:
                     retDevice = new FlumePar();
                     break;
                 case PrimaryDeviceType.FlumeRBC:
@@ -70,22 +70,22 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 case PrimaryDeviceType.FlumeSanDimas:
                     retDevice = new FlumeSanDimas();
                     break;
-                case PrimaryDeviceType.FlumeTrap12in45Deg:
+                case PrimaryDeviceType.FlumeTrap12Inch45Degree:
                     retDevice = new FlumeTrap12Inch45Deg();
                     break;
-                case PrimaryDeviceType.FlumeTrap2in45Deg:
+                case PrimaryDeviceType.FlumeTrap2Inch45Degree:
                     retDevice = new FlumeTrap2Inch45Deg();
                     break;
-                case PrimaryDeviceType.FlumeTrap8in60deg:
+                case PrimaryDeviceType.FlumeTrap8Inch60Degree:
                     retDevice = new FlumeTrap8Inch60Deg();
                     break;
-                case PrimaryDeviceType.FlumeTrapLarge60Deg:
+                case PrimaryDeviceType.FlumeTrapLarge60Degree:
                     retDevice = new FlumeTrapLarge60Deg();
                     break;
-                case PrimaryDeviceType.FlumeTrapSmall60Deg:
+                case PrimaryDeviceType.FlumeTrapSmall60Degree:
                     retDevice = new FlumeTrapSmall60Deg();
                     break;
-                case PrimaryDeviceType.FlumeTrapXLarge60Deg:
+                case PrimaryDeviceType.FlumeTrapXLarge60Degree:
                     retDevice = new FlumeTrapXLarge60Deg();
                     break;
                 // HeadFlow builds HeadFlowPrimaryDevice, the table-based device, not a class named
@@ -93,42 +93,42 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 case PrimaryDeviceType.HeadFlow:
                     retDevice = new HeadFlowPrimaryDevice();
                     break;
-                case PrimaryDeviceType.ManningCirc:
+                case PrimaryDeviceType.ManningCircular:
                     retDevice = new ManningCirc();
                     break;
-                case PrimaryDeviceType.ManningRect:
+                case PrimaryDeviceType.ManningRectangular:
                     retDevice = new ManningRect();
                     break;
-                case PrimaryDeviceType.ManningTrap:
+                case PrimaryDeviceType.ManningTrapezoidal:
                     retDevice = new ManningTrap();
                     break;
                 case PrimaryDeviceType.ManningUShape:
                     retDevice = new ManningUShape();
                     break;
-                case PrimaryDeviceType.NozzCal:
+                case PrimaryDeviceType.NozzleCalifornia:
                     retDevice = new NozzCal();
                     break;
-                case PrimaryDeviceType.Nozzken:
+                case PrimaryDeviceType.NozzleKennison:
                     retDevice = new NozzKen();
                     break;
-                // The enum name and the class name differ here (WeirCompound builds WeirComp), so
+                // The enum name and the class name differ here (WeirComposite builds WeirComp), so
                 // search by class name will not find this mapping.
-                case PrimaryDeviceType.WeirCompound:
+                case PrimaryDeviceType.WeirComposite:
                     retDevice = new WeirComp();
                     break;
-                case PrimaryDeviceType.WeirCr:
+                case PrimaryDeviceType.WeirContractedRectangular:
                     retDevice = new WeirCr();
                     break;
-                case PrimaryDeviceType.WeirNoCr:
+                case PrimaryDeviceType.WeirNonContractedRectangular:
                     retDevice = new WeirNoCr();
                     break;
                 case PrimaryDeviceType.WeirThelMar:
                     retDevice = new WeirThelMar();
                     break;
-                case PrimaryDeviceType.WeirTrapCIP:
+                case PrimaryDeviceType.WeirTrapezoidCipolleti:
                     retDevice = new WeirTrapCIP();
                     break;
-                case PrimaryDeviceType.WeirV:
+                case PrimaryDeviceType.WeirVNotch:
                     retDevice = new WeirV();
                     break;
                 case PrimaryDeviceType.PowerEquation:

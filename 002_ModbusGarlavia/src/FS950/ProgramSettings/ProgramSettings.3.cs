@@ -2,8 +2,6 @@ using System;
 using System.IO;
 using System.Xml;
 using System.Globalization;
-using Garlavia.Melmedor.GeneralTypes;
-using Garlavia.Melmedor.LogChannel;
 using Garlavia.Melmedor.PrimaryDevice;
 
 namespace Modbus.Garlavia.FS950.ProgramSettings
@@ -64,9 +62,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     writer.WriteAttributeString("UnitsLevel", ((Byte)this.LevelUnit).ToString(cInfo));
                     writer.WriteAttributeString("UnitsVelocity", ((Byte)this.VelocityUnit).ToString(cInfo));
                     writer.WriteAttributeString("UnitsTemperature", ((Byte)this.TemperatureUnit).ToString(cInfo));
-                    // This attribute and UnitsSurchargeVelocity below are both filled from
-                    // SurchargeVelocityUnit.
-                    writer.WriteAttributeString("UnitsSurfaceVelocity", ((Byte)this.SurchargeVelocityUnit).ToString(cInfo));
+                    writer.WriteAttributeString("UnitsSurfaceVelocity", ((Byte)this.SurfaceVelocityUnit).ToString(cInfo));
                     writer.WriteAttributeString("UnitsDistance", ((Byte)this.DistanceUnit).ToString(cInfo));
                     writer.WriteAttributeString("UnitsMinimumDistance", ((Byte)this.MinimumDistanceUnit).ToString(cInfo));
                     writer.WriteAttributeString("UnitsMaximumDistance", ((Byte)this.MaximumDistanceUnit).ToString(cInfo));
@@ -526,10 +522,10 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                             writer.WriteAttributeString("RecNum", ((UInt16) (j + 1)).ToString(cInfo));
 
-                            // The level-area table holds data only for the standard Mannings
-                            // flume. Table row 0 supplies Area and row 1 supplies VMult, for each
+                            // The level-area table holds data only for the level/area
+                            // device. Table row 0 supplies Area and row 1 supplies VMult, for each
                             // of the 60 columns.
-                            if (parsedSettings.PrimaryDeviceId == PrimaryDeviceType.ManningsFlumeStandard)
+                            if (parsedSettings.PrimaryDeviceId == PrimaryDeviceType.AreaVelocityLevelArea)
                             {
                                 writer.WriteAttributeString("Area", parsedSettings.GetTableValue(0, j).ToString(cInfo));
                                 writer.WriteAttributeString("VMult", parsedSettings.GetTableValue(1, j).ToString(cInfo));
@@ -555,10 +551,10 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                             writer.WriteAttributeString("RecNum", ((UInt16) (j + 1)).ToString(cInfo));
 
-                            // The head-flow table holds data only for the free-form weir, which
+                            // The head-flow table holds data only for the head/flow device, which
                             // reads row 0 of the same table storage the flume uses. Only one of
                             // the two tables can therefore be non-zero for a given flow.
-                            if (parsedSettings.PrimaryDeviceId == PrimaryDeviceType.FreeFormWeir)
+                            if (parsedSettings.PrimaryDeviceId == PrimaryDeviceType.HeadFlow)
                             {
                                 writer.WriteAttributeString("FlowRate", parsedSettings.GetTableValue(0, j).ToString(cInfo));
                             }

@@ -1,7 +1,3 @@
-using Garlavia.MELMEDOR.ProgData.IProgramSettings;
-using Garlavia.MELMEDOR.ProgData.DataTypes.Enums;
-using Garlavia.MELMEDOR.ProgData.ParameterIDs;
-using Garlavia.MELMEDOR.ProgData.Sample;
 
 namespace Modbus.Garlavia.FS950.ProgramSettings
 {

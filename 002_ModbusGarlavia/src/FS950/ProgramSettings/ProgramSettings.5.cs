@@ -64,7 +64,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 				(UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsVelocity"), cInfo);
 			TemperatureUnit =
 				(UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsTemperature"), cInfo);
-			SurchargeVelocityUnit =
+			SurfaceVelocityUnit =
 				(UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsSurfaceVelocity"), cInfo);
 			DistanceUnit =
 				(UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsDistance"), cInfo);
@@ -80,8 +80,6 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 			NosUnit = (UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsNos"), cInfo);
 			ConductivityUnit =
 				(UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsConductivity"), cInfo);
-			// Reads the same property as the UnitsSurfaceVelocity read above, so the value of this
-			// attribute is the one kept.
 			SurchargeVelocityUnit =
 				(UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsSurchargeVelocity"), cInfo);
 			GainUnit = (UnitType) Convert.ToInt16(objXMLUnitPreferencesNode.GetAttribute("UnitsGain"), cInfo);
@@ -769,7 +767,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
 					switch(objFlowSettings.PrimaryDeviceId)
 					{
-						case PrimaryDeviceType.LevelArea:
+						case PrimaryDeviceType.AreaVelocityLevelArea:
 							//<LevelAreaTable>
 							objXMLArgumentsNode = objXMLFlowElement["LevelAreaTable"];
 							for(short i = 0; i < objXMLArgumentsNode.ChildNodes.Count; i++)

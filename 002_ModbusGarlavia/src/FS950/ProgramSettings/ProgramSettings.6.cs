@@ -297,14 +297,14 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             _analogInputBUnit = (Enumerations.UnitType)buffer[39];
             _analogInputOnBoardUnit = (Enumerations.UnitType)buffer[40];
 
-            for (int units = 0; units < _logChannels.Length; units++)
+            for (int units = 0; units < _logChannels.Count; units++)
             {
                 // There are 16 log channels of 5 bytes each, at offsets 41 to 120.
                 int byteArrayOffset = 41 + (units * 5);
                 ((LogChannel)_logChannels[units]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int channel = 0; channel < _channelAlarms.Length; channel++)
+            for (int channel = 0; channel < 16; channel++)
             {
                 // There are 16 channel alarms of 16 bytes each, at offsets 121 to 376.
                 int byteArrayOffset = 121 + (channel * 16);
@@ -318,7 +318,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             // Every slot is cleared first, so a source missing from the file ends up with no
             // action.
-            for (int i = 0; i < _systemAlarms.Length; i++)
+            for (int i = 0; i < _systemAlarms.Count; i++)
             {
                 _systemAlarms[i].AlarmSource = FS950.Enumerations.SystemAlarmSourceType.NotAssigned;
                 _systemAlarms[i].AlarmAction = FS950.Enumerations.AlarmActionType.None;
@@ -337,7 +337,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             // The file holds 16 records of 5 bytes, each carrying its own source and action. Only
             // the action is copied into the slot for that source. If a source appears twice, the
             // later record wins, and NotAssigned records are ignored.
-            for (int alarm = 0; alarm < _systemAlarms.Length; alarm++)
+            for (int alarm = 0; alarm < 16; alarm++)
             {
                 int byteArrayOffset = 377 + alarm * 5;
                 systemAlarm.LoadFromBytes(buffer, byteArrayOffset, 1);
@@ -348,7 +348,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 }
             }
 
-            for (int i = 0; i < _floDarSettings.Length; i++)
+            for (int i = 0; i < _floDarSettings.Count; i++)
             {
                 // Four blocks of 97 bytes sit at 457 to 844, followed by FloTote3 (4 x 33 bytes,
                 // to 976), AV9000 (4 x 51, to 1180), US9000 (4 x 29, to 1296), pH (4 x 2, to 1304)
@@ -357,25 +357,25 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 ((FloDarSettings)_floDarSettings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _floTote3Settings.Length; i++)
+            for (int i = 0; i < _floTote3Settings.Count; i++)
             {
                 int byteArrayOffset = 845 + i * 33;
                 ((FloTote3Settings)_floTote3Settings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _av9000Settings.Length; i++)
+            for (int i = 0; i < _av9000Settings.Count; i++)
             {
                 int byteArrayOffset = 977 + i * 51;
                 ((Av9000Settings)_av9000Settings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _us9000Settings.Length; i++)
+            for (int i = 0; i < _us9000Settings.Count; i++)
             {
                 int byteArrayOffset = 1181 + i * 29;
                 ((Us9000Settings)_us9000Settings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _bl9000Settings.Length; i++)
+            for (int i = 0; i < _bl9000Settings.Count; i++)
             {
                 // The BL9000 blocks are not in file order in this code. Four blocks of 19 bytes
                 // sit at 2608 to 2683, after the totalizer and before the port fields.
@@ -383,19 +383,19 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 ((Bl9000Settings)_bl9000Settings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _pHSensorSettings.Length; i++)
+            for (int i = 0; i < _pHSensorSettings.Count; i++)
             {
                 int byteArrayOffset = 1297 + i * 2;
                 ((pHSensorSettings)_pHSensorSettings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _flowSettings.Length; i++)
+            for (int i = 0; i < _flowSettings.Count; i++)
             {
                 int byteArrayOffset = 1305 + i * 264;
                 ((FlowSettings)_flowSettings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _io9000AnalogInputSettings.Length; i++)
+            for (int i = 0; i < _io9000AnalogInputSettings.Count; i++)
             {
                 // Two analog inputs of 15 bytes occupy 2361 to 2390. Three analog outputs of 24
                 // bytes follow, 2391 to 2462.
@@ -403,7 +403,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 ((AnalogInputSettings)_io9000AnalogInputSettings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _io9000AnalogOutputSettings.Length; i++)
+            for (int i = 0; i < _io9000AnalogOutputSettings.Count; i++)
             {
                 int byteArrayOffset = 2391 + i * 24;
                 ((AnalogOutputSettings)_io9000AnalogOutputSettings[i]).LoadFromBytes(buffer, byteArrayOffset, 1);
@@ -455,7 +455,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             FlowPaceInterval = BitConverter.ToSingle(buffer, 2470);
             ((AnalogInputSettings)_internalAnalogInputSettings).LoadFromBytes(buffer, 2474, 1);
 
-            for (int i = 0; i < _internalAnalogOutputSettings.Length; i++)
+            for (int i = 0; i < _internalAnalogOutputSettings.Count; i++)
             {
                 // Three internal analog outputs of 24 bytes each, 2499 to 2570.
                 int byteArrayOffset = 2499 + i * 24;
@@ -579,13 +579,13 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             buffer[39] = (byte)_analogInputBUnit;
             buffer[40] = (byte)_analogInputOnBoardUnit;
 
-            for (int units = 0; units < _logChannels.Length; units++)
+            for (int units = 0; units < _logChannels.Count; units++)
             {
                 int byteArrayOffset = 41 + units * 5;
                 ((LogChannel)_logChannels[units]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int channel = 0; channel < _channelAlarms.Length; channel++)
+            for (int channel = 0; channel < _channelAlarms.Count; channel++)
             {
                 int byteArrayOffset = 121 + channel * 16;
                 ((ChannelAlarm)_channelAlarms[channel]).SaveToBytes(buffer, byteArrayOffset, 1);
@@ -597,7 +597,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             // Only alarms with an action are written, packed from offset 377 whatever their slot
             // index. The region is 16 records long, 377 to 456. More than 16 active alarms would
             // run into the FloDar block at 457.
-            for (int sourceId = 0; sourceId < _systemAlarms.Length; sourceId++)
+            for (int sourceId = 0; sourceId < _systemAlarms.Count; sourceId++)
             {
                 if (_systemAlarms[sourceId].AlarmAction != Enumerations.AlarmActionType.None)
                 {
@@ -621,55 +621,55 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             systemAlarm = null;
 
-            for (int i = 0; i < _floDarSettings.Length; i++)
+            for (int i = 0; i < _floDarSettings.Count; i++)
             {
                 int byteArrayOffset = 457 + i * 97;
                 ((FloDarSettings)_floDarSettings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _floTote3Settings.Length; i++)
+            for (int i = 0; i < _floTote3Settings.Count; i++)
             {
                 int byteArrayOffset = 845 + i * 33;
                 ((FloTote3Settings)_floTote3Settings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _av9000Settings.Length; i++)
+            for (int i = 0; i < _av9000Settings.Count; i++)
             {
                 int byteArrayOffset = 977 + i * 51;
                 ((Av9000Settings)_av9000Settings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _us9000Settings.Length; i++)
+            for (int i = 0; i < _us9000Settings.Count; i++)
             {
                 int byteArrayOffset = 1181 + i * 29;
                 ((Us9000Settings)_us9000Settings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _bl9000Settings.Length; i++)
+            for (int i = 0; i < _bl9000Settings.Count; i++)
             {
                 int byteArrayOffset = 2608 + i * 19;
                 ((Bl9000Settings)_bl9000Settings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _pHSensorSettings.Length; i++)
+            for (int i = 0; i < _pHSensorSettings.Count; i++)
             {
                 int byteArrayOffset = 1297 + i * 2;
                 ((pHSensorSettings)_pHSensorSettings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _flowSettings.Length; i++)
+            for (int i = 0; i < _flowSettings.Count; i++)
             {
                 int byteArrayOffset = 1305 + i * 264;
                 ((FlowSettings)_flowSettings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _io9000AnalogInputSettings.Length; i++)
+            for (int i = 0; i < _io9000AnalogInputSettings.Count; i++)
             {
                 int byteArrayOffset = 2361 + i * 15;
                 ((AnalogInputSettings)_io9000AnalogInputSettings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
-            for (int i = 0; i < _io9000AnalogOutputSettings.Length; i++)
+            for (int i = 0; i < _io9000AnalogOutputSettings.Count; i++)
             {
                 int byteArrayOffset = 2391 + i * 24;
                 ((AnalogOutputSettings)_io9000AnalogOutputSettings[i]).SaveToBytes(buffer, byteArrayOffset, 1);
@@ -711,7 +711,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             int offset = 2474;
             ((AnalogInputSettings)_internalAnalogInputSettings).SaveToBytes(buffer, offset, 1);
 
-            for (int i = 0; i < _internalAnalogOutputSettings.Length; i++)
+            for (int i = 0; i < _internalAnalogOutputSettings.Count; i++)
             {
                 int byteArrayOffset = 2499 + i * 24;
                 ((AnalogOutputSettings)_internalAnalogOutputSettings[i]).SaveToBytes(buffer, byteArrayOffset, 1);

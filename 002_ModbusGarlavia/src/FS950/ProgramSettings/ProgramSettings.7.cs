@@ -1,4 +1,3 @@
-using MelneRex;
 using Modbus.Garlavia.FS950.Enumerations;
 using System;
 using System.IO;

@@ -29,6 +29,8 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 		/// Known file sizes in bytes: a 14-byte header, and a body of 2736 bytes for version 1 or
 		/// 3072 bytes for version 2.
 		/// </summary>
+		private const byte Version1 = 1;
+		private const byte Version2 = 2;
 		public const int Version1HeaderSize = 14;
 		public const int Version1BodySize = 2736;
 		public const int Version2BodySize = 3072;

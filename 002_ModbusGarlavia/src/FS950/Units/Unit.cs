@@ -11,7 +11,7 @@ namespace Modbus.Garlavia.FS950.Units
 	{
 		#region Constants
 
-		private const string ResourcePrefix = "Modbus_Garlavia_FS950_Units_Unit_";
+		private const string ResourcePrefix = "Modbus_Garlavia_AS950_Units_Unit_";
 
 		#endregion
 
@@ -43,7 +43,7 @@ namespace Modbus.Garlavia.FS950.Units
 			get
 			{
 				// For example, Counts looks up
-				// "Modbus_Garlavia_FS950_Units_Unit_Counts_Abbreviation". The result is null if
+				// "Modbus_Garlavia_AS950_Units_Unit_Counts_Abbreviation". The result is null if
 				// the resource is missing.
 				string resourceKey = ResourcePrefix + Key + "_Abbreviation";
 				return Properties.Resources.ResourceManager.GetString(resourceKey, CultureInfo);
