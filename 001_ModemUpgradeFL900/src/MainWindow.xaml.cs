@@ -93,7 +93,7 @@ namespace ModemUpgradeFL900
             mModbusSerial.NBLModbus.RetryDelay = 20;
             mModbusSerial.OnPortListChangedEvent += new EventHandler(OnPortListChanged);
             mModbusSerial.NumRetries = 3;
-            mModbusSerial.NBLModbus.Mode = ModbusMaster.ModbusMode.Modbus_RTU;
+            mModbusSerial.NBLModbus.Mode = ModbusMaster.ModbusMode.RTU;
             mModbusSerial.NBLModbus.UseModbusProtocolExtensions = true;
             mModbusSerial.NBLModbus.VarBlockSize = 1024;
 
@@ -266,7 +266,7 @@ namespace ModemUpgradeFL900
 
                     // Modbus ASCII uses 7 data bits and RTU uses 8. The value is kept in
                     // comportDataBits for the plain serial port opened later on the same COM port.
-                    if (mModbusSerial.NBLModbus.Mode == ModbusMaster.ModbusMode.Modbus_ASCII)
+                    if (mModbusSerial.NBLModbus.Mode == ModbusMaster.ModbusMode.ASCII)
                     { mModbusSerial.SerialDataBits = 7; }
                     else
                     { mModbusSerial.SerialDataBits = 8; }
@@ -283,7 +283,7 @@ namespace ModemUpgradeFL900
                         // No parity in the dialog selects two stop bits here. The stop-bit switch
                         // below runs afterwards and overwrites this with the dialog's choice.
                         default:
-                            if (mModbusSerial.NBLModbus.Mode == ModbusMaster.ModbusMode.Modbus_ASCII)
+                            if (mModbusSerial.NBLModbus.Mode == ModbusMaster.ModbusMode.ASCII)
                             {
                                 // Modbus ASCII is refused without parity.
                                 throw new Exception("Invalid parity setting for modbus ASCII mode");
@@ -502,7 +502,7 @@ namespace ModemUpgradeFL900
                 float flVersion;
 
                 mec = mModbusSerial.NBLModbus.ReportSlaveID(usDevAddr, ref deviceInfo);
-                if (mModbusSerial.NBLModbus.ReadUInt8(usDevAddr, Registers.BootCodeVersion, out bVal) == ModbusErrors.ModbusErrorCodes.MB_ERR_NONE)
+                if (mModbusSerial.NBLModbus.ReadUInt8(usDevAddr, Registers.BootCodeVersion, out bVal) == ModbusErrors.ModbusErrorCodes.Success)
                 {
                     // The register value is divided by 100, so 205 reads as 2.05. -1 marks a
                     // failed read.
@@ -558,7 +558,7 @@ namespace ModemUpgradeFL900
                 NBLCustomSlaveID SlaveId = new NBLCustomSlaveID();
                 mec = mModbusSerial.NBLModbus.ReadCustomSlaveID(usDevAddr, ref SlaveId);
                 var ert = "ReadInstrumentDescriptor\r\nFunction Result: " + ModbusErrors.CodeToString(mec) + "\r\n" + SlaveId.ToString();
-                if (SlaveId.ModemType == eModemType.LE910_NA1 && SlaveId.ModemType == eModemType.LE910_SV1)
+                if (SlaveId.ModemType != eModemType.Lat3_ATT && SlaveId.ModemType != eModemType.Lvw3_Verizon)
                 {
                     LogWrite("Instrument ID", "", SlaveId.ModemType.ToString(), "Modem Type is different");
                     MessageBox.Show("This Modem does not require firmware upgrade.  Please remove the batteries and power cycle the logger to resume logging.", "Error", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -1299,11 +1299,11 @@ namespace ModemUpgradeFL900
                 // Process.Start opens the log with whatever program is registered for .txt files.
                 if (logFileName != string.Empty)
                 {
-                    Process.Start(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + logFileName);
+                    Process.Start(new ProcessStartInfo(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + logFileName) { UseShellExecute = true });
                 }
                 else
                 {
-                    Process.Start(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + "General_log.txt");
+                    Process.Start(new ProcessStartInfo(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\" + "General_log.txt") { UseShellExecute = true });
                 }
             }
             catch (Exception ex)
