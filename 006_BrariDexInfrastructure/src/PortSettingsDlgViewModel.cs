@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
 
 namespace BrariDex.Infrastructure
@@ -14,6 +15,7 @@ namespace BrariDex.Infrastructure
         bool _isEditComplete;
         PortList _portList;
         PortSettings _selectedPort;
+        static readonly byte[] _addressList = Enumerable.Range(1, 247).Select(a => (byte)a).ToArray();
         #endregion Fields
 
         #region Constructor
@@ -36,6 +38,10 @@ namespace BrariDex.Infrastructure
 
         #region Properties
         public ObservableCollection<PortSettings> AvailablePorts { get; private set; }
+        /// <summary>
+        /// The Modbus addresses an instrument can have, 1 to 247.
+        /// </summary>
+        public byte[] AddressList { get { return _addressList; } }
         public bool ShowOnlyUSBPorts 
         { 
             get { return _portList.USBPortsOnly; }
