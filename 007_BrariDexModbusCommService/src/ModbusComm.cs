@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Composition;
 using System.Drawing;
 using System.IO;
+using System.Threading.Tasks;
 using System.Windows.Threading;
 using IODevice.IOSerial;
 using Modbus;
@@ -509,12 +510,12 @@ namespace BrariDex.ModbusCommService
             }
 
             WriteFileMethod c = new WriteFileMethod(this.WriteFile);
-            // Carries the delegate, for EndInvoke, and the stream, for closing, into
-            // OnWriteFileComplete.
+            // Carries the delegate and the stream, for closing, into OnWriteFileComplete as the
+            // task's state.
             object[] args = new object[2] { c, stream };
             // Runs WriteFile on a thread-pool thread. This method returns at once, and the outcome
             // arrives through OnFileTransferCompleted.
-            c.BeginInvoke(stream, FileID.AppFlash, OnWriteFileComplete, args);
+            Task.Factory.StartNew(state => c(stream, FileID.AppFlash), args).ContinueWith(t => OnWriteFileComplete(t));
             return;
         }
 
@@ -537,14 +538,14 @@ namespace BrariDex.ModbusCommService
             
             WriteFileMethod c = new WriteFileMethod(this.WriteFile);
             object[] args = new object[2] { c, stream };
-            c.BeginInvoke(stream, FileID.SmartSensor, OnWriteFileComplete, args);
+            Task.Factory.StartNew(state => c(stream, FileID.SmartSensor), args).ContinueWith(t => OnWriteFileComplete(t));
             return;
         }
 
         private ModbusErrors.ModbusErrorCodes WriteFile(Stream stream, ushort fileID)
         {
-            // Negative_1 stands for any exception thrown during the transfer.
-            ModbusErrors.ModbusErrorCodes rc = ModbusErrors.ModbusErrorCodes.Negative_1;
+            // UnknownError stands for any exception thrown during the transfer.
+            ModbusErrors.ModbusErrorCodes rc = ModbusErrors.ModbusErrorCodes.UnknownError;
 
             // The lock is held for the entire upload. Any register call made meanwhile blocks its
             // caller until the upload ends, and that includes calls from the UI thread.
@@ -556,7 +557,7 @@ namespace BrariDex.ModbusCommService
                 }
                 catch
                 {
-                    rc = ModbusErrors.ModbusErrorCodes.Negative_1;
+                    rc = ModbusErrors.ModbusErrorCodes.UnknownError;
                 }
             }
             return rc;
@@ -576,7 +577,7 @@ namespace BrariDex.ModbusCommService
             {
                 // Only the sending and receiving states become progress events. All other states
                 // are dropped.
-                if (XferState == FileTransferState.SendingFile || XferState == FileTransferState.ReceivingFile)
+                if (XferState == FileTransferState.FileWriteProgress || XferState == FileTransferState.FileReadProgress)
                     DoFileTransferProgress(curBytes, maxBytes);
             }
         }
@@ -584,9 +585,9 @@ namespace BrariDex.ModbusCommService
         private void OnWriteFileComplete(IAsyncResult ar)
         {
             object[] args = (object[])ar.AsyncState;
-            // EndInvoke collects the result code. WriteFile catches its own exceptions, so this
+            // The finished task holds the result code. WriteFile catches its own exceptions, so this
             // returns a code rather than throwing.
-            ModbusErrors.ModbusErrorCodes rc = (args[0] as WriteFileMethod).EndInvoke(ar);
+            ModbusErrors.ModbusErrorCodes rc = ((Task<ModbusErrors.ModbusErrorCodes>)ar).Result;
 
             Stream stream = args[1] as Stream;
             // The file is closed before the result is reported, so it is released by the time
@@ -608,6 +609,27 @@ namespace BrariDex.ModbusCommService
         private void XferResult(ModbusErrors.ModbusErrorCodes errCode)
         {
             DoFileTransferCompleted(errCode == ModbusErrors.ModbusErrorCodes.Success);
+        }
+
+        public bool ReadModel(out eFH950Models value)
+        {
+            lock (_commLock)
+            {
+                // Unknown is the fallback when the read fails.
+                value = eFH950Models.Unknown;
+                UInt16 temp;
+                try
+                {
+                    if (this._modbusGarlaviaSerial.ModbusGarlavia.ReadUInt16((ushort)this.ModbusAddress, FH950Registers.Model, out temp) == ModbusErrors.ModbusErrorCodes.Success)
+                    {
+                        value = (eFH950Models)temp;
+                        return true;
+                    }
+                }
+                catch
+                { }
+                return false;
+            }
         }
 
         public bool ReadActiveLanguage(out FH950Languages.eLanguageID value)

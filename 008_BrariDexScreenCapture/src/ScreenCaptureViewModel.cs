@@ -378,11 +378,11 @@ namespace BrariDex.ScreenCapture
 
                     image.ScreenImage.Save(imageFilename, System.Drawing.Imaging.ImageFormat.Bmp);
                 }
-                catch
+                catch (Exception ex)
                 {
                     // The first failure stops the remaining images. Files already written stay,
                     // and the unsaved flag stays set.
-                    _standardDialogService.ShowMessageBox(String.Format(Resources.SaveImageErrorFormatMsg, imageFilename), Resources.Error, MessageBoxImage.Error);
+                    _standardDialogService.ShowMessageBox(String.Format(Resources.SaveImageErrorFormatMsg, imageFilename, ex.Message), Resources.Error, MessageBoxImage.Error);
                     return;
                 }
             }
@@ -440,7 +440,7 @@ namespace BrariDex.ScreenCapture
         private void OnImageCaptureStart(LanguageCheckItem language)
         {
             ProgressPctComplete = 0;
-            ProgressMessage = String.Format(Resources.ScreenCaptureProgressMsgFormat, language.Name);
+            ProgressMessage = String.Format(Resources.ScreenCaptureProgressMsgFormat, _ScreenImageList.Count, LanguageList.Count(L => L.IsChecked));
         }
 
         private void OnImageCaptureDone(LanguageCheckItem language, System.Drawing.Image screenCapture)
