@@ -431,7 +431,7 @@ namespace Modbus
 			returnStatus = Utility.ASCII2RTU(strTemp, (ushort)strTemp.Length, ref arResponse, wResponseLength);
 
 			// response contained modbus exception?
-			if (returnStatus == ModbusErrors.ModbusErrorCodes.Success && arResponse[2] == (byte)(arQuery[1] | 0x80)) {
+			if (returnStatus == ModbusErrors.ModbusErrorCodes.Success && arResponse[1] == (byte)(arQuery[1] | 0x80)) {
 				return ModbusErrors.ModbusErrorCodes.ModbusError;
 			} else {
 				return returnStatus;
@@ -493,11 +493,8 @@ namespace Modbus
 					sb.Append(command[i].ToString("X2"));
 				}
 
-				// BeginInvoke needs a delegate with a single handler. WaitOne then blocks, so the
-				// handlers run one at a time with the command loop.
-				IAsyncResult ar = this.OnCommandFailedEvent.BeginInvoke(this, sb.ToString(), null, null);
-				ar.AsyncWaitHandle.WaitOne();
-				this.OnCommandFailedEvent.EndInvoke(ar);
+				// The handlers run one at a time with the command loop.
+				this.OnCommandFailedEvent(this, sb.ToString());
 			}
 		}
 
