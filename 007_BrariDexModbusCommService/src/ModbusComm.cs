@@ -681,6 +681,8 @@ namespace BrariDex.ModbusCommService
                 {
                     if (this._modbusGarlaviaSerial.ModbusGarlavia.ReadFile((ushort)this.ModbusAddress, FH950FileNumbers.ScreenBitmap, false, ref stream) == ModbusErrors.ModbusErrorCodes.Success)
                     {
+                        // The read leaves the stream at its end; the image is read from the start.
+                        stream.Seek(0, SeekOrigin.Begin);
                         // The stream is not disposed after success, because GDI+ reads from it for
                         // as long as the Image lives. Invalid image data throws here, which gives
                         // false with screenCapture left null.
