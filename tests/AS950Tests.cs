@@ -353,6 +353,32 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InstrumentDescriptorIsReadFromTheInstrument()
+		{
+			var descriptor = new InstrumentDescriptor();
+			descriptor.ApplicationFirmwareVersion = 2.13f;
+			descriptor.SerialNumber = "0123456789AB";
+			descriptor.SiteId = "Creek 4";
+			descriptor.PowerSupplyStatus = PowerSupplyStatusType.Battery25Percent;
+			descriptor.DataLogPercentFull = 45.5f;
+
+			using (var bench = new Bench())
+			{
+				bench.Instrument.SetDescriptor(40184, Saved(s => descriptor.SaveToStream(s, 2)));
+				var master = bench.Open(new Modbus.Garlavia.AS950.AS950ModbusSerial()).AS950Modbus;
+
+				Assert.Equal(ModbusErrors.ModbusErrorCodes.Success, master.ReadInstrumentDescriptor(1, out var read));
+				Assert.Equal(2, read.Version);
+				Assert.Equal(InstrumentIdType.AS950, read.InstrumentId);
+				Assert.Equal(2.13f, read.ApplicationFirmwareVersion);
+				Assert.Equal("0123456789AB", read.SerialNumber);
+				Assert.Equal("Creek 4", read.SiteId);
+				Assert.Equal(PowerSupplyStatusType.Battery25Percent, read.PowerSupplyStatus);
+				Assert.Equal(45.5f, read.DataLogPercentFull);
+			}
+		}
+
+		[Fact]
 		public void BadCrcIsRejected()
 		{
 			var bytes = Saved(new ProgramSettings().SaveToStream);

@@ -285,6 +285,34 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InstrumentDescriptorIsReadFromTheInstrument()
+		{
+			var descriptor = new Modbus.Garlavia.FS950.InstrumentDescriptor.InstrumentDescriptor();
+			descriptor.ApplicationFirmwareVersion = 1.42f;
+			descriptor.SerialNumber = "0A1B2C3D4E5F";
+			descriptor.SiteId = "North Outfall";
+			descriptor.PowerSupplyStatus = PowerSupplyStatusType.Battery50Percent;
+			descriptor.IsIoModuleDetected = true;
+			descriptor.SecurityFlag = 7;
+
+			using (var bench = new Bench())
+			{
+				bench.Instrument.SetDescriptor(40003, Save(s => descriptor.SaveToStream(s, 3)));
+				var master = bench.Open(new Modbus.Garlavia.FS950.FS950ModbusSerial()).FS950Modbus;
+
+				Assert.Equal(ModbusErrors.ModbusErrorCodes.Success, master.ReadInstrumentDescriptor(1, out var read));
+				Assert.Equal(3, read.Version);
+				Assert.Equal(Modbus.Garlavia.InstrumentIdType.FS950, read.InstrumentId);
+				Assert.Equal(1.42f, read.ApplicationFirmwareVersion);
+				Assert.Equal("0A1B2C3D4E5F", read.SerialNumber);
+				Assert.Equal("North Outfall", read.SiteId);
+				Assert.Equal(PowerSupplyStatusType.Battery50Percent, read.PowerSupplyStatus);
+				Assert.True(read.IsIoModuleDetected);
+				Assert.Equal(7, read.SecurityFlag);
+			}
+		}
+
+		[Fact]
 		public void BadCrcIsRefused()
 		{
 			var bytes = Save(new GeneralSettings().SaveToStream);

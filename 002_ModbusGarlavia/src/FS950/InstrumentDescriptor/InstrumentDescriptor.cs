@@ -1231,7 +1231,7 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 			// The flag word holds the configuration error in bit 0, the IO module in 0x10 and the
 			// rain connector in 0x20.
 			_sensorConfigurationError = ((data16 & 0x01) != 0);
-			_powerSupplyStatus = (PowerSupplyStatusType)((data16 >> 1) & 0x0E);
+			_powerSupplyStatus = (PowerSupplyStatusType)((data16 & 0x0E) >> 1);
 			_isIoModuleDetected = ((data16 & 0x10) != 0);
 			_isRainConnectorDetected = ((data16 & 0x20) != 0);
 
@@ -1360,7 +1360,7 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 			// Bit layout of the flag word: bit 0 is the configuration error, 0x10 the IO module
 			// and 0x20 the rain connector.
 			d = _sensorConfigurationError ? 1 : 0;
-			d |= ((int)_powerSupplyStatus & 0x0E) << 1;
+			d |= ((int)_powerSupplyStatus << 1) & 0x0E;
 			d |= _isIoModuleDetected ? 0x10 : 0;
 			d |= _isRainConnectorDetected ? 0x20 : 0;
 			Array.Copy(BitConverter.GetBytes((ushort)d), 0, buffer, 113, 2);
@@ -1501,7 +1501,7 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 		    ushort data16 = BitConverter.ToUInt16(buffer, 117);
 			_sensorConfigurationError = ((data16 & 0x01) != 0);
-			_powerSupplyStatus = (PowerSupplyStatusType)((data16 >> 1) & 0x0E);
+			_powerSupplyStatus = (PowerSupplyStatusType)((data16 & 0x0E) >> 1);
 			_isIoModuleDetected = ((data16 & 0x10) != 0);
 			_isRainConnectorDetected = ((data16 & 0x20) != 0);
 
@@ -1613,7 +1613,7 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 			int d;
 			d = _sensorConfigurationError ? 1 : 0;
-			d |= ((int)_powerSupplyStatus & 0x0E) << 1;
+			d |= ((int)_powerSupplyStatus << 1) & 0x0E;
 			d |= _isIoModuleDetected ? 0x10 : 0;
 			d |= _isRainConnectorDetected ? 0x20 : 0;
 			Array.Copy(BitConverter.GetBytes((ushort)d), 0, buffer, 117, 2);
@@ -1756,7 +1756,7 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 			ushort data16 = BitConverter.ToUInt16(buffer, 117);
 			_sensorConfigurationError = ((data16 & 0x01) != 0);
-			_powerSupplyStatus = (PowerSupplyStatusType)((data16 >> 1) & 0x0E);
+			_powerSupplyStatus = (PowerSupplyStatusType)((data16 & 0x0E) >> 1);
 			_isIoModuleDetected = ((data16 & 0x10) != 0);
 			_isRainConnectorDetected = ((data16 & 0x20) != 0);
 
@@ -1873,7 +1873,7 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 			int d;
 			d = _sensorConfigurationError ? 1 : 0;
-			d |= ((int)_powerSupplyStatus & 0x0E) << 1;
+			d |= ((int)_powerSupplyStatus << 1) & 0x0E;
 			d |= _isIoModuleDetected ? 0x10 : 0;
 			d |= _isRainConnectorDetected ? 0x20 : 0;
 			Array.Copy(BitConverter.GetBytes((ushort)d), 0, buffer, 117, 2);
