@@ -16,7 +16,7 @@ namespace Tests
 		/// (little-endian) or "RIFX" (big-endian), a size counting the whole file, the type
 		/// "MELMEDOR", then STAT (SVAL + SLBL), MTBL (HDR + MLBL + MDAT) and SPEC (FMT + DATA).
 		/// </summary>
-		private class DiagFileBuilder
+		internal class DiagFileBuilder
 		{
 			private readonly bool m_BigEndian;
 

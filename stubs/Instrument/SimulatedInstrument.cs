@@ -31,6 +31,8 @@ namespace Instrument
 		// Transfer control values: none, read, write, ready (active), failed (nack).
 		public const ushort XferNone = 0, XferRead = 1, XferWrite = 2, XferActive = 3, XferNack = 4;
 		public const ushort EnableSerialNumberWrites = 31281, DisableSerialNumberWrites = 31282;
+		/// <summary>Flow measurement: parameter 0 starts one, 1 asks its status (0 none, 1 done, 2 running).</summary>
+		public const ushort MeasureFlow = 0x8003;
 
 		private static readonly DateTime Y2K = new DateTime(2000, 1, 1);
 
@@ -65,6 +67,8 @@ namespace Instrument
 		public byte MaxResponseTime { get; set; } = 2;
 		/// <summary>The number of next replies sent with a wrong checksum, as on a noisy line.</summary>
 		public int CorruptReplies { get; set; }
+		/// <summary>How long a flow measurement runs.</summary>
+		public int MeasurementMilliseconds { get; set; } = 200;
 		/// <summary>Requests served, including those answered with an exception.</summary>
 		public int RequestCount { get; private set; }
 
@@ -84,6 +88,7 @@ namespace Instrument
 				Registers(LargeFileXferCtrl, XferNone, 0, 0, 0);
 			}
 			AddWriteLock(EnableSerialNumberWrites, DisableSerialNumberWrites, SerialNumber, SerialNumber + 1, SerialNumber + 2);
+			Sequences[MeasureFlow] = Measure;
 
 			Functions[3] = ReadHoldingRegisters;
 			Functions[6] = WriteSingleRegister;
@@ -393,6 +398,18 @@ namespace Instrument
 				result = sequence(parameter);
 			}
 			_registers[ProgramSequenceResult] = result;
+		}
+
+		private DateTime? _measurementEnd;
+
+		private ushort Measure(ushort parameter)
+		{
+			if (parameter == 0)
+			{
+				_measurementEnd = DateTime.UtcNow.AddMilliseconds(MeasurementMilliseconds);
+				return 1;
+			}
+			return (ushort)(_measurementEnd == null ? 0 : DateTime.UtcNow >= _measurementEnd ? 1 : 2);
 		}
 
 		/// <summary>A read makes the file ready to be read; a write gets a buffer of the announced
