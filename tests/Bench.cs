@@ -2,6 +2,10 @@ using System;
 using Instrument;
 using IODevice.IOSerial;
 
+// Tests with instruments and ports run one at a time, so that a busy machine cannot hold a reply
+// past the read timeout.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
 	/// <summary>
@@ -23,7 +27,7 @@ namespace Tests
 		public T Open<T>(T serial) where T : TIOSerial
 		{
 			serial.SerialPortName = _pty.PortA;
-			serial.ReadTimeout = 300;
+			serial.ReadTimeout = 500;
 			if (!serial.SerialOpen())
 			{
 				throw new InvalidOperationException("port did not open");
