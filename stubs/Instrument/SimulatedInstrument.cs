@@ -129,12 +129,12 @@ namespace Instrument
 		}
 
 		/// <summary>The registers refuse writes until the unlock sequence runs; the lock sequence
-		/// refuses them again.</summary>
+		/// refuses them again. Sequences already guarding other registers guard these too.</summary>
 		public void AddWriteLock(ushort unlockCode, ushort lockCode, params ushort[] registers)
 		{
 			_lockedRegisters.UnionWith(registers);
-			_unlockSequences[unlockCode] = registers;
-			_lockSequences[lockCode] = registers;
+			_unlockSequences[unlockCode] = _unlockSequences.TryGetValue(unlockCode, out var unlocks) ? [.. unlocks, .. registers] : registers;
+			_lockSequences[lockCode] = _lockSequences.TryGetValue(lockCode, out var locks) ? [.. locks, .. registers] : registers;
 		}
 
 		/// <summary>The instrument's clock, kept as seconds from 2000 in ControllerTime.</summary>

@@ -163,15 +163,15 @@ namespace Modbus.Garlavia.NBL.AlarmLog
             StringBuilder sb = new StringBuilder();
 
             // Each pass of this loop either stores a record or moves the position forward by at
-            // least one byte.
-            while (reader.BaseStream.Position < m_logEndPos)
+            // least one byte. The marker scan stops at the log end, where no marker fits.
+            while (reader.BaseStream.Position + 1 < m_logEndPos)
             {
                 recordStart = -1;
                 i = 0;
                 recordIDAT = 0;
                 // The marker is read as two bytes and then stepped back by one, so every byte
                 // offset is tried as a marker start.
-                while ((++i <= MAX_SEARCH_RETRIES) && (recordIDAT != IDAT))
+                while ((++i <= MAX_SEARCH_RETRIES) && (recordIDAT != IDAT) && (reader.BaseStream.Position + 1 < m_logEndPos))
                 {
                     recordStart = reader.BaseStream.Position;
                     recordIDAT = reader.ReadUInt16();
