@@ -297,7 +297,14 @@ namespace Tests
 
 			using (var bench = new Bench())
 			{
-				bench.Instrument.SetDescriptor(40003, Save(s => descriptor.SaveToStream(s, 3)));
+				// Channel alarm 20 and system alarm 31 set, as an instrument would report them.
+				var bytes = Save(s => descriptor.SaveToStream(s, 3));
+				bytes[42] |= 0x10;
+				bytes[47] |= 0x80;
+				var crc = ModbusChecksum.CalculateCrc(bytes, 126);
+				bytes[126] = (byte)crc;
+				bytes[127] = (byte)(crc >> 8);
+				bench.Instrument.SetDescriptor(40003, bytes);
 				var master = bench.Open(new Modbus.Garlavia.FS950.FS950ModbusSerial()).FS950Modbus;
 
 				Assert.Equal(ModbusErrors.ModbusErrorCodes.Success, master.ReadInstrumentDescriptor(1, out var read));
@@ -309,6 +316,9 @@ namespace Tests
 				Assert.Equal(PowerSupplyStatusType.Battery50Percent, read.PowerSupplyStatus);
 				Assert.True(read.IsIoModuleDetected);
 				Assert.Equal(7, read.SecurityFlag);
+				Assert.True(read.ChannelAlarmState[20]);
+				Assert.True(read.SystemAlarmState[31]);
+				Assert.Equal(bytes[40..48], Save(s => read.SaveToStream(s, 3))[40..48]);
 			}
 		}
 

@@ -1571,18 +1571,18 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 			buffer[39] = _slaveAddress;
 
-            ushort data64channelAlarmState = 0;
+            uint data64channelAlarmState = 0;
             for (int i = 0; i < 32; i++)
             {
                 byte s = (byte)(_channelAlarmState[i] ? 1 : 0);
-                data64channelAlarmState = (ushort)(data64channelAlarmState | (s << i));
+                data64channelAlarmState = (uint)(data64channelAlarmState | ((uint)s << i));
             }
 
-            ushort data64systemAlarmState = 0;
+            uint data64systemAlarmState = 0;
             for (int i = 0; i < 32; i++)
             {
                 byte s = (byte)(_systemAlarmState[i] ? 1 : 0);
-                data64systemAlarmState = (ushort)(data64systemAlarmState | (s << i));
+                data64systemAlarmState = (uint)(data64systemAlarmState | ((uint)s << i));
             }
 
 		    Array.Copy(
@@ -1831,18 +1831,18 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 			buffer[39] = _slaveAddress;
 
-			ushort data64channelAlarmState = 0;
+			uint data64channelAlarmState = 0;
 		    for (int i = 0; i < 32; i++)
 		    {
 		        byte s = (byte)(_channelAlarmState[i] ? 1 : 0);
-		        data64channelAlarmState = (ushort)(data64channelAlarmState | (s << i));
+		        data64channelAlarmState = (uint)(data64channelAlarmState | ((uint)s << i));
 		    }
 
-		    ushort data64systemAlarmState = 0;
+		    uint data64systemAlarmState = 0;
 		    for (int i = 0; i < 32; i++)
 		    {
 		        byte s = (byte)(_systemAlarmState[i] ? 1 : 0);
-		        data64systemAlarmState = (ushort)(data64systemAlarmState | (s << i));
+		        data64systemAlarmState = (uint)(data64systemAlarmState | ((uint)s << i));
 		    }
 
 		    Array.Copy(
