@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -85,7 +86,11 @@ namespace Tests
 		{
 			var serializer = new XmlSerializer(typeof(T));
 			var writer = new StringWriter();
-			serializer.Serialize(writer, file);
+			// Written under a comma-decimal culture and read under the test's own, samples keep their values.
+			CultureInfo before = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+			try { serializer.Serialize(writer, file); }
+			finally { CultureInfo.CurrentCulture = before; }
 			Assert.Contains("<" + rootName, writer.ToString());
 			return (T)serializer.Deserialize(new StringReader(writer.ToString()));
 		}
@@ -101,6 +106,7 @@ namespace Tests
 
 			Assert.Equal(bl.ToString(), XmlRoundTrip(bl, "BL9000DiagnosticFile").ToString());
 			Assert.Equal(av.ToString(), XmlRoundTrip(av, "AV9000DiagnosticFile").ToString());
+			Assert.Equal(new object[] { 0.5f, 1.25f }, XmlRoundTrip(bl, "BL9000DiagnosticFile").MeasurementData.GetMeasurementRecord(1).GetDataArray());
 		}
 	}
 }

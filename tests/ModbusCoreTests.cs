@@ -28,7 +28,7 @@ namespace Tests
 		{
 			using (var bench = new Bench())
 			{
-				bench.Instrument.Registers(40100, new ushort[8]);
+				bench.Instrument.Registers(40100, new ushort[10]);
 				var master = Master(bench, mode);
 
 				Assert.Equal(Codes.Success, master.WriteUInt16(Dev, 40100, 0xBEEF));
@@ -41,6 +41,10 @@ namespace Tests
 				Assert.Equal(Codes.Success, master.ReadString(Dev, 40103, 3, out string text));
 				Assert.Equal("SITE01", text);
 				Assert.Equal(0x5445, bench.Instrument.Register(40104));
+				Assert.Equal(Codes.Success, master.WriteFloat64(Dev, 40106, true, 1234.5678));
+				Assert.Equal(new ushort[] { 0x4093, 0x4A45, 0x6D5C, 0xFAAD }, Enumerable.Range(40106, 4).Select(r => bench.Instrument.Register((ushort)r)));
+				Assert.Equal(Codes.Success, master.ReadFloat64(Dev, 40106, true, out double dbl));
+				Assert.Equal(1234.5678, dbl);
 				// A register the instrument lacks gives an exception reply in either framing.
 				Assert.Equal(Codes.ModbusError, master.ReadUInt16(Dev, 40001, out _));
 			}

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Windows;
 
 namespace ModemUpgradeFL900
@@ -12,6 +13,13 @@ namespace ModemUpgradeFL900
         private void BtnOk_Click(object sender, RoutedEventArgs e)
         {
             DialogResult = true;
+        }
+
+        // The box has one answer: closed in any way, even with its title-bar X, it answers OK.
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            DialogResult = true;
+            base.OnClosing(e);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace BrariDex.Infrastructure
@@ -11,6 +12,12 @@ namespace BrariDex.Infrastructure
         {
             InitializeComponent();
             DataContext = director.Result;
+        }
+
+        // Click comes before the command, so OK sees the typed time even when the box keeps focus (Enter).
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            TimeBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
         }
     }
 }

@@ -221,10 +221,10 @@ namespace Modbus
 
             if (bReverseWord)
             {
-                usReturnWords[0] = (ushort)(val >> 16);
-                usReturnWords[1] = (ushort)(val);
-                usReturnWords[2] = (ushort)(val >> 48);
-                usReturnWords[3] = (ushort)(val >> 32);
+                usReturnWords[0] = (ushort)(val >> 48);
+                usReturnWords[1] = (ushort)(val >> 32);
+                usReturnWords[2] = (ushort)(val >> 16);
+                usReturnWords[3] = (ushort)(val);
             }
             else
             {

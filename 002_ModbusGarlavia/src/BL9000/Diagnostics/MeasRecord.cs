@@ -81,10 +81,7 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
                     // Samples are space-separated; repeated spaces create no empty entries.
                     foreach (String item in reader.ReadString().Split(new string[] { " " }, StringSplitOptions.RemoveEmptyEntries))
                     {
-                        // Convert.ChangeType uses the current culture, whereas WriteXml writes
-                        // values with their default ToString, so float text survives a round trip
-                        // only where the decimal separator agrees.
-                        m_Data.Add(Convert.ChangeType(item, dataType));
+                        m_Data.Add(Convert.ChangeType(item, dataType, culture));
                     }
                     reader.ReadEndElement();
                 }
@@ -107,8 +104,7 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
                 {
                     sb.Append(" ");
                 }
-                // Values are written with their own ToString and no explicit culture.
-                sb.Append(m_Data[i].ToString());
+                sb.Append(Convert.ToString(m_Data[i], culture));
             }
             writer.WriteString(sb.ToString());
             writer.WriteEndElement();
