@@ -66,7 +66,7 @@ namespace Tests
 			return record;
 		}
 
-		private static byte[] Saved(Action<Stream> save)
+		internal static byte[] Saved(Action<Stream> save)
 		{
 			var stream = new MemoryStream();
 			save(stream);

@@ -16,6 +16,7 @@ using Modbus.Garlavia.FS950.MfgSettings;
 using Modbus.Garlavia.FS950.ProgramSettings;
 using Modbus.Garlavia.FS950.SampleLog;
 using Xunit;
+using static Tests.AS950Tests;
 using DataRecord = Modbus.Garlavia.AS950.DataLog.DataRecord;
 
 namespace Tests
@@ -23,15 +24,6 @@ namespace Tests
 	public class FS950Tests
 	{
 		private static readonly DateTime T0 = new DateTime(2024, 3, 1, 12, 0, 0);
-
-		private static byte[] Save(Action<Stream> save)
-		{
-			using (var stream = new MemoryStream())
-			{
-				save(stream);
-				return stream.ToArray();
-			}
-		}
 
 		private static ushort Crc(byte[] data, int count)
 		{
@@ -59,7 +51,7 @@ namespace Tests
 				log.DataChannels[1].AddDataRecord(new DataRecord(T0.AddMinutes(10 * i), 1, DataType.Float32, 20f));
 			}
 			var loaded = new DataLog();
-			loaded.LoadFromStream(new MemoryStream(Save(log.SaveToStream)));
+			loaded.LoadFromStream(new MemoryStream(Saved(log.SaveToStream)));
 
 			Assert.Equal(10, loaded.GetDataRecordCount());
 			Assert.Equal(0, loaded.BadAtsRecordCount);
@@ -96,7 +88,7 @@ namespace Tests
 			empty.EventStrings.Add("Bottle full");
 			var text = new byte[25];
 			Encoding.UTF8.GetBytes("Port 2").CopyTo(text, 0);
-			var file = WithRecords(Save(empty.SaveToStream),
+			var file = WithRecords(Saved(empty.SaveToStream),
 				new EventLogRecord(null, 86400, 1, EventDataType.UInt32Decimal, 3, BitConverter.GetBytes(7u), EventDataType.Text, 0, text, 0).GetBytes(1),
 				new EventLogRecord(null, 86460, 0, EventDataType.None, 0, null, EventDataType.None, 0, null, 0).GetBytes(1));
 
@@ -109,7 +101,7 @@ namespace Tests
 			Assert.Equal("Bottle full", first.GetEventIdText());
 			first.GetFormattedParameterDataStrings(out var p1, out var p2);
 			Assert.Equal(("007", "Port 2"), (p1, p2));
-			Assert.Equal(file, Save(log.SaveToStream).Take(file.Length));
+			Assert.Equal(file, Saved(log.SaveToStream).Take(file.Length));
 		}
 
 		[Fact]
@@ -118,7 +110,7 @@ namespace Tests
 			var empty = new SampleLog();
 			empty.ResultStrings.Add("Success");
 			empty.ResultStrings.Add("No liquid");
-			var file = WithRecords(Save(empty.SaveToStream),
+			var file = WithRecords(Saved(empty.SaveToStream),
 				new SampleLogRecord(null, 3600, 12, 1, 3, 0, 0).GetBytes(1),
 				new SampleLogRecord(null, 7200, 13, 0, 4, 0, 1).GetBytes(1));
 
@@ -129,7 +121,7 @@ namespace Tests
 			var second = log.SampleRecords[1];
 			Assert.Equal((new DateTime(2000, 1, 1, 2, 0, 0), false, (ushort)4, "No liquid"),
 				(second.RecordTime, second.SampleStatus, second.BottleNumber, second.GetSampleResultText()));
-			Assert.Equal(file, Save(log.SaveToStream).Take(file.Length));
+			Assert.Equal(file, Saved(log.SaveToStream).Take(file.Length));
 		}
 
 		[Fact]
@@ -158,13 +150,13 @@ namespace Tests
 				BitConverter.GetBytes(Crc(header, 12)).CopyTo(header, 12);
 				return header.Concat(b.Item2).ToArray();
 			}).ToArray();
-			var file = WithRecords(Save(new FileLog().SaveToStream), records);
+			var file = WithRecords(Saved(new FileLog().SaveToStream), records);
 
 			var log = new FileLog();
 			log.LoadFromStream(new MemoryStream(file));
 
 			Assert.Equal(bodies.Select(b => b.Item1), log.Records.Select(r => r.RecordBody.RecordType));
-			Assert.Equal((uint)records.Sum(r => r.Length), BitConverter.ToUInt32(Save(log.SaveToStream), 6));
+			Assert.Equal((uint)records.Sum(r => r.Length), BitConverter.ToUInt32(Saved(log.SaveToStream), 6));
 			var serializer = new XmlSerializer(typeof(FileLogRecord));
 			foreach (var record in log.Records)
 			{
@@ -172,7 +164,7 @@ namespace Tests
 				serializer.Serialize(xml, record);
 				var back = (FileLogRecord)serializer.Deserialize(new StringReader(xml.ToString()));
 				Assert.Equal((record.RecordTime, record.RecordBody.RecordType), (back.RecordTime, back.RecordBody.RecordType));
-				Assert.Equal(Save(((FileLogRecord)record).SaveToStream), Save(back.SaveToStream));
+				Assert.Equal(Saved(((FileLogRecord)record).SaveToStream), Saved(back.SaveToStream));
 			}
 		}
 
@@ -203,7 +195,7 @@ namespace Tests
 		[InlineData(2)]
 		public void ProgramSettingsRoundTripByVersionAndItsFlowComputesThrough003(byte version)
 		{
-			var bytes = Save(s => ProgramSettingsWithFlows().SaveToStream(s, version));
+			var bytes = Saved(s => ProgramSettingsWithFlows().SaveToStream(s, version));
 			var loaded = new ProgramSettings();
 			loaded.LoadFromStream(new MemoryStream(bytes));
 
@@ -214,10 +206,10 @@ namespace Tests
 			Assert.Equal(450f, loaded.FlowSettings[1].GetTableValue(0, 45));
 			// Slots the file leaves unassigned come back without an action, so compare from the
 			// first reload on.
-			var again = Save(s => loaded.SaveToStream(s, version));
+			var again = Saved(s => loaded.SaveToStream(s, version));
 			var reloaded = new ProgramSettings();
 			reloaded.LoadFromStream(new MemoryStream(again));
-			Assert.Equal(again, Save(s => reloaded.SaveToStream(s, version)));
+			Assert.Equal(again, Saved(s => reloaded.SaveToStream(s, version)));
 
 			var flow = loaded.FlowSettings[0];
 			var device = PrimaryDeviceCreator.CreatePrimaryDevice(flow.PrimaryDeviceId);
@@ -237,7 +229,7 @@ namespace Tests
 			var loaded = new ProgramSettings();
 			loaded.SetXMLString(CultureInfo.InvariantCulture, settings.GetXMLString(CultureInfo.InvariantCulture));
 
-			Assert.Equal(Save(settings.SaveToStream), Save(loaded.SaveToStream));
+			Assert.Equal(Saved(settings.SaveToStream), Saved(loaded.SaveToStream));
 		}
 
 		[Fact]
@@ -248,12 +240,12 @@ namespace Tests
 			settings.ModbusAddress = 7;
 			settings.GpsLatitude = 44.5f;
 			settings.TimeOffsetWithRespectToUTC = -3600;
-			var bytes = Save(settings.SaveToStream);
+			var bytes = Saved(settings.SaveToStream);
 			var loaded = new GeneralSettings();
 			loaded.LoadFromStream(new MemoryStream(bytes));
 
 			Assert.Equal(("Creek 4", (byte)7, 44.5f, -3600), (loaded.SiteId.TrimEnd('\0'), loaded.ModbusAddress, loaded.GpsLatitude, loaded.TimeOffsetWithRespectToUTC));
-			Assert.Equal(bytes, Save(loaded.SaveToStream));
+			Assert.Equal(bytes, Saved(loaded.SaveToStream));
 		}
 
 		[Fact]
@@ -262,12 +254,12 @@ namespace Tests
 			var settings = new MfgSettings();
 			settings.SerialNumber = "0123456789AB";
 			settings.ManufacturingTime = new DateTime(2023, 5, 6, 7, 8, 9);
-			var bytes = Save(settings.SaveToStream);
+			var bytes = Saved(settings.SaveToStream);
 			var loaded = new MfgSettings();
 			loaded.LoadFromStream(new MemoryStream(bytes));
 
 			Assert.Equal((settings.SerialNumber, settings.ManufacturingTime), (loaded.SerialNumber, loaded.ManufacturingTime));
-			Assert.Equal(bytes, Save(loaded.SaveToStream));
+			Assert.Equal(bytes, Saved(loaded.SaveToStream));
 		}
 
 		[Fact]
@@ -276,12 +268,12 @@ namespace Tests
 			var settings = new IO9000Settings();
 			settings.SerialNumber = "0A1B2C3D4E5F";
 			settings.OutputBCountsDac20mA = 51234;
-			var bytes = Save(settings.SaveToStream);
+			var bytes = Saved(settings.SaveToStream);
 			var loaded = new IO9000Settings();
 			loaded.LoadFromStream(new MemoryStream(bytes));
 
 			Assert.Equal((settings.SerialNumber, (ushort)51234), (loaded.SerialNumber, loaded.OutputBCountsDac20mA));
-			Assert.Equal(bytes, Save(loaded.SaveToStream));
+			Assert.Equal(bytes, Saved(loaded.SaveToStream));
 		}
 
 		[Fact]
@@ -298,7 +290,7 @@ namespace Tests
 			using (var bench = new Bench())
 			{
 				// Channel alarm 20 and system alarm 31 set, as an instrument would report them.
-				var bytes = Save(s => descriptor.SaveToStream(s, 3));
+				var bytes = Saved(s => descriptor.SaveToStream(s, 3));
 				bytes[42] |= 0x10;
 				bytes[47] |= 0x80;
 				var crc = ModbusChecksum.CalculateCrc(bytes, 126);
@@ -318,14 +310,14 @@ namespace Tests
 				Assert.Equal(7, read.SecurityFlag);
 				Assert.True(read.ChannelAlarmState[20]);
 				Assert.True(read.SystemAlarmState[31]);
-				Assert.Equal(bytes[40..48], Save(s => read.SaveToStream(s, 3))[40..48]);
+				Assert.Equal(bytes[40..48], Saved(s => read.SaveToStream(s, 3))[40..48]);
 			}
 		}
 
 		[Fact]
 		public void BadCrcIsRefused()
 		{
-			var bytes = Save(new GeneralSettings().SaveToStream);
+			var bytes = Saved(new GeneralSettings().SaveToStream);
 			bytes[100] ^= 0x01;
 			var error = Assert.Throws<InvalidOperationException>(() => new GeneralSettings().LoadFromStream(new MemoryStream(bytes)));
 			Assert.Equal("File body CRC mismatch.", error.Message);
@@ -334,7 +326,7 @@ namespace Tests
 		[Fact]
 		public void ShortStreamIsRefused()
 		{
-			var bytes = Save(new DataLog().SaveToStream).Take(40).ToArray();
+			var bytes = Saved(new DataLog().SaveToStream).Take(40).ToArray();
 			var error = Assert.Throws<InvalidOperationException>(() => new DataLog().LoadFromStream(new MemoryStream(bytes)));
 			Assert.Equal("Could not read log info section.", error.InnerException.Message);
 		}
@@ -342,7 +334,7 @@ namespace Tests
 		[Fact]
 		public void UnknownVersionIsRefused()
 		{
-			var bytes = Save(new ProgramSettings().SaveToStream);
+			var bytes = Saved(new ProgramSettings().SaveToStream);
 			bytes[5] = 3;
 			var error = Assert.Throws<InvalidOperationException>(() => new ProgramSettings().LoadFromStream(new MemoryStream(bytes)));
 			Assert.Equal("Program settings version '3' is not supported.", error.Message);
