@@ -108,9 +108,9 @@ namespace Modbus.Garlavia.AS950.DataLog
                         if(!dataRecords.ContainsKey(dataRecord.RecordTime)){
                             dataRecords.Add(dataRecord.RecordTime, new Dictionary<Garlavia.AS950.SiteFile.LoggedChannelInformation, double>());
                         }//if(!dataRecords.ContainsKey(dataRecord.RecordTime)
-                        // Values are always stored in the user unit, whatever unitType is passed.
-                        // unitType only changes the header label.
-                        dataRecords[dataRecord.RecordTime][loggedChannel] = Garlavia.AS950.Units.UnitConverter.Convert(dataRecord.DataValue, loggedChannel.BaseUnit, loggedChannel.UserUnit);
+                        // Values are stored in the unit selected by unitType, matching the header label.
+                        dataRecords[dataRecord.RecordTime][loggedChannel] = Garlavia.AS950.Units.UnitConverter.Convert(dataRecord.DataValue, loggedChannel.BaseUnit,
+                            Garlavia.AS950.Enumerations.DataUnitType.UserUnit == unitType ? loggedChannel.UserUnit : loggedChannel.BaseUnit);
                     }//foreach(IDataRecord dataRecord in loggedChannel.DataChannel.DataRecords)
                 }//foreach(Garlavia.AS950.SiteFile.LoggedChannelInformation loggedChannel in loggedChannels)
                 
