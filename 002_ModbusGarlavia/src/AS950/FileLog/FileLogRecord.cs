@@ -114,8 +114,8 @@ namespace Modbus.Garlavia.AS950.FileLog
 
                 // validate record header crc
                 ushort crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(headerBuffer, 0, 12));
-                // Only the header CRC is checked; BodyCrc is stored but not checked against the
-                // body bytes.
+                // The header CRC is checked here; BodyCrc is checked against the body bytes once
+                // they are read.
                 if (crc != HeaderCrc)
                 {
                     throw new InvalidOperationException("File log record header CRC mismatch.");
@@ -125,7 +125,23 @@ namespace Modbus.Garlavia.AS950.FileLog
                 var bodyBuffer = new byte[BodySize];
                 // The pad byte after an odd-length body is not read here; the scan loop in FileLog
                 // skips it while looking for the next 0xAAAA marker.
-                stream.Read(bodyBuffer, 0, BodySize);
+                int bodyRead = 0;
+                while (bodyRead < BodySize)
+                {
+                    int n = stream.Read(bodyBuffer, bodyRead, BodySize - bodyRead);
+                    if (n <= 0)
+                    {
+                        throw new InvalidOperationException("File log record body is truncated.");
+                    }
+                    bodyRead += n;
+                }
+
+                // validate record body crc
+                ushort bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(bodyBuffer, 0, BodySize));
+                if (bodyCrc != BodyCrc)
+                {
+                    throw new InvalidOperationException("File log record body CRC mismatch.");
+                }
 
                 // load the record body
                 LoadRecordBodyFromBytes(bodyBuffer);
@@ -365,6 +381,8 @@ namespace Modbus.Garlavia.AS950.FileLog
                 default:
                     throw new ArgumentOutOfRangeException();
             }
+
+            reader.ReadEndElement();
         }
 
         void IXmlSerializable.WriteXml(XmlWriter writer)
