@@ -219,8 +219,8 @@ namespace Modbus.Garlavia.AS950.FileLog
 			Level = BitConverter.ToSingle(bodyData, 60);
 			Velocity = BitConverter.ToSingle(bodyData, 64);
 			Flow = BitConverter.ToSingle(bodyData, 68);
-			var fftData = new UInt16[2052];
-			Array.Copy(bodyData, 72, fftData, 0, fftData.Length);
+			var fftData = new UInt16[Version1FftDataCount];
+			Buffer.BlockCopy(bodyData, 72, fftData, 0, Version1FftDataCount * 2);
 			_fftData.AddRange(fftData);
 		}
 
@@ -263,7 +263,7 @@ namespace Modbus.Garlavia.AS950.FileLog
 			Array.Copy((BitConverter.GetBytes(Level)), 0, data, 60, 4);
 			Array.Copy((BitConverter.GetBytes(Velocity)), 0, data, 64, 4);
 			Array.Copy((BitConverter.GetBytes(Flow)), 0, data, 68, 4);
-			Array.Copy(_fftData.ToArray(), 0, data, 72, 2052);
+			Buffer.BlockCopy(_fftData.ToArray(), 0, data, 72, Version1FftDataCount * 2);
 
 			return data;
 		}
