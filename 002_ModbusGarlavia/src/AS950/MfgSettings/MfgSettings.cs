@@ -167,6 +167,7 @@ namespace Modbus.Garlavia.AS950.MfgSettings
                 if (!this._bodyCrc.HasValue)
                 {
                     this._bodyCrc = 0x0000;
+                    this._headerCrc = 0x0000;
 
                     //// If there is a problem saving the data then just ignore it.  This is just a CRC.  Don't want this
                     //// to cause any downstream problems.
@@ -193,7 +194,7 @@ namespace Modbus.Garlavia.AS950.MfgSettings
             {
                 // This uses the same scratch save as BodyCrc, so reading either CRC computes both
                 // of them.
-                if (!this._headerCrc.HasValue)
+                if (!this._headerCrc.HasValue || !this._bodyCrc.HasValue)
                 {
                     this._headerCrc = 0x0000;
 
