@@ -26,12 +26,12 @@ namespace Modbus.Garlavia.AS950.ProgramSequences
 				throw new ArgumentOutOfRangeException("loopHoldValue",
 					string.Format("Valid range: 25.0 to 409.5"));
 
-			// Layout: channel in bits 0-1, mode in bits 2-3, and the value divided by 10 from bit
-			// 4. For example, 120.0 gives 12, shifted to 192. Any fraction below 10 is truncated.
+			// Layout: channel in bits 0-1, mode in bits 2-3, and the value in tenths from bit
+			// 4. For example, 120.5 gives 1205, shifted to 19280. The value is rounded to the nearest tenth.
 			return (ushort)(
 				(ushort)channel |
 				((ushort)mode << 2) |
-				((ushort)(loopHoldValue / 10) << 4));
+				((ushort)Math.Round(loopHoldValue * 10) << 4));
 		}
 	}
 }
