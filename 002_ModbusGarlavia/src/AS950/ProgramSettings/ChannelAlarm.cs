@@ -57,8 +57,9 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
         /// </summary>
         void Clear(bool callDataChangedEvent)
         {
-            // _alarmActionType is not reset here, so Clear leaves it at its current value, and a
-            // new instance holds the enum's zero value. A load always overwrites it.
+            // _alarmActionType is reset to the enum's zero value, as held by a new instance.
+            // A load always overwrites it.
+            _alarmActionType = default(AlarmActionType);
             _alarmSource = LogChannelSourceType.NotAssigned;
             _alarmTriggerType = ChannelAlarmTriggerType.LowLow;
             _alarmTriggerValue = 0;
