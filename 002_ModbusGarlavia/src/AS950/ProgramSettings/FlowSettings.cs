@@ -110,6 +110,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             {
                 if (_table == null) return;
                 _table.MaxHeight = value;
+                _primaryDeviceArguments[0] = value;
                 DoDataChanged("MaxLevel");
             }
         }
