@@ -392,7 +392,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             {
                 // Each save path stores _headerCrc directly, so any BodyCrc recalculation also
                 // refreshes this value.
-                if (!_headerCrc.HasValue)
+                if (!_headerCrc.HasValue || !_bodyCrc.HasValue)
                 {
                     _headerCrc = 0x0000;
                     try
@@ -1401,12 +1401,12 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
 
             #region File Header
             // The header CRC at bytes 12..13 covers bytes 0..11, which is everything before it. It
-            // is stored with its bytes reversed relative to BitConverter order, so it is swapped
-            // back before comparing.
-            _headerCrc = Utility.ReverseBytes( BitConverter.ToUInt16( bytes, 12 ) );
+            // is stored with its bytes reversed relative to BitConverter order, so the calculated
+            // value is swapped to match before comparing.
+            _headerCrc = BitConverter.ToUInt16( bytes, 12 );
             // The header is checked first, so that the body size and version fields are known to
             // be intact before the body CRC is trusted.
-            var calcHeaderCrc = ModbusChecksum.CalculateCrc( bytes, 0, 12 );
+            var calcHeaderCrc = Utility.ReverseBytes( ModbusChecksum.CalculateCrc( bytes, 0, 12 ) );
             if ( _headerCrc != calcHeaderCrc )
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
@@ -1414,10 +1414,10 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
 
             // Assigning both CRC fields from the file means a successful load leaves them cached.
             // BodyCrc and HeaderCrc then return the file's values until something changes.
-            _bodyCrc = Utility.ReverseBytes( BitConverter.ToUInt16( bytes, 10 ) );
+            _bodyCrc = BitConverter.ToUInt16( bytes, 10 );
             // The body CRC covers 2489 bytes from offset 14, which is bytes 14..2502. The two-byte
             // reserved word at 2503..2504 is outside the checked range.
-            var calcBodyCrc = ModbusChecksum.CalculateCrc(bytes, 14, 2489);
+            var calcBodyCrc = Utility.ReverseBytes( ModbusChecksum.CalculateCrc(bytes, 14, 2489) );
             if (_bodyCrc != calcBodyCrc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
@@ -1813,17 +1813,17 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             stream.Read( bytes, 0, Version2HeaderSize + Version2BodySize );
 
             #region File Header
-            _headerCrc = Utility.ReverseBytes( BitConverter.ToUInt16( bytes, 12 ) );
-            var calcHeaderCrc = ModbusChecksum.CalculateCrc( bytes, 0, 12 );
+            _headerCrc = BitConverter.ToUInt16( bytes, 12 );
+            var calcHeaderCrc = Utility.ReverseBytes( ModbusChecksum.CalculateCrc( bytes, 0, 12 ) );
             if ( _headerCrc != calcHeaderCrc )
             {
                 throw new InvalidOperationException( "File header CRC mismatch." );
             }
 
-            _bodyCrc = Utility.ReverseBytes( BitConverter.ToUInt16( bytes, 10 ) );
+            _bodyCrc = BitConverter.ToUInt16( bytes, 10 );
             // The body CRC covers 2491 bytes from 14, which is bytes 14..2504. The reserved word
             // at 2505..2506 is excluded.
-            var calcBodyCrc = ModbusChecksum.CalculateCrc(bytes, 14, 2491);
+            var calcBodyCrc = Utility.ReverseBytes( ModbusChecksum.CalculateCrc(bytes, 14, 2491) );
             if (_bodyCrc != calcBodyCrc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
@@ -2189,15 +2189,15 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             stream.Read( bytes, 0, Version3HeaderSize + Version3BodySize );
 
             #region File Header
-            _headerCrc = Utility.ReverseBytes( BitConverter.ToUInt16( bytes, 12 ) );
-            var calcHeaderCrc = ModbusChecksum.CalculateCrc( bytes, 0, 12 );
+            _headerCrc = BitConverter.ToUInt16( bytes, 12 );
+            var calcHeaderCrc = Utility.ReverseBytes( ModbusChecksum.CalculateCrc( bytes, 0, 12 ) );
             if ( _headerCrc != calcHeaderCrc )
             {
                 throw new InvalidOperationException( "File header CRC mismatch." );
             }
 
-            _bodyCrc = Utility.ReverseBytes( BitConverter.ToUInt16( bytes, 10 ) );
-            var calcBodyCrc = ModbusChecksum.CalculateCrc(bytes, 14, 2491);
+            _bodyCrc = BitConverter.ToUInt16( bytes, 10 );
+            var calcBodyCrc = Utility.ReverseBytes( ModbusChecksum.CalculateCrc(bytes, 14, 2491) );
             if (_bodyCrc != calcBodyCrc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
