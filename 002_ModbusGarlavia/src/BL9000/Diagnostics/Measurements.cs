@@ -46,11 +46,11 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
             StringBuilder txt = new StringBuilder();
             txt.AppendFormat("  IntervalGapMs: {0}\r\n", IntervalGapMs);
 
-            for (short j = 0; j < MeasurementRecordCount; j++)
+            for (int j = 0; j < MeasurementRecordCount; j++)
             {
                 MeasRecord mr = m_MeasurementRecords[j];
                 txt.AppendFormat("  {0} ({1}):\r\n", mr.Label, mr.DataType);
-                for (short i = 0; i < mr.DataCount; i++)
+                for (int i = 0; i < mr.DataCount; i++)
                 {
                     txt.AppendFormat("    #{0} = {1}\r\n", i, mr.m_Data[i]);
                 }
@@ -141,7 +141,7 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
                 throw new Exception("File error.\r\nCould not move file position.");
             }
 
-            // One fixed slot width shared by every label.
+            // Upper bound on the length of each label.
             UInt32 stringSize = IOHelper.ReadUInt32(reader, BigEndian);
 
             StringBuilder sb = new StringBuilder();
@@ -198,10 +198,10 @@ namespace Modbus.Garlavia.BL9000.Diagnostics
                         case eDataType.eFloat32:
                              sample = IOHelper.ReadSingle(reader, BigEndian);
                              break;
-                         // A record with an unknown type gets no value and no bytes are read for
-                         // it, so every later value in the row is read from the wrong offset.
+                         // A record with an unknown type has no known width, so the data
+                         // cannot be read.
                          default:
-                             continue;
+                             throw new Exception("Unknown data type in file.");
                     }
                     mr.m_Data.Add(sample);
                 }
