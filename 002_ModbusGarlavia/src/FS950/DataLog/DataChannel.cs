@@ -216,9 +216,9 @@ namespace Modbus.Garlavia.FS950.DataLog {
                     _dataRecords.RemoveAt(idx);
                 }
                 else {
-                    // The gap between neighbours, truncated to whole minutes. For example, 90
-                    // seconds gives 1 and 59 seconds gives 0.
-                    var minMinutes = (int)((_dataRecords[idx + 1].RecordTime - _dataRecords[idx].RecordTime).TotalMinutes);
+                    // The gap between neighbours, truncated to whole seconds. For example, 90.5
+                    // seconds gives 90.
+                    var minMinutes = (int)((_dataRecords[idx + 1].RecordTime - _dataRecords[idx].RecordTime).TotalSeconds);
                     // Zero means no gap has been recorded yet, so the first gap seen always
                     // replaces it. A truncated gap of 0 is also replaced by the next gap.
                     if (minMinutes < smallestMinutes || smallestMinutes == 0) {
@@ -236,7 +236,7 @@ namespace Modbus.Garlavia.FS950.DataLog {
             }
 
             // The minimum gap is divided by 60 and cast to the enum only when the result is a
-            // defined LoggingIntervalType value. For example, 120 minutes gives 2. Any undefined
+            // defined LoggingIntervalType value. For example, 120 seconds gives 2. Any undefined
             // result leaves the Minutes1 default in place.
             smallestMinutes /= 60;
             if (Enum.IsDefined(typeof(LoggingIntervalType), smallestMinutes)) {
