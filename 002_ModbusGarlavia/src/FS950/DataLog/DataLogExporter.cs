@@ -151,7 +151,7 @@ namespace Modbus.Garlavia.FS950.DataLog
 
                         // Indexer assignment means a repeated timestamp within one channel keeps
                         // only its last reading.
-                        concordedList[dataRecord.RecordTime][lci] = UnitConverter.Convert(dataRecord.DataValue, lci.BaseUnit, lci.UserUnit);
+                        concordedList[dataRecord.RecordTime][lci] = unitType == DataUnitType.BaseUnit ? dataRecord.DataValue : UnitConverter.Convert(dataRecord.DataValue, lci.BaseUnit, lci.UserUnit);
                     }
                 }
 
