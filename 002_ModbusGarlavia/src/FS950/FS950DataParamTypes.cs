@@ -129,7 +129,7 @@ namespace Modbus.Garlavia.FS950
                 UnitDefinitions = new List<UnitType>()
             };
 
-            GetUnitList(dataParamID);
+            melmedorDataParamType.UnitDefinitions = GetUnitList(dataParamID);
             return melmedorDataParamType;
         }
 
