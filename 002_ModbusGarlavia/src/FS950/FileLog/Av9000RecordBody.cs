@@ -150,8 +150,8 @@ namespace Modbus.Garlavia.FS950.FileLog
             Array.Copy(BitConverter.GetBytes(RawVelocity), 0, data, 16, 4);
             Array.Copy(BitConverter.GetBytes(RawTemperature), 0, data, 20, 4);
             Array.Copy(BitConverter.GetBytes(RawGain), 0, data, 24, 4);
-            // Only the low 2 bytes of the 4-byte flag are copied, so bytes 30–31 stay 0.
-            Array.Copy(BitConverter.GetBytes(MeasurementFlag), 0, data, 28, 2);
+            // All 4 bytes of the flag are copied to offsets 28–31.
+            Array.Copy(BitConverter.GetBytes(MeasurementFlag), 0, data, 28, 4);
             Array.Copy(BitConverter.GetBytes(RawLevel), 0, data, 32, 4);
             Array.Copy(BitConverter.GetBytes(BestScale), 0, data, 36, 2);
             Array.Copy(BitConverter.GetBytes(Bins), 0, data, 38, 2);
@@ -197,6 +197,7 @@ namespace Modbus.Garlavia.FS950.FileLog
             // in strict order.
             XmlSerializer diffSer = new XmlSerializer(typeof(AV9000DiagnosticFile));
             _diagFile = (AV9000DiagnosticFile)diffSer.Deserialize(reader);
+            reader.ReadEndElement();
         }
 
         public void WriteXml(XmlWriter writer)
