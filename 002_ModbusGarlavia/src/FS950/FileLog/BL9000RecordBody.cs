@@ -172,8 +172,12 @@ namespace Modbus.Garlavia.FS950.FileLog
                 // so seconds are the finest unit kept.
                 LastCalibrationTime = DateTime.ParseExact(reader.ReadElementString("LastCalibrationTime"), "MM-dd-yyyy HH:mm:ss", culture);
                 Flow = float.Parse(reader.ReadElementString("Flow"), culture);
+                reader.ReadEndElement();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                throw new InvalidOperationException("Error reading file log body XML.", ex);
+            }
         }
 
         public void WriteXml(XmlWriter writer)
