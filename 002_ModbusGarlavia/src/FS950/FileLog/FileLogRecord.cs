@@ -385,6 +385,8 @@ namespace Modbus.Garlavia.FS950.FileLog
                 default:
                     throw new ArgumentOutOfRangeException();
             }
+
+            reader.ReadEndElement();
         }
 
         /// <summary>
@@ -547,7 +549,7 @@ namespace Modbus.Garlavia.FS950.FileLog
                 case 28:
                     return "Cape Verde Standard Time";
                 case 29:
-                    return "Central America Standard Time";
+                    return "Greenwich Standard Time";
                 case 30:
                     return "GMT Standard Time";
                 case 31:
