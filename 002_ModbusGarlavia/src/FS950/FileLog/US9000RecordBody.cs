@@ -355,6 +355,7 @@ namespace Modbus.Garlavia.FS950.FileLog
             {
                 _distanceSubMeasurements.Add(Convert.ToSingle(v, cultureInfo));
             }
+            reader.ReadEndElement();
         }
 
         /// <summary>
