@@ -405,6 +405,7 @@ namespace Modbus.Garlavia.FS950.FileLog
             {
                 _pHSubMeasurements.Add(Convert.ToSingle(v, cultureInfo));
             }
+            reader.ReadEndElement();
         }
 
         /// <summary>
