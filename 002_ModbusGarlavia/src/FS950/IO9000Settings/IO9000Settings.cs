@@ -187,11 +187,15 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
         {
             try
             {
-                // FileMode.Create truncates an existing file, so a failed save can leave it partly
-                // written.
-                using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                // The settings are encoded in memory first, so an encoding failure leaves an
+                // existing file untouched. FileMode.Create then truncates it before writing.
+                using (var memoryStream = new MemoryStream())
                 {
-                    SaveToStream(fileStream, version);
+                    SaveToStream(memoryStream, version);
+                    using (var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        memoryStream.WriteTo(fileStream);
+                    }
                 }
             }
             catch (Exception e)
