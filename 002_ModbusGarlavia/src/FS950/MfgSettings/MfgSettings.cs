@@ -87,7 +87,7 @@ namespace Modbus.Garlavia.FS950.MfgSettings
             {
                 _version = value;
                 // Every data setter clears the body CRC, so the next BodyCrc read recomputes it.
-                // The header CRC stays cached.
+                // The header CRC is recomputed whenever the body CRC has been cleared.
                 _bodyCrc = null;
                 DoDataChanged("Version");
             }
@@ -114,6 +114,7 @@ namespace Modbus.Garlavia.FS950.MfgSettings
                     catch
                     {
                         _bodyCrc = 0;
+                        _headerCrc = 0;
                     }
                 }
                 return _bodyCrc.Value;
@@ -127,7 +128,7 @@ namespace Modbus.Garlavia.FS950.MfgSettings
         {
             get
             {
-                if (_headerCrc == null)
+                if (_headerCrc == null || _bodyCrc == null)
                 {
                     _headerCrc = 0;
                     try
@@ -625,19 +626,19 @@ namespace Modbus.Garlavia.FS950.MfgSettings
             // then fails the CRC checks.
             stream.Read(data, 0, Version1HeaderSize + Version1BodySize);
 
-            // The stored CRCs are byte-swapped relative to what BitConverter reads. They are
-            // swapped back before being compared with the computed Modbus CRC.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 12));
+            // The stored CRCs are byte-swapped relative to what BitConverter reads, so the computed
+            // Modbus CRC is swapped to match before being compared, as a save caches it.
+            _headerCrc = BitConverter.ToUInt16(data, 12);
             // The header CRC covers bytes 0 to 11, which include the body CRC at bytes 10-11. The
             // body CRC therefore has to be written before the header CRC is computed.
-            ushort headerCrc = ModbusChecksum.CalculateCrc(data, 0, (uint)Version1HeaderSize - 2);
+            ushort headerCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(data, 0, (uint)Version1HeaderSize - 2));
             if (_headerCrc != (int)headerCrc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
             }
 
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 10));
-            ushort bodyCrc = ModbusChecksum.CalculateCrc(data, Version1HeaderSize, Version1BodySize);
+            _bodyCrc = BitConverter.ToUInt16(data, 10);
+            ushort bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(data, Version1HeaderSize, Version1BodySize));
             if (_bodyCrc != (int)bodyCrc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
