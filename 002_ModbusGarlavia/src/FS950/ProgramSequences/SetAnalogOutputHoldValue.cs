@@ -63,9 +63,9 @@ namespace Modbus.Garlavia.FS950.ProgramSequences
             }
 
             // Bits 0-1 hold the channel, bits 2-3 the mode and bits 4 and up the hold value
-            // divided by ten, cut to a whole number. For example 20.0 mA gives 2 and 4.0 mA gives
-            // 0.
-            return (ushort)((ushort)channel | ((ushort)mode << 2) | ((ushort)(loopHoldValue / 10) << 4));
+            // in tenths of a milliamp, rounded to a whole number. For example 20.0 mA gives 200
+            // and 4.0 mA gives 40.
+            return (ushort)((ushort)channel | ((ushort)mode << 2) | ((ushort)Math.Round(loopHoldValue * 10d) << 4));
         }
     }
 }
