@@ -301,9 +301,9 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             }
           
             data[0 + dataPos] = _numberOfSamples;
-            // Truncating cast after scaling, so float error can drop one unit: 0.011 times 10000
-            // may give 109. Negative values do not fit in the unsigned word.
-            Array.Copy(BitConverter.GetBytes((ushort)(_siteCoefficient * 10000)), 0, data, 1 + dataPos, 2);
+            // Rounded after scaling, so float error does not drop one unit: 0.011 times 10000
+            // gives 110. Negative values do not fit in the unsigned word.
+            Array.Copy(BitConverter.GetBytes((ushort)Math.Round(_siteCoefficient * 10000)), 0, data, 1 + dataPos, 2);
             Array.Copy(BitConverter.GetBytes(_lowLevelCutout), 0, data, 3 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_badVelocityMinimum), 0, data, 7 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_badVelocityMaximum), 0, data, 11 + dataPos, 4);
