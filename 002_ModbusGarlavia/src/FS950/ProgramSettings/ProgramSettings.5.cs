@@ -1038,10 +1038,10 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 				short lngOutputNum2 = Convert.ToInt16(objXMLInAnalogOutputElement.GetAttribute("OutputNum"), cInfo);
 				if((lngOutputNum2 > 0) && (lngOutputNum2 <= 3))
 				{
-					// The object is chosen by the element's position in the list, not by
-					// OutputNum.
+					// The object is chosen by OutputNum, not by the element's position in the
+					// list.
 					IAnalogOutputSettings objInternalAnalogOutputSettings
-						= InternalAnalogOutputSettings[i];
+						= InternalAnalogOutputSettings[lngOutputNum2 - 1];
 					objInternalAnalogOutputSettings.Clear();
 					objInternalAnalogOutputSettings.IsEnabled
 						= Convert.ToBoolean(objXMLInAnalogOutputElement.GetAttribute("IsEnabled"), cInfo);
