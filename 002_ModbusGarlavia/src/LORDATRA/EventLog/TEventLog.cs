@@ -315,6 +315,12 @@ namespace Modbus.Garlavia.NBL.EventLog
 
 						// Length Checking
 						byte RecordSize = m_Reader.ReadByte();
+						if (RecordSize < 2)
+						{
+							// Too small to hold even the CRC; note the damaged spot.
+							parseErrorList.Add(eventStartOffset);
+							continue;
+						}
 						// RecordSize covers the whole record: the signature, the size byte, the
 						// fields and the trailing 2-byte CRC. The record's last byte is therefore
 						// at eventStartOffset + RecordSize - 1.
