@@ -108,10 +108,11 @@ namespace Modbus.Garlavia.NBL.FileLog
         {
             while (reader.BaseStream.Position < reader.BaseStream.Length)
             {
+                long bodyStart = -1;
                 try
                 {
                     // First Scan the BodySection.  
-                    long bodyStart = -1;
+                    bodyStart = -1;
                     ushort j = 0;
                     ushort idat = 0;
                     // Scans at most 4096 positions for the marker, one byte at a time since a
@@ -206,7 +207,8 @@ namespace Modbus.Garlavia.NBL.FileLog
                 }
                 catch
                 {
-                    // Move stream until IDAT is found.
+                    // Move one byte past the record start and scan again until IDAT is found.
+                    reader.BaseStream.Seek(bodyStart + 1, SeekOrigin.Begin);
                     continue;
                 }
             }
