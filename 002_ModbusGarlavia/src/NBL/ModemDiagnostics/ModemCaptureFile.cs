@@ -59,7 +59,7 @@ namespace Modbus.Garlavia.NBL.ModemDiagnostics
         {
             // A missing file throws FileNotFoundException here, outside the wrapping try in
             // LoadFromStream, so it reaches the caller unwrapped.
-            using (var stream = new FileStream(fileName, FileMode.Open))
+            using (var stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
             {
                 this.LoadFromStream(stream);
             }
