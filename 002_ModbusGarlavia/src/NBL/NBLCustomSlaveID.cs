@@ -557,8 +557,10 @@ namespace Modbus.Garlavia.NBL
         /// </summary>
         public bool LoadFromFile(string Filename)
         {
-            FileStream fs = new FileStream(Filename, FileMode.Open, FileAccess.Read);
-            return LoadFromStream(fs);
+            using (FileStream fs = new FileStream(Filename, FileMode.Open, FileAccess.Read))
+            {
+                return LoadFromStream(fs);
+            }
         }
 
         /// <summary>
