@@ -107,8 +107,8 @@ namespace Modbus.Garlavia.NBL.PrimaryDevice
             m_TrapBottomFT = 0.0;
 
             // Sediment is only checked against diameter/width, not height, and is stored here but
-            // not used by the Manning flow calculation. Roughness of zero passes this check.
-            if (diam_WidthIN < 0.01 || sedimentIN < 0.0 || diam_WidthIN <= sedimentIN || pipeSlope > 1.0 || rough < 0.0 || rough > 1.0)
+            // not used by the Manning flow calculation. Roughness must be greater than zero.
+            if (diam_WidthIN < 0.01 || sedimentIN < 0.0 || diam_WidthIN <= sedimentIN || pipeSlope > 1.0 || rough <= 0.0 || rough > 1.0)
                 return false; //error
 
             try
