@@ -170,6 +170,10 @@ namespace Modbus.Garlavia.NBL.PrimaryDevice
 					break;
 				}
 			}
+			if ( i >= levAreaTbl.Count )
+			{
+				i = (short)( levAreaTbl.Count - 1 );
+			}
 			if ( i > 0 )
 			{
 				point1.LevelIN = levAreaTbl[i - 1].LevelIN;
@@ -369,24 +373,24 @@ namespace Modbus.Garlavia.NBL.PrimaryDevice
 				double multiplier = m_TableRecords[i].Multiplier;
 
 				// Interpolate area and multiplier
-				if ( i > 0 && i < TableRecordCount - 1 )
+				if ( i > 0 && levelIN < i * incr )
 				{
 					// Table levels are rounded to single precision here, matching the (Single)
 					// area rounding applied when the table was built, so the fraction is taken
 					// against the same grid the areas were computed on.
-					double point1 = Convert.ToSingle( i * incr );
-					double point2 = Convert.ToSingle( ( i + 1 ) * incr );
+					double point1 = Convert.ToSingle( ( i - 1 ) * incr );
+					double point2 = Convert.ToSingle( i * incr );
 					double frac = ( levelIN - point1 ) / ( point2 - point1 );
-					point1 = areaVal;
-					point2 = m_TableRecords[i + 1].AreaSQIN;
+					point1 = m_TableRecords[i - 1].AreaSQIN;
+					point2 = areaVal;
 					areaVal = frac * ( point2 - point1 ) + point1;
-					point1 = multiplier;
-					point2 = m_TableRecords[i + 1].Multiplier;
+					point1 = m_TableRecords[i - 1].Multiplier;
+					point2 = multiplier;
 					// Both branches compute the same value; the multiplier follows frac from
-					// record i toward record i+1 either way.
+					// record i-1 toward record i either way.
 					if ( point1 > point2 )
 					{
-						multiplier = frac * ( point1 - point2 ) + point2;
+						multiplier = frac * ( point2 - point1 ) + point1;
 					}
 					else
 					{
