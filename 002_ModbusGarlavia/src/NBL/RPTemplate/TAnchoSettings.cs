@@ -227,7 +227,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 LowLevelCutout = Utility.MakeWord(data[2 + dataPos], data[3 + dataPos]) / 100.0f;
                 SubstituteVelocity = Utility.MakeWord(data[4 + dataPos], data[5 + dataPos]) / 100.0f;
                 SensorOffset = Utility.MakeWord(data[6 + dataPos], data[7 + dataPos]) / 100.0f;
-                LevelCalibration = Utility.MakeWord(data[8 + dataPos], data[9 + dataPos]) / 100.0f;
+                LevelCalibration = (short)Utility.MakeWord(data[8 + dataPos], data[9 + dataPos]) / 100.0f;
                 OptionsFlag = (uint)data[10 + dataPos];
                 Salinity = data[11 + dataPos];
                 FFTAverageCountScale3 = (ushort)data[12 + dataPos];
