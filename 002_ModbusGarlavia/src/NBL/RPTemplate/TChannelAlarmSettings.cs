@@ -152,7 +152,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
             {
                 Enabled = data[dataPos + 0] != 0;
                 MeasurementSource = (eLogChannel)data[dataPos + 1];
-                TriggerType = (eTriggerType)data[dataPos + 2];
+                TriggerType = (eTriggerType)(sbyte)data[dataPos + 2];
                 TriggerValue = BitConverter.ToSingle(data, dataPos + 3);
                 Deadband = BitConverter.ToSingle(data, dataPos + 7);
                 TimePeriodMinutes = data[dataPos + 11];
