@@ -858,7 +858,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 				data[21 + dataPos] = MedianFilterVelocitySize;
 				data[22 + dataPos] = MedianFilterLevelSize;
 				data[23 + dataPos] = (byte)VelocityMethod;
-				System.Buffer.BlockCopy(BitConverter.GetBytes((ushort)Math.Round(VelocityMultiplier * 100.0f, 1)), 0, data, 24 + dataPos, 2);
+				System.Buffer.BlockCopy(BitConverter.GetBytes((short)Math.Round(VelocityMultiplier * 100.0f, 1)), 0, data, 24 + dataPos, 2);
 				// Floats are copied as their 4 raw bytes with no scaling. They keep full float
 				// precision, unlike the 16-bit hundredths fields.
 				System.Buffer.BlockCopy(BitConverter.GetBytes(MinFFTLimit), 0, data, 26 + dataPos, 4);
@@ -1009,7 +1009,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 				data[19 + dataPos] = MedianFilterVelocitySize;
 				data[20 + dataPos] = MedianFilterLevelSize;
 				data[21 + dataPos] = (byte)VelocityMethod;
-				System.Buffer.BlockCopy(BitConverter.GetBytes((ushort)Math.Round(VelocityMultiplier * 100.0f, 1)), 0, data, 22 + dataPos, 2);
+				System.Buffer.BlockCopy(BitConverter.GetBytes((short)Math.Round(VelocityMultiplier * 100.0f, 1)), 0, data, 22 + dataPos, 2);
 				System.Buffer.BlockCopy(BitConverter.GetBytes(MinFFTLimit), 0, data, 24 + dataPos, 4);
 				System.Buffer.BlockCopy(BitConverter.GetBytes(MaxFFTLimit), 0, data, 28 + dataPos, 4);
 				System.Buffer.BlockCopy(BitConverter.GetBytes(MinVelocityCutout), 0, data, 32 + dataPos, 4);
