@@ -254,8 +254,8 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 Data[5 + DataPos] = (byte)Value;
                 Data[6 + DataPos] = (byte)(Value >> 8);
 
-                Data[7 + DataPos] = (byte)(Math.Round(BadVelocityRangeMin * 100.0f, 1));
-                Data[8 + DataPos] = (byte)(Math.Round(BadVelocityRangeMax * 100.0f, 1));
+                Data[7 + DataPos] = (byte)(sbyte)(Math.Round(BadVelocityRangeMin * 100.0f, 1));
+                Data[8 + DataPos] = (byte)(sbyte)(Math.Round(BadVelocityRangeMax * 100.0f, 1));
 
                 Value = (UInt16)Math.Round(SubstituteVelocity * 100.0f, 1);
                 Data[9 + DataPos] = (byte)Value;
