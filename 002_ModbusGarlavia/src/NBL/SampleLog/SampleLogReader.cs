@@ -284,8 +284,8 @@ namespace Modbus.Garlavia.NBL.SampleLog
             offset = m_Reader.BaseStream.Position - 2;
             // Record length including the sync word and the trailing CRC.
             byte datalen = m_Reader.ReadByte();
-            // Too long to fit: the search resumes just after the length byte.
-            if (offset + datalen - 1 > m_SampleLogEndPos)
+            // Too short or too long to fit: the search resumes just after the length byte.
+            if (datalen < 2 || offset + datalen - 1 > m_SampleLogEndPos)
             {
               // header record not fully contained in file structure
               // move on.
