@@ -129,8 +129,8 @@ namespace Garlavia.Melmedor.PrimaryDevice
             ThroatLengthFeet = 0.0;
             CoefCv = 0.0;
 
-            // WidthInches / Head  = number from table
-            double Ratio = argument1 / argument2;
+            // Head / WidthInches  = number from table
+            double Ratio = argument2 / argument1;
 
             // First thing, based on flume type, check for input ratios...
             if (!(Ratio >= MIN_RATIO_VAL && Ratio <= MAX_RATIO_VAL && argument3 > 0.0))
@@ -209,7 +209,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                     flowCfs = 3.088 * CoefCv * coeffCb * ThroatWidthFeet * Math.Pow(head, 1.5);
 
                     // make sure we don't drop below min. per our spec.
-                    if (flowCfs < 0.0)
+                    if (!(flowCfs >= 0.0))
                     {
                         // Clamping to zero keeps a negative Cb term from producing a negative
                         // flow.
