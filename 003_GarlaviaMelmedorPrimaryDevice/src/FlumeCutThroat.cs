@@ -149,6 +149,8 @@ namespace Garlavia.Melmedor.PrimaryDevice
                     CompareFloat(TABLEDATA[nLoop, COL_LENGTH], argument2))
                 {
                     FlumeSize = (FlumeSizeType)nLoop;	// found it
+                    ThroatWidthInches = TABLEDATA[nLoop, COL_WIDTH];
+                    FlumeLengthInches = TABLEDATA[nLoop, COL_LENGTH];
 
                     // All checks must pass.....
                     _isValid = true;
