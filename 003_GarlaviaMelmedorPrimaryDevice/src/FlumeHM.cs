@@ -10,7 +10,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
     {
         #region Constants
         // Flume Limitation - per the ASTM D5242......
-        // head limit is 0.20 feet which equals ~2.4 inches.
+        // head limit is 0.02 feet which equals ~0.24 inches.
         private const double HEAD_LIMIT_INCHES = 0.24;
 
         private const double MIN_LVL_FT = 0.0;
@@ -145,6 +145,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 if (CompareFloat(argument1, TABLEDATA[nLoop].SizeInFt))
                 {
                     FlumeSize = (FlumeSizeType)nLoop;	// found it
+                    FlumeSizeFeet = TABLEDATA[nLoop].SizeInFt;
 
                     // All checks are fine.....
                     _isValid = true;
@@ -173,7 +174,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 // never evaluated at a negative base.
                 CheckAndCfgLevel(ref level, MIN_LVL_FT, TABLEDATA[(int)FlumeSize].SizeInFt);
 
-                // Per the ASTM spec. The HM head limit is 2.4 inches, but the calc can be done
+                // Per the ASTM spec. The HM head limit is 0.24 inches (0.02 ft), but the calc can be done
                 // with any value of level below CHANNEL_HEIGHT feet if over the head limit.
                 double headLimit = Unit.Convert(HEAD_LIMIT_INCHES, Unit.UnitType.UM_IN, Unit.UnitType.UM_FT);
 
