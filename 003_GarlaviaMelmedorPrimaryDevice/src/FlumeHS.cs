@@ -178,6 +178,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 if (CompareFloat(argument1, TABLEDATA[flmSz].SizeInFt))
                 {
                     FlumeSize = (FlumeSizeType)flmSz;
+                    FlumeSizeFeet = TABLEDATA[flmSz].SizeInFt;
                     _isValid = true;
                     return PrimaryDeviceStatusType.Success;
                 }
