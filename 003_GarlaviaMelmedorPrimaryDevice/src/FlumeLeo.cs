@@ -222,6 +222,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 if (CompareFloat(TABLEDATA[szType, COL_DIAMETER], argument1))
                 {
                     FlumeSize = (FlumeSizeType)szType;
+                    DiameterInches = TABLEDATA[szType, COL_DIAMETER];
                     _isValid = true;
                     return PrimaryDeviceStatusType.Success;
                 }
