@@ -238,6 +238,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 if (CompareFloat(argument1, TABLEDATA[szType].WidthIn))
                 {
                     FlumeSize = (FlumeSizeType)szType;
+                    FlumeSizeFeet = Unit.Convert(TABLEDATA[szType].WidthIn, Unit.UnitType.UM_IN, Unit.UnitType.UM_FT);
                     _isValid = true;
                     return PrimaryDeviceStatusType.Success;
                 }
