@@ -261,6 +261,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 if (CompareFloat(TABLEDATA[throatSz, COL_THROATWIDTH], argument1))
                 {
                     FlumeSize = (ThroatSizeType)throatSz;
+                    ThroatWidthInches = TABLEDATA[throatSz, COL_THROATWIDTH];
                     _isValid = true;
                     return PrimaryDeviceStatusType.Success;
                 }
