@@ -101,8 +101,8 @@ namespace Garlavia.Melmedor.PrimaryDevice
 
         /// <summary>
         /// Unlike CalculateFlow, this method does not clamp. A level above MaxHeight leaves index
-        /// at the last row and extrapolates from the top two rows. A negative level stops at index
-        /// 0 without an exact match and reads row -1.
+        /// at the last row and extrapolates from the top two rows. A negative level extrapolates
+        /// from the bottom two rows.
         /// </summary>
         public override PrimaryDeviceStatusType CalculateArea(double levelInches,
                                                               out double areaSquareInches)
@@ -126,7 +126,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
             {
                 index = i;
                 // This uses the same evenly spaced row search as HeadFlowPrimaryDevice. A level of
-                // 0 gives an exact match, so index - 1 is never -1.
+                // 0 gives an exact match; a negative level stops at index 0 and is handled below.
                 targetLevel = (maxLevel / (Table.RecordCount - 1)) * i;
 
                 if (targetLevel >= levelInches)
@@ -141,6 +141,11 @@ namespace Garlavia.Melmedor.PrimaryDevice
             }
             else
             {
+                // Below row 0 there is no lower row, so extrapolate from rows 0 and 1.
+                if (index == 0)
+                {
+                    index = 1;
+                }
                 double lvlLow = Table.GetLevel(index - 1); // Go to the one below, because our index is one above where we want.
                 double lvlHigh = Table.GetLevel(index);
                 double areaLow = Table.GetArea(index - 1);
