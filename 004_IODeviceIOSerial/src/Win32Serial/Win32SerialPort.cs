@@ -238,7 +238,7 @@ namespace IODevice.IOSerial.Win32Serial
 		{
 			if (Connected)
 			{
-				Win32Imports.CloseHandle(_PortHandle); // close serial port
+				_PortHandle.Dispose(); // close serial port
 				_PortHandle = null;
 			}
 		}
