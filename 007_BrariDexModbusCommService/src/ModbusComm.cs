@@ -565,13 +565,13 @@ namespace BrariDex.ModbusCommService
 
         private void OnXferProgress(object sender, FileTransferState XferState, ulong curBytes, ulong maxBytes)
         {
-            // Dispatcher.Invoke is synchronous, so the transfer thread waits while the UI handles
-            // each progress report.
+            // Dispatcher.BeginInvoke is asynchronous, so the transfer thread does not wait while
+            // the UI handles each progress report.
             if (!this._dispatcher.CheckAccess())
             {
                 object[] args = new object[4] { sender, XferState, curBytes, maxBytes };
                 // Re-enters this method on the dispatcher thread, where the else branch runs.
-                this._dispatcher.Invoke(new UpdateXferProgressCallback(this.OnXferProgress), args);
+                this._dispatcher.BeginInvoke(new UpdateXferProgressCallback(this.OnXferProgress), args);
             }
             else
             {
