@@ -70,9 +70,13 @@ namespace BrariDex.ScreenCapture
         //
         public void Start(IModbusComm modbusComm, IEnumerable<LanguageCheckItem> languages, ThreadPriority threadPriority)
         {
-            if (!Stopped)
+            lock (_StopLock)
             {
-                throw new Exception("Thread is already running.");
+                if (!_Stopped)
+                {
+                    throw new Exception("Thread is already running.");
+                }
+                _Stopped = false;
             }
 
             _modbusComm = modbusComm;
