@@ -332,10 +332,18 @@ namespace BrariDex.ScreenCapture
             // The query is lazy. Start counts it on this thread and the worker enumerates it again
             // later, reading IsChecked at that time.
             IEnumerable<LanguageCheckItem> checkedLanguages = LanguageList.Where(L => L.IsChecked);
-            // Images from the previous run are dropped before the new run begins.
-            _ScreenImageList.Clear();
             // Start throws if the previous run has not finished.
-            _screenCaptureThread.Start(_modbusComm, checkedLanguages, ThreadPriority.Normal);
+            try
+            {
+                _screenCaptureThread.Start(_modbusComm, checkedLanguages, ThreadPriority.Normal);
+            }
+            catch (Exception ex)
+            {
+                _standardDialogService.ShowMessageBox(ex.Message, Resources.Error, MessageBoxImage.Error);
+                return;
+            }
+            // Images from the previous run are dropped once the new run has started.
+            _ScreenImageList.Clear();
         }
 
         private bool CanCaptureImages()
