@@ -23,7 +23,7 @@ namespace BrariDex.ScreenCapture
             {
                 // FileMode.Open throws if the file is missing. The file is closed right after
                 // copying, so it is not held locked.
-                fileStream = new FileStream(imageFilename, FileMode.Open);
+                fileStream = new FileStream(imageFilename, FileMode.Open, FileAccess.Read, FileShare.Read);
                 Init(languageId, fileStream);
             }
             finally
@@ -54,6 +54,7 @@ namespace BrariDex.ScreenCapture
             // The source stream must be seekable because its Position is set.
             imageStream.Position = 0;  // ensure that the next CopyTo() begins copying from the right point.
             imageStream.CopyTo(_stream);
+            _stream.Position = 0;
             imageStream.Position = 0;  // reset the position of the original stream.
             this.ScreenImage = System.Drawing.Image.FromStream(_stream);
         }
