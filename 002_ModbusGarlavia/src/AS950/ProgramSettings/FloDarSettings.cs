@@ -579,8 +579,8 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             _velocityMedianFilter = (MedianFilterSizeType)data[19 + dataPos];
             _levelMedianFilter = (MedianFilterSizeType)data[20 + dataPos];
             _velocityMethod = (FloDarVelocityMethodType)data[21 + dataPos];
-            // Read as signed hundredths but written as unsigned, so both sides agree only for
-            // values from 0 to 327.67.
+            // Read as signed hundredths, as the save writes it, so a negative (reversed)
+            // multiplier comes back as written.
             _siteMultiplier = BitConverter.ToInt16(data, 22 + dataPos) / 100f;
             _minimumFftLimit = BitConverter.ToSingle(data, 24 + dataPos);
             _maximumFftLimit = BitConverter.ToSingle(data, 28 + dataPos);
@@ -639,7 +639,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             data[19 + dataPos] = (byte)_velocityMedianFilter;
             data[20 + dataPos] = (byte)_levelMedianFilter;
             data[21 + dataPos] = (byte)_velocityMethod;
-            Array.Copy(BitConverter.GetBytes((ushort)(_siteMultiplier * 100f)), 0, data, 22 + dataPos, 2);
+            Array.Copy(BitConverter.GetBytes((short)(_siteMultiplier * 100f)), 0, data, 22 + dataPos, 2);
             Array.Copy(BitConverter.GetBytes(_minimumFftLimit), 0, data, 24 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_maximumFftLimit), 0, data, 28 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_minimumVelocityCutout), 0, data, 32 + dataPos, 4);
@@ -662,7 +662,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             Array.Copy(BitConverter.GetBytes(_svsTurnOnDistance), 0, data, 83 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_svsSwitchoverDistance), 0, data, 87 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_surchargeLevelTrigger), 0, data, 91 + dataPos, 4);
-            Array.Copy(BitConverter.GetBytes((ushort)(_surchargeVelocityMultiplier * 100f)), 0, data, 95 + dataPos, 2);
+            Array.Copy(BitConverter.GetBytes((short)(_surchargeVelocityMultiplier * 100f)), 0, data, 95 + dataPos, 2);
         }
     }
 }
