@@ -1223,7 +1223,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 
                     alarm.Enabled = (Convert.ToByte(child.GetAttribute("Enabled"), cInfo) != 0);
                     alarm.MeasurementSource = (eLogChannel)Convert.ToInt16(child.GetAttribute("MeasSrc"), cInfo);
-                    alarm.TriggerType = (TChannelAlarmSettings.eTriggerType)Convert.ToInt16(child.GetAttribute("TrigType"), cInfo);
+                    alarm.TriggerType = (TChannelAlarmSettings.eTriggerType)(sbyte)Convert.ToInt16(child.GetAttribute("TrigType"), cInfo);
                     alarm.TriggerValue = Convert.ToSingle(child.GetAttribute("TrigVal"), cInfo);
                     alarm.Deadband = Convert.ToSingle(child.GetAttribute("DBand"), cInfo);
                     alarm.TimePeriodMinutes = Convert.ToByte(child.GetAttribute("TimePeriod"), cInfo);
