@@ -494,6 +494,8 @@ namespace Modbus.Garlavia.FS950.FileLog
             {
                 _fftData.Add(Convert.ToUInt16(b, 16));
             }
+
+            reader.ReadEndElement();
         }
 
         /// <summary>

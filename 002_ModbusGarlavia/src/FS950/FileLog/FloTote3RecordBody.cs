@@ -327,8 +327,6 @@ namespace Modbus.Garlavia.FS950.FileLog
             Velocity = float.Parse(reader.ReadElementString("Velocity"), ci);
             Flow = float.Parse(reader.ReadElementString("Flow"), ci);
 
-            // This body consumes its own end tag, while the FLO-DAR ReadXml leaves its end tag
-            // unread.
             reader.ReadEndElement(); // Move next
         }
 
