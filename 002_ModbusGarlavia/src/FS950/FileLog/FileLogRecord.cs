@@ -137,7 +137,21 @@ namespace Modbus.Garlavia.FS950.FileLog
 
                 // Load the body itself
                 var bodyBytes = new byte[this.BodySize];
-                stream.Read(bodyBytes, 0, this.BodySize);
+                int bodyRead = 0;
+                while (bodyRead < this.BodySize)
+                {
+                    int n = stream.Read(bodyBytes, bodyRead, this.BodySize - bodyRead);
+                    if (n <= 0)
+                    {
+                        throw new InvalidOperationException("File log record body is truncated.");
+                    }
+                    bodyRead += n;
+                }
+
+                if (Utility.ReverseBytes(ModbusChecksum.CalculateCrc(bodyBytes, 0, this.BodySize)) != this.BodyCrc)
+                {
+                    throw new InvalidOperationException("File log record body CRC mismatch.");
+                }
                 // Unsupported record types throw ArgumentOutOfRangeException, which is wrapped
                 // below; the file reader then skips the record.
                 this.LoadRecordBodyFromBytes(bodyBytes);
