@@ -38,8 +38,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             set
             {
                 _version = value;
-                // Only the body CRC is reset, so HeaderCrc may still hold a value worked out
-                // before the version changed.
+                // Only the body CRC is reset; HeaderCrc covers it, so it is recomputed as well.
                 _bodyCrc = null;
                 DoDataChanged("Version");
             }
@@ -65,6 +64,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
                     catch
                     {
                         _bodyCrc = 0;
+                        _headerCrc = 0;
                     }
                 }//if(!_bodyCrc.HasValue)
                 return _bodyCrc.Value;
@@ -75,7 +75,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
         {
             get
             {
-                if (!_headerCrc.HasValue)
+                if (!_headerCrc.HasValue || !_bodyCrc.HasValue)
                 {//if(!_headerCrc.HasValue)
                     _headerCrc = 0;
                     try
@@ -284,10 +284,10 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             byte[] data = new byte[HeaderSizeVersion1];
             stream.Read(data, 0, HeaderSizeVersion1);
 
-            // The stored CRCs are byte-swapped relative to BitConverter's order; they are compared
-            // after swapping back.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 12));
-            ushort calcCrc = ModbusChecksum.CalculateCrc(data, 0u, 12u);
+            // The stored CRCs are byte-swapped relative to BitConverter's order; the calculated
+            // CRCs are swapped to match before comparing, as a save caches them.
+            _headerCrc = BitConverter.ToUInt16(data, 12);
+            ushort calcCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(data, 0u, 12u));
             if (_headerCrc != calcCrc) { throw new InvalidOperationException("File header CRC mismatch."); }
 
             FileNumber = data[0];
@@ -295,7 +295,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             InstrumentId = (InstrumentIdType)BitConverter.ToUInt16(data, 3);
             _version = data[5];
             uint bodySize = BitConverter.ToUInt32(data, 6);
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 10));
+            _bodyCrc = BitConverter.ToUInt16(data, 10);
 
             if (FileNumber != (byte)FileType.AlarmLog && FileNumber != (byte)FileType.AlarmLogWithoutStringTable) { throw new InvalidOperationException("File number mismatch."); }
             if (ManufacturerId != ManufacturerIdType.Garlavia) { throw new InvalidOperationException("Manufacturer mismatch."); }
@@ -315,7 +315,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
                     byte[] strings = new byte[4 + stringsSize];
                     Array.Copy(stringsHeader, 0, strings, 0, 4);
                     stream.Read(strings, 4, stringsSize);
-                    calcCrc = ModbusChecksum.CalculateCrc(strings, 0u, (uint)strings.Length);
+                    calcCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(strings, 0u, (uint)strings.Length));
                     if (_bodyCrc != calcCrc) { throw new InvalidOperationException("File body CRC mismatch."); }
 
                     string stringsItem = Encoding.UTF8.GetString(strings, 4, stringsSize);

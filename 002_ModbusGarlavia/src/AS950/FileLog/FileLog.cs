@@ -69,7 +69,7 @@ namespace Modbus.Garlavia.AS950.FileLog
         {
             get { return _version; }
             // Changing the version drops the cached body CRC so it is worked out again on the next
-            // read. The header CRC cache is left as it is.
+            // read. The header CRC covers it, so it is worked out again too.
             set
             {
                 _version = value;
@@ -93,6 +93,7 @@ namespace Modbus.Garlavia.AS950.FileLog
                     catch
                     {
                         _bodyCrc = 0;
+                        _headerCrc = 0;
                     }
                 }
 
@@ -105,7 +106,7 @@ namespace Modbus.Garlavia.AS950.FileLog
             {
                 // Same lazy pattern as BodyCrc: a dry-run save fills in the cache, and 0 is
                 // returned if that save fails.
-                if (!_headerCrc.HasValue)
+                if (!_headerCrc.HasValue || !_bodyCrc.HasValue)
                 {
                     _headerCrc = 0;
                     try
@@ -313,10 +314,10 @@ namespace Modbus.Garlavia.AS950.FileLog
             // fail the CRC or file-number checks.
             stream.Read(headerBuffer, 0, Version1HeaderSize);
             // header crc, calculated
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(headerBuffer, 12));
-            // The stored header CRC is byte-swapped before comparing, to match the byte order the
-            // writer uses.
-            ushort crc = ModbusChecksum.CalculateCrc(headerBuffer, 0, 12);
+            _headerCrc = BitConverter.ToUInt16(headerBuffer, 12);
+            // The calculated header CRC is byte-swapped before comparing, to match the byte order
+            // the writer uses, as a save caches it.
+            ushort crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(headerBuffer, 0, 12));
             // temp var to store log body length
             uint bodyLen;
             // end of body
@@ -336,7 +337,7 @@ namespace Modbus.Garlavia.AS950.FileLog
             bodyLen = (BitConverter.ToUInt32(headerBuffer, 6));
             // The body CRC is stored but never checked against the body here; each record is
             // checked only by its own CRCs.
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(headerBuffer, 10));
+            _bodyCrc = BitConverter.ToUInt16(headerBuffer, 10);
 
             if (FileNumber != 0x23)
             {

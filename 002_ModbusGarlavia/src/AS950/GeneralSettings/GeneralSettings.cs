@@ -111,8 +111,8 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             {
                 // invalidate the body crc since the version can change it.
                 _version = value;
-                // Only the body CRC is cleared here. HeaderCrc keeps its cached value until
-                // something recomputes it.
+                // Only the body CRC is cleared here. HeaderCrc covers it, so it is recomputed
+                // as well.
                 _bodyCrc = null;
                 DoDataChanged("Version");
             }
@@ -132,7 +132,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
                     // force calculation.
                     _bodyCrc = 0;
                     try { this.FinalizeFile(); }
-                    catch { _bodyCrc = 0; }
+                    catch { _bodyCrc = 0; _headerCrc = 0; }
                 }
                 return _bodyCrc.Value;
             }
@@ -145,7 +145,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
         {
             get
             {
-                if (_headerCrc == null)
+                if (_headerCrc == null || _bodyCrc == null)
                 {
                     // force calculation.
                     _headerCrc = 0;
@@ -997,21 +997,21 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             stream.Read(buffer, 0, Version1HeaderSize + Version1BodySize);
 
             // check the header crc.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 12));
+            _headerCrc = BitConverter.ToUInt16(buffer, 12);
             // The header CRC covers the first 12 bytes (1+1+2+2+4+1+1): file number, manufacturer
             // id, instrument id, version, body size and the stored body CRC at 10..11. A damaged
             // body CRC therefore fails the header check first.
-            UInt16 calcHeaderCrc = ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1);
+            UInt16 calcHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1));
             // The stored CRC is widened to a nullable Int32 and the calculated one to an Int32, so
             // the two are compared as numbers.
             if (((Int32?)_headerCrc) != ((Int32)calcHeaderCrc))
                 throw new InvalidOperationException("File header CRC mismatch.");
 
             // check the data crc.
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 10));
+            _bodyCrc = BitConverter.ToUInt16(buffer, 10);
             // The body spans from offset 14 (the header size) for Version1BodySize bytes. For
             // version 1 that is 14..72, so the last field is at 72 = 14 + 59 - 1.
-            UInt16 calcBodyCrc = ModbusChecksum.CalculateCrc(buffer, Version1HeaderSize, Version1BodySize);
+            UInt16 calcBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, Version1HeaderSize, Version1BodySize));
             if (((Int32?)_bodyCrc) != ((Int32)calcBodyCrc))
                 throw new InvalidOperationException("File body CRC mismatch.");
 
@@ -1155,7 +1155,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             // The header CRC covers bytes 0..11, which include the body CRC just written at
             // 10..11. The body CRC must be placed before this line runs, or the header CRC would
             // be computed over zeros. Both CRCs are stored byte-reversed from what ModbusChecksum
-            // returns, and loading reverses them back before comparing.
+            // returns, and loading reverses the calculated ones to match before comparing.
             _headerCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1));
             Array.Copy(BitConverter.GetBytes(_headerCrc.Value), 0, buffer, 12, 2);
 
@@ -1177,14 +1177,14 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             stream.Read(buffer, 0, Version2HeaderSize + Version2BodySize);
 
             // check the header crc.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 12));
-            UInt16 calcHeaderCrc = ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1);
+            _headerCrc = BitConverter.ToUInt16(buffer, 12);
+            UInt16 calcHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1));
             if (((Int32?)_headerCrc) != ((Int32)calcHeaderCrc))
                 throw new InvalidOperationException("File header CRC mismatch.");
 
             // check the data crc.
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 10));
-            UInt16 calcBodyCrc = ModbusChecksum.CalculateCrc(buffer, Version2HeaderSize, Version2BodySize);
+            _bodyCrc = BitConverter.ToUInt16(buffer, 10);
+            UInt16 calcBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, Version2HeaderSize, Version2BodySize));
             if (((Int32?)_bodyCrc) != ((Int32)calcBodyCrc))
                 throw new InvalidOperationException("File body CRC mismatch.");
 
@@ -1327,14 +1327,14 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             stream.Read(buffer, 0, Version3HeaderSize + Version3BodySize);
 
             // check the header crc.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 12));
-            UInt16 calcHeaderCrc = ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1);
+            _headerCrc = BitConverter.ToUInt16(buffer, 12);
+            UInt16 calcHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1));
             if (((Int32?)_headerCrc) != ((Int32)calcHeaderCrc))
                 throw new InvalidOperationException("File header CRC mismatch.");
 
             // check the data crc.
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 10));
-            UInt16 calcBodyCrc = ModbusChecksum.CalculateCrc(buffer, Version3HeaderSize, Version3BodySize);
+            _bodyCrc = BitConverter.ToUInt16(buffer, 10);
+            UInt16 calcBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, Version3HeaderSize, Version3BodySize));
             if (((Int32?)_bodyCrc) != ((Int32)calcBodyCrc))
                 throw new InvalidOperationException("File body CRC mismatch.");
 
@@ -1478,14 +1478,14 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             stream.Read(buffer, 0, Version4HeaderSize + Version4BodySize);
 
             // check the header crc.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 12));
-            UInt16 calcHeaderCrc = ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1);
+            _headerCrc = BitConverter.ToUInt16(buffer, 12);
+            UInt16 calcHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, 1 + 1 + 2 + 2 + 4 + 1 + 1));
             if (((Int32?)_headerCrc) != ((Int32)calcHeaderCrc))
                 throw new InvalidOperationException("File header CRC mismatch.");
 
             // check the data crc.
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 10));
-            UInt16 calcBodyCrc = ModbusChecksum.CalculateCrc(buffer, Version4HeaderSize, Version4BodySize);
+            _bodyCrc = BitConverter.ToUInt16(buffer, 10);
+            UInt16 calcBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, Version4HeaderSize, Version4BodySize));
             if (((Int32?)_bodyCrc) != ((Int32)calcBodyCrc))
                 throw new InvalidOperationException("File body CRC mismatch.");
 

@@ -95,6 +95,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
                     catch
                     {
                         this._bodyCrc = 0x0000;
+                        this._headerCrc = 0x0000;
                     }
                 }
                 return this._bodyCrc.Value;
@@ -110,9 +111,9 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
         {
             get
             {
-                // Setters do not reset _headerCrc. After a load or save it keeps its last value
-                // until FinalizeFile runs again through BodyCrc.
-                if (!this._headerCrc.HasValue) //recalculate CRC
+                // Setters do not reset _headerCrc, but it covers the body CRC, so it is recomputed
+                // while _bodyCrc is null too.
+                if (!this._headerCrc.HasValue || !this._bodyCrc.HasValue) //recalculate CRC
                 {
                     this._headerCrc = 0x0000;
                     try
@@ -537,11 +538,15 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
         {
             try
             {
-                // Create truncates any existing file, so a failed save can leave it empty or
-                // partially written.
-                using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                // The settings are encoded in memory first, so an encoding failure leaves an
+                // existing file untouched. Create then truncates it before writing.
+                using (MemoryStream memoryStream = new MemoryStream())
                 {
-                    this.SaveToStream(stream, version);
+                    this.SaveToStream(memoryStream, version);
+                    using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        memoryStream.WriteTo(stream);
+                    }
                 }
             }
             catch (Exception ex)
@@ -615,19 +620,19 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
             stream.Read(rawData, 0, rawData.Length);
 
             // The header CRC at bytes 12-13 covers bytes 0-11, so it also covers the body CRC at
-            // bytes 10-11. The stored value is byte-reversed before it is compared, which matches
-            // how SaveToStreamVersion1 stores it.
-            this._headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(rawData, 12));
-            if (this._headerCrc != ModbusChecksum.CalculateCrc(rawData, 0, 12))
+            // bytes 10-11. The calculated value is byte-reversed before it is compared, which
+            // matches how SaveToStreamVersion1 caches it.
+            this._headerCrc = BitConverter.ToUInt16(rawData, 12);
+            if (this._headerCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(rawData, 0, 12)))
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
             }
             // The body CRC is checked only after the header CRC, so a body CRC field that has been
             // altered is already caught by the header check.
-            this._bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(rawData, 10));
+            this._bodyCrc = BitConverter.ToUInt16(rawData, 10);
             // The body runs from offset 14 for 31 bytes and ends at byte 44, the last byte of the
             // buffer.
-            if (this._bodyCrc != ModbusChecksum.CalculateCrc(rawData, 14, 31))
+            if (this._bodyCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(rawData, 14, 31)))
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
             }

@@ -771,11 +771,17 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
         {
             try
             {
-                using (FileStream fs =
-                    new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                // Serialize into memory first, so an encoding failure leaves an existing file
+                // untouched. FileMode.Create then truncates it before writing.
+                using (MemoryStream ms = new MemoryStream())
                 {
                     // Serialize into the stream
-                    SaveToStream(fs, version);
+                    SaveToStream(ms, version);
+                    using (FileStream fs =
+                        new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        ms.WriteTo(fs);
+                    }
                 }
             }
             catch (Exception e)

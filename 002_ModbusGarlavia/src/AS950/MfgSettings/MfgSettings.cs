@@ -575,11 +575,15 @@ namespace Modbus.Garlavia.AS950.MfgSettings
         {
             try
             {
-                // FileMode.Create truncates any existing file, so a failed save can leave it empty
-                // or partial.
-                using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                // The settings are encoded in memory first, so an encoding failure leaves an
+                // existing file untouched. FileMode.Create then truncates it before writing.
+                using (MemoryStream ms = new MemoryStream())
                 {
-                    this.SaveToStream(fs, version);
+                    this.SaveToStream(ms, version);
+                    using (FileStream fs = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        ms.WriteTo(fs);
+                    }
                 }
             }
             catch (Exception ex)
@@ -647,10 +651,10 @@ namespace Modbus.Garlavia.AS950.MfgSettings
             byte[] data = new byte[Version1BodySize + Version1HeaderSize];
             stream.Read(data, 0, data.Length);
 
-            // The stored CRC is byte-swapped on save, so swapping it back here gives the value to
-            // compare with the freshly computed CRC. The header CRC covers bytes 0 to 11 only.
-            this._headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 12));
-            ushort crc = ModbusChecksum.CalculateCrc(data, 0, 12);
+            // The stored CRC is byte-swapped on save, so the computed CRC is swapped to match it
+            // before comparing, as a save caches it. The header CRC covers bytes 0 to 11 only.
+            this._headerCrc = BitConverter.ToUInt16(data, 12);
+            ushort crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(data, 0, 12));
             if (this._headerCrc != crc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
@@ -658,8 +662,8 @@ namespace Modbus.Garlavia.AS950.MfgSettings
 
             // The body CRC sits in header bytes 10 and 11 and covers the body bytes that follow
             // the 14-byte header.
-            this._bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 10));
-            crc = ModbusChecksum.CalculateCrc(data, Version1HeaderSize, Version1BodySize);
+            this._bodyCrc = BitConverter.ToUInt16(data, 10);
+            crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(data, Version1HeaderSize, Version1BodySize));
             if (this._bodyCrc != crc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
@@ -779,15 +783,15 @@ namespace Modbus.Garlavia.AS950.MfgSettings
             byte[] data = new byte[Version2BodySize + Version2HeaderSize];
             stream.Read(data, 0, data.Length);
 
-            this._headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 12));
-            ushort crc = ModbusChecksum.CalculateCrc(data, 0, 12);
+            this._headerCrc = BitConverter.ToUInt16(data, 12);
+            ushort crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(data, 0, 12));
             if (this._headerCrc != crc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
             }
 
-            this._bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(data, 10));
-            crc = ModbusChecksum.CalculateCrc(data, Version2HeaderSize, Version2BodySize);
+            this._bodyCrc = BitConverter.ToUInt16(data, 10);
+            crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(data, Version2HeaderSize, Version2BodySize));
             if (this._bodyCrc != crc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");

@@ -82,6 +82,7 @@ namespace Modbus.Garlavia.AS950.SampleLog
                     catch
                     {
                         _bodyCrc = 0;
+                        _headerCrc = 0;
                     }
                 }
                 return _bodyCrc.Value;
@@ -92,7 +93,7 @@ namespace Modbus.Garlavia.AS950.SampleLog
         {
             get
             {
-                if (!_headerCrc.HasValue)
+                if (!_headerCrc.HasValue || !_bodyCrc.HasValue)
                 {
                     _headerCrc = 0;
                     try
@@ -265,10 +266,10 @@ namespace Modbus.Garlavia.AS950.SampleLog
             // header bytes.
             stream.Read(tempData, 0, Version1HeaderSize);
 
-            // The stored CRCs are byte-swapped relative to the little-endian read, so they are
-            // reversed before comparing.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(tempData, 12));
-            ushort calculatedCrc = ModbusChecksum.CalculateCrc(tempData, 0, 12);
+            // The stored CRCs are byte-swapped relative to the little-endian read, so the
+            // calculated ones are reversed to match before comparing, as a save caches them.
+            _headerCrc = BitConverter.ToUInt16(tempData, 12);
+            ushort calculatedCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(tempData, 0, 12));
             if (_headerCrc != calculatedCrc) throw new InvalidOperationException("File header CRC mismatch.");
 
             FileNumber = tempData[0];
@@ -276,7 +277,7 @@ namespace Modbus.Garlavia.AS950.SampleLog
             InstrumentId = (InstrumentIdType)BitConverter.ToUInt16(tempData, 3);
             _version = tempData[5];
             uint dataSize = BitConverter.ToUInt32(tempData, 6);
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(tempData, 10));
+            _bodyCrc = BitConverter.ToUInt16(tempData, 10);
             // Until result strings are found, the whole data size is treated as sample record
             // space.
             headerCrcPosition = dataSize;
@@ -302,7 +303,7 @@ namespace Modbus.Garlavia.AS950.SampleLog
                     Array.Copy(tempData1, 0, tempData2, 0, 4);
                     stream.Read(tempData2, 4, queryDataLength);
 
-                    calculatedCrc = ModbusChecksum.CalculateCrc(tempData2, 0, (uint)tempData2.Length);
+                    calculatedCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(tempData2, 0, (uint)tempData2.Length));
                     if (_bodyCrc != calculatedCrc) throw new InvalidOperationException("File body CRC mismatch.");
 
                     string tempString = Encoding.UTF8.GetString(tempData2, 4, queryDataLength);
