@@ -89,6 +89,7 @@ namespace Modbus.Garlavia.FS950.EventLog
                     catch
                     {
                         this._bodyCrc = 0;
+                        this._headerCrc = 0;
                     }
                 }
 
@@ -100,7 +101,7 @@ namespace Modbus.Garlavia.FS950.EventLog
         {
             get
             {
-                if (!this._headerCrc.HasValue)
+                if (!this._headerCrc.HasValue || !this._bodyCrc.HasValue)
                 {
                     this._headerCrc = 0;
                     try
@@ -339,10 +340,10 @@ namespace Modbus.Garlavia.FS950.EventLog
             stream.Read(headerBuff, 0, HeaderSizeVersion1);
             
             // check header crc
-            this._headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(headerBuff, 12));
-            // The CRC covers header bytes 0-11. The stored CRC is byte-reversed before comparing,
-            // to match how SaveToStreamVersion1 writes it.
-            ushort calcHeaderCrc = ModbusChecksum.CalculateCrc(headerBuff, 0, 12);
+            this._headerCrc = BitConverter.ToUInt16(headerBuff, 12);
+            // The CRC covers header bytes 0-11. The calculated CRC is byte-reversed before
+            // comparing, to match how SaveToStreamVersion1 writes and caches it.
+            ushort calcHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(headerBuff, 0, 12));
             if ((int?)this._headerCrc != calcHeaderCrc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
@@ -356,7 +357,7 @@ namespace Modbus.Garlavia.FS950.EventLog
             this.InstrumentId = (InstrumentIdType)BitConverter.ToUInt16(headerBuff, 3);
             this._version = headerBuff[5];
             uint dataLength = BitConverter.ToUInt32(headerBuff, 6);
-            this._bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(headerBuff, 10));
+            this._bodyCrc = BitConverter.ToUInt16(headerBuff, 10);
 
             // basic header checks
             if (this.FileNumber != 3 && this.FileNumber != 27)
@@ -394,7 +395,7 @@ namespace Modbus.Garlavia.FS950.EventLog
                     stream.Read(fileBody, 4, eventLength);
 
                     // check file body crc
-                    calcHeaderCrc = ModbusChecksum.CalculateCrc(fileBody, 0, (uint)fileBody.Length);
+                    calcHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileBody, 0, (uint)fileBody.Length));
                     if ((int?)this._bodyCrc != calcHeaderCrc)
                     {
                         throw new InvalidOperationException("File body CRC mismatch.");

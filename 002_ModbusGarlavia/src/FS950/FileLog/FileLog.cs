@@ -105,7 +105,7 @@ namespace Modbus.Garlavia.FS950.FileLog
             {
                 this._version = value;
                 // Only the body checksum is dropped here, so it is recomputed on next read; the
-                // header checksum stays cached.
+                // header checksum covers it and is recomputed with it.
                 this._bodyCrc = null;
                 this.DoDataChanged("Version");
             }
@@ -130,6 +130,7 @@ namespace Modbus.Garlavia.FS950.FileLog
                     catch
                     {
                         this._bodyCrc = 0;
+                        this._headerCrc = 0;
                     }
                 }
                 return this._bodyCrc.Value;
@@ -143,7 +144,7 @@ namespace Modbus.Garlavia.FS950.FileLog
         {
             get 
             {
-                if(!this._headerCrc.HasValue)
+                if(!this._headerCrc.HasValue || !this._bodyCrc.HasValue)
                 {
                     this._headerCrc = 0;
                     try
@@ -348,11 +349,15 @@ namespace Modbus.Garlavia.FS950.FileLog
         {
             try
             {
-                // FileMode.Create truncates an existing file. ReadWrite access is needed because
-                // the header is rewritten after the body.
-                using(var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                // The log is encoded in memory first, so an encoding failure leaves an existing
+                // file untouched. FileMode.Create then truncates it before writing.
+                using(var memoryStream = new MemoryStream())
                 {
-                    this.SaveToStream(fileStream, version);
+                    this.SaveToStream(memoryStream, version);
+                    using(var fileStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        memoryStream.WriteTo(fileStream);
+                    }
                 }
             }
             catch(Exception ex)
@@ -421,10 +426,10 @@ namespace Modbus.Garlavia.FS950.FileLog
             stream.Read(buffer, 0, FileLog.Version1HeaderSize);
 
             //Header Crc
-            this._headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 12));
-            // The checksum covers the first 12 bytes only. The stored value is byte-swapped to
-            // compare it with the computed one.
-            ushort headerCrc = ModbusChecksum.CalculateCrc(buffer, 0, 12);
+            this._headerCrc = BitConverter.ToUInt16(buffer, 12);
+            // The checksum covers the first 12 bytes only. The computed value is byte-swapped to
+            // compare it with the stored one.
+            ushort headerCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, 12));
             if(this._headerCrc != headerCrc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
@@ -441,7 +446,7 @@ namespace Modbus.Garlavia.FS950.FileLog
             var length = BitConverter.ToUInt32(buffer, 6);
 
             // The stored body checksum is kept but never compared with the body.
-            this._bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 10));
+            this._bodyCrc = BitConverter.ToUInt16(buffer, 10);
 
             if(this.FileNumber != 28)
             {

@@ -143,6 +143,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
                     } catch
                     {
                         _bodyCrc = 0;
+                        _headerCrc = 0;
                     }
                 }
                 return _bodyCrc.Value;
@@ -159,9 +160,9 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
         {
             get
             {
-                // Setters only null _bodyCrc, so after a change this stays at its old value until
-                // BodyCrc or a save recomputes both.
-                if (_headerCrc == null)
+                // Setters only null _bodyCrc, and the header CRC covers it, so a null body CRC
+                // forces this to be recomputed too.
+                if (_headerCrc == null || _bodyCrc == null)
                 {
                     _headerCrc = 0;
                     try
@@ -930,23 +931,23 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             // zero, and the CRC checks below are what reject such data.
             stream.Read(fileData, 0, 411+14);
 
-            // Stored CRCs are byte-reversed on disk, so they are reversed here before comparing
-            // with the freshly calculated value.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(fileData, 12));
+            // Stored CRCs are byte-reversed on disk, so the freshly calculated value is reversed
+            // to match before comparing, as a save caches it.
+            _headerCrc = BitConverter.ToUInt16(fileData, 12);
 
             // The header is checked first: if offsets 0-11 are corrupt, the body CRC read from
             // offset 10 cannot be relied on either.
-            ushort calcHeaderCrc = ModbusChecksum.CalculateCrc(fileData, 0, 12);
+            ushort calcHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, 0, 12));
             if (_headerCrc != calcHeaderCrc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
             }
 
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(fileData, 10));
+            _bodyCrc = BitConverter.ToUInt16(fileData, 10);
 
             // The body spans offsets 14 through 424 (14 + 411 = 425 bytes in total), matching the
             // buffer length.
-            ushort calcBodyCrc = ModbusChecksum.CalculateCrc(fileData, 14, 411);
+            ushort calcBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, 14, 411));
             if (_bodyCrc != calcBodyCrc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
@@ -1162,8 +1163,8 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             // which include this body CRC.
             _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, 14, 411));
             // The CRC is stored byte-reversed relative to the value CalculateCrc returns; the
-            // loader reverses it back before comparing, so both sides must keep the same
-            // ReverseBytes step.
+            // loader reverses the calculated value the same way before comparing, so both sides
+            // must keep the same ReverseBytes step.
             Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, fileData, 10, 2);
 
             // Header CRC covers bytes 0-11 (identification, length and body CRC) and is stored at

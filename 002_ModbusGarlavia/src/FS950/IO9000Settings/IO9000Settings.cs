@@ -286,6 +286,7 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
 					catch
 					{
 						_bodyCrc = 0;
+						_headerCrc = 0;
 					}
 				}
 
@@ -298,10 +299,9 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
 		{
 			get
 			{
-				// Setters clear only _bodyCrc, so a cached header CRC is not refreshed by this
-				// getter after a change. Reading BodyCrc first recomputes both values, because one
-				// save sets both.
-				if (_headerCrc == null)
+				// Setters clear only _bodyCrc, but the header CRC covers it, so this getter also
+				// recomputes while _bodyCrc is null. One save sets both values.
+				if (_headerCrc == null || _bodyCrc == null)
 				{
 					_headerCrc = 0;
 					//the body CRC (and header CRC) are new in the version 1 file format
@@ -614,21 +614,21 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
             stream.Read(inputBuffer, 0, 45);
 
             //Check the header crc.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(inputBuffer, 12));
-            ushort calculatedHeaderCrc = ModbusChecksum.CalculateCrc(inputBuffer, 0, 12);
+            _headerCrc = BitConverter.ToUInt16(inputBuffer, 12);
+            ushort calculatedHeaderCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(inputBuffer, 0, 12));
 
             // Comparing a ushort? with a ushort lifts the comparison, and _headerCrc is set just
-            // above, so this is a plain value comparison. The stored value is byte-reversed before
-            // the compare, which matches how SaveToStreamVersion1 reverses before inserting.
+            // above, so this is a plain value comparison. The calculated value is byte-reversed
+            // before the compare, which matches how SaveToStreamVersion1 reverses before inserting.
             if (_headerCrc != calculatedHeaderCrc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
             }
 
             //Now check the body crc.
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(inputBuffer, 10));
+            _bodyCrc = BitConverter.ToUInt16(inputBuffer, 10);
             // The body CRC covers bytes 14 to 44, which is the whole body after the header.
-            ushort calculatedBodyCrc = ModbusChecksum.CalculateCrc(inputBuffer, 14, Version1BodySize);
+            ushort calculatedBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(inputBuffer, 14, Version1BodySize));
 
             if (_bodyCrc != calculatedBodyCrc)
             {

@@ -1039,11 +1039,15 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 		{
 			try
 			{
-				// FileMode.Create replaces any existing file. A failure partway through can leave
-				// a partial file.
-				using (FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+				// The descriptor is encoded in memory first, so an encoding failure leaves an
+				// existing file untouched. FileMode.Create then replaces it before writing.
+				using (MemoryStream memoryStream = new MemoryStream())
 				{
-					SaveToStream(fileStream, version);
+					SaveToStream(memoryStream, version);
+					using (FileStream fileStream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+					{
+						memoryStream.WriteTo(fileStream);
+					}
 				}
 			}
 			catch (Exception ex)

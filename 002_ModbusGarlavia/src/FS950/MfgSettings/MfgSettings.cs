@@ -569,9 +569,15 @@ namespace Modbus.Garlavia.FS950.MfgSettings
         {
             try
             {
-                using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                // The settings are encoded in memory first, so an encoding failure (such as a bad
+                // serial number) leaves an existing file untouched.
+                using (MemoryStream memoryStream = new MemoryStream())
                 {
-                    SaveToStream(stream, version);
+                    SaveToStream(memoryStream, version);
+                    using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.ReadWrite))
+                    {
+                        memoryStream.WriteTo(stream);
+                    }
                 }
             }
             catch (Exception error)

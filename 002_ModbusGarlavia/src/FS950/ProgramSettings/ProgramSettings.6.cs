@@ -210,21 +210,21 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             stream.Read(buffer, 0, 2750);
 
             // Get the header CRC and check it.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 12));
+            _headerCrc = BitConverter.ToUInt16(buffer, 12);
             
             // The header CRC covers bytes 0 to 11, which include the stored body CRC. Any change
             // to the body therefore changes both checksums.
-            if (_headerCrc != ModbusChecksum.CalculateCrc(buffer, 0, 12))
+            if (_headerCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, 12)))
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
             }
 
             // Get the body CRC and check it.
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, 10));
+            _bodyCrc = BitConverter.ToUInt16(buffer, 10);
 
             // The body CRC covers 2734 bytes, from offset 14 through 2747. The trailing two bytes
             // at 2748-2749 are outside both CRCs.
-            if (_bodyCrc != ModbusChecksum.CalculateCrc(buffer, 14, 2734))
+            if (_bodyCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 14, 2734)))
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
             }

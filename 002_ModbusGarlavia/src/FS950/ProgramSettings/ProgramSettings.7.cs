@@ -18,18 +18,18 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             stream.Read(buffer, 0, 3086);
             // The header CRC sits in the last two header bytes and covers every header byte before
             // it, including the body CRC stored just ahead of it. Both CRCs are stored
-            // byte-reversed, so they are reversed back before comparing.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, Version1HeaderSize - 2));
+            // byte-reversed, so the calculated ones are reversed to match before comparing.
+            _headerCrc = BitConverter.ToUInt16(buffer, Version1HeaderSize - 2);
             // Both checksums are checked before any identity field is trusted, so a damaged file
             // fails here rather than on a misleading identity mismatch.
-            ushort crc = ModbusChecksum.CalculateCrc(buffer, 0, Version1HeaderSize - 2);
+            ushort crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 0, Version1HeaderSize - 2));
             if (_headerCrc != crc)
             {
                 throw new InvalidOperationException("File header CRC mismatch.");
             }
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(buffer, Version1HeaderSize - 4));
+            _bodyCrc = BitConverter.ToUInt16(buffer, Version1HeaderSize - 4);
             // The body CRC covers Version2BodySize - 2 bytes starting right after the header.
-            crc = ModbusChecksum.CalculateCrc(buffer, Version1HeaderSize, Version2BodySize - 2);
+            crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, Version1HeaderSize, Version2BodySize - 2));
             if (_bodyCrc != crc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");

@@ -319,6 +319,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 					catch
 					{
 						_bodyCrc = 0;
+						_headerCrc = 0;
 					}
 				}
 				// After the block above, the value is never null. It is either the computed
@@ -332,10 +333,10 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 			{
 				// The header checksum follows the same lazy pattern, with 0 in place while
 				// FinalizeFile runs and 0 kept on failure.
-				if (!_headerCrc.HasValue)
+				if (!_headerCrc.HasValue || !_bodyCrc.HasValue)
 				{
 					// Whatever value FinalizeFile leaves here is cached until something sets
-					// _headerCrc back to null.
+					// _headerCrc or _bodyCrc back to null, since the header covers the body CRC.
 					_headerCrc = 0;
 					try
 					{

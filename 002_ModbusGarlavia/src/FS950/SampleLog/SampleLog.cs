@@ -79,6 +79,7 @@ namespace Modbus.Garlavia.FS950.SampleLog
                     catch
                     {
                         _bodyCrc = 0;
+                        _headerCrc = 0;
                     }
                 }
                 return _bodyCrc.Value;
@@ -92,7 +93,7 @@ namespace Modbus.Garlavia.FS950.SampleLog
         {
             get
             {
-                if (_headerCrc == null)
+                if (_headerCrc == null || _bodyCrc == null)
                 {
                     _headerCrc = 0;
 
@@ -274,12 +275,12 @@ namespace Modbus.Garlavia.FS950.SampleLog
             var headerData = new byte[Version1HeaderSize];
             stream.Read(headerData, 0, Version1HeaderSize);
 
-            // CRCs are stored byte-swapped relative to BitConverter's order, so they are reversed
-            // before comparing.
-            _headerCrc = Utility.ReverseBytes(BitConverter.ToUInt16(headerData, 12));
+            // CRCs are stored byte-swapped relative to BitConverter's order, so the calculated
+            // CRC is reversed to match before comparing, as a save caches it.
+            _headerCrc = BitConverter.ToUInt16(headerData, 12);
 
             // calculate CRC of header data.
-            var crc = ModbusChecksum.CalculateCrc(headerData, 0, 12);
+            var crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(headerData, 0, 12));
 
             // compare provided CRC with calculated value, throw if they don't agree.
             if (_headerCrc != crc)
@@ -293,7 +294,7 @@ namespace Modbus.Garlavia.FS950.SampleLog
             // The size field counts everything after the header; once strings are read, their
             // block is subtracted so only the record bytes remain.
             sampleRecordsSize = fileSize;
-            _bodyCrc = Utility.ReverseBytes(BitConverter.ToUInt16(headerData, 10));
+            _bodyCrc = BitConverter.ToUInt16(headerData, 10);
 
             if (FileNumber != 40 && FileNumber != 41)
                 throw new InvalidOperationException("File number mismatch.");
@@ -324,7 +325,7 @@ namespace Modbus.Garlavia.FS950.SampleLog
                     stream.Read(resultsData, 4, numBytes);
 
                     // calculate CRC of body data.
-                    crc = ModbusChecksum.CalculateCrc(resultsData, 0, (uint)resultsData.Length);
+                    crc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(resultsData, 0, (uint)resultsData.Length));
 
                     // compare provided CRC with calculated value, throw if they don't agree.
                     if (_bodyCrc != crc)
