@@ -176,6 +176,12 @@ namespace Tests
 			Assert.Equal(pHBufferType.BufferDIN, phBody.BufferType);
 			Assert.Equal(new[] { 7.2f, 7.3f }, phBody.PHSubMeasurements);
 			Assert.Equal(file, Saved(log.SaveToStream));
+			// A record whose body no longer matches its CRC is passed over.
+			var damaged = (byte[])file.Clone();
+			damaged[14 + 14 + 20] ^= 1;
+			var kept = new FileLog();
+			kept.LoadFromStream(new MemoryStream(damaged));
+			Assert.IsAssignableFrom<IpHRecordBody>(Assert.Single(kept.Records).RecordBody);
 
 			foreach (var record in log.Records)
 			{
@@ -221,6 +227,7 @@ namespace Tests
 			program.VariableVolumePerFlowPulse = 150;
 			program.DistribrutionFirstBottlePosition = 3;
 			program.ProgramEndDuration = 48;
+			settings.FloTote3Settings[0].SiteCoefficient = 0.0123f;
 
 			var loaded = new ProgramSettings();
 			loaded.LoadFromStream(new MemoryStream(Saved(s => settings.SaveToStream(s, version))));
@@ -229,6 +236,7 @@ namespace Tests
 			Assert.Equal(UnitType.LitersPerSecond, loaded.FlowUnit);
 			Assert.True(loaded.IsAcRelay3Enabled);
 			Assert.Equal(4000, loaded.AuxHighCalibrationAdcCounts);
+			Assert.Equal(0.0123f, loaded.FloTote3Settings[0].SiteCoefficient);
 			program = loaded.SampleProgramSettings[1];
 			Assert.Equal(300, program.SampleVolume);
 			// Each layout keeps only the fields it has; the others keep their defaults.
@@ -302,6 +310,11 @@ namespace Tests
 			Assert.Equal(ModelType.Portable, loaded.ModelType);
 			Assert.Equal(3100, loaded.AdcCounts15Vdc);
 			Assert.Equal(version == 2 ? BoardType.Basic : BoardType.Full, loaded.BoardType);
+			// A load reports the CRCs as a save does, and the header CRC follows a change.
+			Assert.Equal((settings.BodyCrc, settings.HeaderCrc), (loaded.BodyCrc, loaded.HeaderCrc));
+			var header = loaded.HeaderCrc;
+			loaded.AdcCounts15Vdc = 3200;
+			Assert.NotEqual(header, loaded.HeaderCrc);
 		}
 
 		[Fact]

@@ -56,6 +56,7 @@ namespace Tests
 			Assert.Equal(10, loaded.GetDataRecordCount());
 			Assert.Equal(0, loaded.BadAtsRecordCount);
 			Assert.Equal(T0.AddMinutes(40), loaded.GetDataEndTime());
+			Assert.Equal(LoggingIntervalType.Minutes10, loaded.DataChannels[1].SmallestInterval);
 			// 5 to 15 minutes: three level records and the temperature one at 10.
 			Assert.Equal(new[] { 11f, 12f, 20f, 13f }, loaded.GetData(T0.AddMinutes(5), TimeSpan.FromMinutes(10)).Select(r => r.DataValue));
 			Assert.True(loaded.GetTimeOfNextDataRecord(1, T0.AddMinutes(11), out var next));
@@ -78,6 +79,12 @@ namespace Tests
 			Assert.Equal("Instrument Time,Lvl 1 (cm),Temp 1 (°F)", lines[0]);
 			Assert.Equal("12:00,25.4,68", lines[1]);
 			Assert.Matches("^12:05,27\\.9[0-9]*,$", lines[2]);
+			csv = new MemoryStream();
+			using (var writer = new StreamWriter(csv))
+			{
+				new DataLogExporter(loaded, settings).ExportData(writer, ",", "\n", null, DataUnitType.BaseUnit, CultureInfo.InvariantCulture, "HH:mm");
+			}
+			Assert.Equal("12:00,10,20", Encoding.UTF8.GetString(csv.ToArray()).Split('\n')[1]);
 		}
 
 		[Fact]
@@ -183,6 +190,7 @@ namespace Tests
 			var table = settings.FlowSettings[1];
 			table.PrimaryDeviceId = PrimaryDeviceType.HeadFlow;
 			table.MaxLevel = 59;
+			settings.FloTote3Settings[0].SiteCoefficient = 0.0045f;
 			for (byte row = 0; row < table.TableRowCount; row++)
 			{
 				table.SetTableValue(0, row, row * 10f);
@@ -204,6 +212,7 @@ namespace Tests
 			Assert.Equal(AlarmActionType.TriggerSample, loaded.SystemAlarms[2].AlarmAction);
 			Assert.Equal(ChannelType.Velocity, loaded.LogChannels.Single(c => c.LogChannelSource == ChannelSourceType.SensorPort2).LogChannelParameter);
 			Assert.Equal(450f, loaded.FlowSettings[1].GetTableValue(0, 45));
+			Assert.Equal(0.0045f, loaded.FloTote3Settings[0].SiteCoefficient);
 			// Slots the file leaves unassigned come back without an action, so compare from the
 			// first reload on.
 			var again = Saved(s => loaded.SaveToStream(s, version));
@@ -260,6 +269,10 @@ namespace Tests
 
 			Assert.Equal((settings.SerialNumber, settings.ManufacturingTime), (loaded.SerialNumber, loaded.ManufacturingTime));
 			Assert.Equal(bytes, Saved(loaded.SaveToStream));
+			Assert.Equal((settings.BodyCrc, settings.HeaderCrc), (loaded.BodyCrc, loaded.HeaderCrc));
+			var header = loaded.HeaderCrc;
+			loaded.ManufacturingTime = loaded.ManufacturingTime.AddDays(1);
+			Assert.NotEqual(header, loaded.HeaderCrc);
 		}
 
 		[Fact]

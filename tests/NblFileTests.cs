@@ -128,6 +128,7 @@ namespace Tests
 			template.ChannelAlarms[2].MeasurementSource = eLogChannel.Channel_5;
 			template.ChannelAlarms[2].TriggerType = TChannelAlarmSettings.eTriggerType.High;
 			template.ChannelAlarms[2].AddAlarmAction(TAlarmLogRec.eAlarmAction.SendEmailLogger);
+			template.ChannelAlarms[3].TriggerType = TChannelAlarmSettings.eTriggerType.Invalid;
 			template.LogChannels[5].SensorType = TNBLSensorTypes.eSensorTypeID.FloDar;
 			template.LogChannels[5].DataSource = TNBLDataSource.eDataSourceID.Port1;
 			template.LogChannels[5].ParameterType = TNBLDataParamTypes.eDataParamID.Level;
@@ -171,6 +172,7 @@ namespace Tests
 			Assert.Equal("Bridge", loaded.Location);
 			Assert.Equal(7, loaded.ModbusAddress);
 			Assert.Equal(eLogChannel.Channel_5, loaded.ChannelAlarms[2].MeasurementSource);
+			Assert.Equal(TChannelAlarmSettings.eTriggerType.Invalid, loaded.ChannelAlarms[3].TriggerType);
 			Assert.Equal(PrimaryDeviceType.WeirVNotch, loaded.FlowSettings[0].PrimaryDeviceID);
 			var flow = Flow(template.FlowSettings[0]);
 			Assert.True(flow > 0);
@@ -184,6 +186,7 @@ namespace Tests
 			fromXml.SetXMLString(xml);
 			Assert.Equal(xml.Replace("FileVersion=\"" + version + "\"", "FileVersion=\"13\""), fromXml.GetXMLString());
 			Assert.Equal(flow, Flow(fromXml.FlowSettings[0]));
+			Assert.Equal(TChannelAlarmSettings.eTriggerType.Invalid, fromXml.ChannelAlarms[3].TriggerType);
 		}
 
 		[Fact]
@@ -241,6 +244,11 @@ namespace Tests
 			// The gap before the damaged record, then the damaged record itself.
 			Assert.Equal(14 + good.Length, eventLog.GetErrorOffset(0));
 			Assert.Equal(14 + good.Length + 3, eventLog.GetErrorOffset(1));
+			// A marker whose size cannot hold a record is noted, and the scan goes on.
+			var tiny = Join(LogHeader(31), new byte[] { 0xAA, 0xAA, 1 }, good);
+			Assert.Equal(eEventLogError.CompleteWithParseErrors, eventLog.LoadFromStream(new MemoryStream(tiny), tiny.Length));
+			Assert.NotNull(eventLog.GetRecord(0));
+			Assert.Equal(14, eventLog.GetErrorOffset(0));
 
 			Assert.Equal(eEventLogError.InvalidEventLogSize, eventLog.LoadFromStream(new MemoryStream(log), log.Length + 10));
 			log[4] ^= 1;
@@ -266,6 +274,8 @@ namespace Tests
 				"\"SampleTime\";\"LangType\";\"SampleType\";\"SampleTypeText\";\"SampleNum\";\"BottleNum\";\"CRC\"\n" +
 				"06/01/2024 12:00:00;1;3;Timed;42;7;" + crc + "\n",
 				Csv(s => sampleLog.ExportData(s, ";", "\n", true)));
+			var tiny = Join(LogHeader(30), new byte[] { 0xAA, 0xAA, 0 }, record);
+			Assert.Equal(eSampleLogError.Success, new TSampleLog().LoadFromStream(new MemoryStream(tiny), tiny.Length));
 		}
 
 		/// <summary>A file log: format 1 header with a CRC over bytes 2 to 13, then each body behind
@@ -308,8 +318,11 @@ namespace Tests
 			// A damaged copy of the body between the header and the good one is skipped.
 			var damaged = bytes.Skip(16).ToArray();
 			damaged[30] ^= 1;
+			// So is one whose size runs past the end of the file.
+			var oversize = bytes.Skip(16).ToArray();
+			oversize[10] = oversize[11] = 0xFF;
 			var fileLog = new TFileLog();
-			fileLog.LoadFromStream(new MemoryStream(Join(bytes.Take(16).ToArray(), damaged, bytes.Skip(16).ToArray())));
+			fileLog.LoadFromStream(new MemoryStream(Join(bytes.Take(16).ToArray(), damaged, oversize, bytes.Skip(16).ToArray())));
 
 			Assert.Equal("BC9A78563412", fileLog.SerialNumber);
 			Assert.Equal(38, fileLog.DeviceID);

@@ -62,6 +62,9 @@ namespace Tests
 			Assert.Equal(PrimaryDeviceStatusType.Success, device.Initialize(table));
 			// 10 in of level is 20 square inches of area; at 3 ft/s that is 20/144 * 3 cfs.
 			Assert.Equal(20.0 / 144 * 3 * GpmPerCfs, Flow(device, 10, 3), 1);
+			// Below the first row the area is extrapolated from the first two rows.
+			Assert.Equal(PrimaryDeviceStatusType.Success, device.CalculateArea(-1, out var area));
+			Assert.Equal(-2, area, 6);
 
 			table.SetArea(5, 0);
 			Assert.Equal(PrimaryDeviceStatusType.Error, new LevelAreaPrimaryDevice().Initialize(table));
