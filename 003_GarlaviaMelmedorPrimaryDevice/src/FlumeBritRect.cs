@@ -42,7 +42,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
         /// Pairs of ratio and Cv, sorted by ascending ratio. The lookup below depends on that
         /// order.
         /// </summary>
-        private static readonly double[,] TABLEDATA = new double[28, 2] {
+        private static readonly double[,] TABLEDATA = new double[TABLE_SZ, 2] {
 		    {0.10, 1.0022},
 		    {0.15, 1.0051},
 		    {0.20, 1.0091},
@@ -146,23 +146,23 @@ namespace Garlavia.Melmedor.PrimaryDevice
 
             int nCounter = 0;
             // Finds the first row whose ratio is not below the input.
-            while ((TABLEDATA[nCounter, 0] < Ratio) && (nCounter <= TABLE_SZ))
+            while ((TABLEDATA[nCounter, COL_RATIO] < Ratio) && (nCounter <= TABLE_SZ))
             {
                 ++nCounter;
             }
 
             // Check if we got an exact match
-            if (TABLEDATA[nCounter, 0] == Ratio)
+            if (TABLEDATA[nCounter, COL_RATIO] == Ratio)
             {
-                CoefCv = TABLEDATA[nCounter, 1];
+                CoefCv = TABLEDATA[nCounter, COL_TABLECV];
             }
             else
             {
                 // interpolate the coefficient
-                double pt1x = TABLEDATA[nCounter - 1, 0];
-                double pt1y = TABLEDATA[nCounter - 1, 1];
-                double pt2x = TABLEDATA[nCounter, 0];
-                double pt2y = TABLEDATA[nCounter, 1];
+                double pt1x = TABLEDATA[nCounter - 1, COL_RATIO];
+                double pt1y = TABLEDATA[nCounter - 1, COL_TABLECV];
+                double pt2x = TABLEDATA[nCounter, COL_RATIO];
+                double pt2y = TABLEDATA[nCounter, COL_TABLECV];
                 // Straight-line interpolation between the neighbouring rows. For example, a ratio
                 // of 0.31 falls between 1.0209 and 1.0240, giving Cv = 1.02245.
                 CoefCv = LinearInterpolate(pt1x, pt1y, pt2x, pt2y, Ratio);
