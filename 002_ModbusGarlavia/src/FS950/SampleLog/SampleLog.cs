@@ -371,14 +371,14 @@ namespace Modbus.Garlavia.FS950.SampleLog
                     continue;
                 }
 
-                var sampleNumber = BitConverter.ToUInt32(recordData, 2);
-                var resultsStringNumber = BitConverter.ToUInt32(recordData, 6);
-                var sampleStartType = recordData[10];
-                var alarmStatus = recordData[11];
-                var siteStatus = recordData[12];
+                var secondsSinceY2K = BitConverter.ToUInt32(recordData, 2);
+                var sampleNumber = BitConverter.ToUInt32(recordData, 6);
+                var sampleStatus = recordData[10];
+                var resultTextId = recordData[11];
+                var bottleNumber = recordData[12];
 
-                var record = new SampleLogRecord(this, sampleNumber, resultsStringNumber, sampleStartType, siteStatus,
-                    recordCrc, alarmStatus);
+                var record = new SampleLogRecord(this, secondsSinceY2K, sampleNumber, sampleStatus, bottleNumber,
+                    recordCrc, resultTextId);
                 _sampleRecords.Add(record);
 
                 position += 16;
