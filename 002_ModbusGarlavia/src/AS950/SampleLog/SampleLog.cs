@@ -342,25 +342,25 @@ namespace Modbus.Garlavia.AS950.SampleLog
                     stream.Position = sampleStart;
                     continue;
                 }
-                ushort tempCrc = Utility.ReverseBytes(BitConverter.ToUInt16(tempData3, 14));
+                ushort recordCrc = Utility.ReverseBytes(BitConverter.ToUInt16(tempData3, 14));
                 calculatedCrc = ModbusChecksum.CalculateCrc(tempData3, 0, (uint)(tempData3.Length - 2));
-                if (tempCrc != calculatedCrc)
+                if (recordCrc != calculatedCrc)
                 {
                     ++sampleStart;
                     stream.Position = sampleStart;
                     continue;
                 }
 
-                uint idValue = BitConverter.ToUInt32(tempData3, 2);
+                uint secondsSinceY2K = BitConverter.ToUInt32(tempData3, 2);
 
-                byte flags = tempData3[6];
-                ushort sampleSensorId = BitConverter.ToUInt16(tempData3, 7);
-                byte timestampMonth = tempData3[9];
-                byte timestampDay = tempData3[10];
-                byte timestampYear = tempData3[11];
-                ushort timestampTime = BitConverter.ToUInt16(tempData3, 12);
+                byte customProgram = tempData3[6];
+                ushort sampleNumber = BitConverter.ToUInt16(tempData3, 7);
+                byte sampleStatus = tempData3[9];
+                byte resultTextId = tempData3[10];
+                byte bottleNumber = tempData3[11];
+                ushort volumeMl = BitConverter.ToUInt16(tempData3, 12);
 
-                SampleLogRecord rec = new SampleLogRecord(this, idValue, sampleSensorId, timestampMonth, timestampYear, timestampTime, flags, tempCrc, timestampDay);
+                SampleLogRecord rec = new SampleLogRecord(this, secondsSinceY2K, sampleNumber, sampleStatus, bottleNumber, volumeMl, customProgram, recordCrc, resultTextId);
                 _sampleRecords.Add(rec);
 
                 sampleStart += 16;
