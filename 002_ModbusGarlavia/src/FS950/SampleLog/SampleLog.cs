@@ -339,7 +339,7 @@ namespace Modbus.Garlavia.FS950.SampleLog
                     sampleRecordsSize = fileSize - resultsData.Length;
                 }
                 // always make sure we start at the beginning of the sample records data.
-                stream.Position = headerStartPosition + 14 + 4 + numBytes;
+                stream.Position = headerStartPosition + Version1HeaderSize + 4 + numBytes;
             }
 
             // read sample records until file size is met.
@@ -450,7 +450,7 @@ namespace Modbus.Garlavia.FS950.SampleLog
             try
             {
                 // file size.
-                Array.Copy(BitConverter.GetBytes((uint)(endPosition - (startPosition + 14))), 0, headerData, 6, 4);
+                Array.Copy(BitConverter.GetBytes((uint)(endPosition - (startPosition + Version1HeaderSize))), 0, headerData, 6, 4);
 
                 // i think we want to always have a 0 at the end.
                 if ((endPosition - startPosition) % 2 != 0)
