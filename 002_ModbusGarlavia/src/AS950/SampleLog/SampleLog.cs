@@ -259,28 +259,28 @@ namespace Modbus.Garlavia.AS950.SampleLog
 #region FILE HEADER
 
             long startPos = stream.Position;
-            long headerCrcPosition = 0;
+            long sampleRecordsSize = 0;
 
-            byte[] tempData = new byte[Version1HeaderSize];
+            byte[] headerBytes = new byte[Version1HeaderSize];
             // A short read is not detected here; the checksum check below is the only guard on the
             // header bytes.
-            stream.Read(tempData, 0, Version1HeaderSize);
+            stream.Read(headerBytes, 0, Version1HeaderSize);
 
             // The stored CRCs are byte-swapped relative to the little-endian read, so the
             // calculated ones are reversed to match before comparing, as a save caches them.
-            _headerCrc = BitConverter.ToUInt16(tempData, 12);
-            ushort calculatedCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(tempData, 0, 12));
+            _headerCrc = BitConverter.ToUInt16(headerBytes, 12);
+            ushort calculatedCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(headerBytes, 0, 12));
             if (_headerCrc != calculatedCrc) throw new InvalidOperationException("File header CRC mismatch.");
 
-            FileNumber = tempData[0];
-            ManufacturerId = (ManufacturerIdType)BitConverter.ToUInt16(tempData, 1);
-            InstrumentId = (InstrumentIdType)BitConverter.ToUInt16(tempData, 3);
-            _version = tempData[5];
-            uint dataSize = BitConverter.ToUInt32(tempData, 6);
-            _bodyCrc = BitConverter.ToUInt16(tempData, 10);
+            FileNumber = headerBytes[0];
+            ManufacturerId = (ManufacturerIdType)BitConverter.ToUInt16(headerBytes, 1);
+            InstrumentId = (InstrumentIdType)BitConverter.ToUInt16(headerBytes, 3);
+            _version = headerBytes[5];
+            uint dataSize = BitConverter.ToUInt32(headerBytes, 6);
+            _bodyCrc = BitConverter.ToUInt16(headerBytes, 10);
             // Until result strings are found, the whole data size is treated as sample record
             // space.
-            headerCrcPosition = dataSize;
+            sampleRecordsSize = dataSize;
 
             // 0x21 means result strings follow the header; 0x22 means records follow directly.
             if (FileNumber != 0x21 && FileNumber != 0x22) throw new InvalidOperationException("File number mismatch.");
@@ -290,29 +290,29 @@ namespace Modbus.Garlavia.AS950.SampleLog
 
             if (FileNumber == 0x21)  //With results query strings
             {
-                byte[] tempData1 = new byte[4];
-                stream.Read(tempData1, 0, 4);
-                UInt16 resultStringCount = BitConverter.ToUInt16(tempData1, 0);
-                UInt16 queryDataLength = BitConverter.ToUInt16(tempData1, 2);
+                byte[] stringsPrefix = new byte[4];
+                stream.Read(stringsPrefix, 0, 4);
+                UInt16 resultStringCount = BitConverter.ToUInt16(stringsPrefix, 0);
+                UInt16 queryDataLength = BitConverter.ToUInt16(stringsPrefix, 2);
 
                 // The body CRC covers only the 4-byte count/length prefix plus the string bytes,
                 // and is checked only when both are non-zero.
                 if (resultStringCount > 0 && queryDataLength > 0)
                 {
-                    byte[] tempData2 = new byte[4 + queryDataLength];
-                    Array.Copy(tempData1, 0, tempData2, 0, 4);
-                    stream.Read(tempData2, 4, queryDataLength);
+                    byte[] stringsBlock = new byte[4 + queryDataLength];
+                    Array.Copy(stringsPrefix, 0, stringsBlock, 0, 4);
+                    stream.Read(stringsBlock, 4, queryDataLength);
 
-                    calculatedCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(tempData2, 0, (uint)tempData2.Length));
+                    calculatedCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(stringsBlock, 0, (uint)stringsBlock.Length));
                     if (_bodyCrc != calculatedCrc) throw new InvalidOperationException("File body CRC mismatch.");
 
-                    string tempString = Encoding.UTF8.GetString(tempData2, 4, queryDataLength);
+                    string tempString = Encoding.UTF8.GetString(stringsBlock, 4, queryDataLength);
                     // Strings are stored null-terminated; empty entries are dropped, so empty
                     // result strings do not survive a round trip.
                     _sampleStrings.AddRange(tempString.Split(new char[] { '\0' }, StringSplitOptions.RemoveEmptyEntries));
 
                     //dataSize should account for the above space.
-                    headerCrcPosition = dataSize - tempData2.Length;
+                    sampleRecordsSize = dataSize - stringsBlock.Length;
                 }
 
                 //Reposition the stream to the correct position
@@ -327,14 +327,14 @@ namespace Modbus.Garlavia.AS950.SampleLog
             // Records are found by scanning: any 16-byte window must start with 0xAAAA and pass
             // its own CRC over the first 14 bytes.
             long sampleStart = stream.Position;
-            long sampleLimit = sampleStart + headerCrcPosition;
-            byte[] tempData3 = new byte[16];
+            long sampleLimit = sampleStart + sampleRecordsSize;
+            byte[] recordBytes = new byte[16];
             // Windows that would run past the data size are never read, so a trailing pad byte is
             // ignored.
             while (sampleStart + 16 <= sampleLimit)
             {
-                if (stream.Read(tempData3, 0, 16) != 16) break;
-                if (BitConverter.ToUInt16(tempData3, 0) != 0xAAAA)
+                if (stream.Read(recordBytes, 0, 16) != 16) break;
+                if (BitConverter.ToUInt16(recordBytes, 0) != 0xAAAA)
                 {
                     // On a bad marker or CRC the scan slides one byte forward to resynchronise on
                     // the next record.
@@ -342,8 +342,8 @@ namespace Modbus.Garlavia.AS950.SampleLog
                     stream.Position = sampleStart;
                     continue;
                 }
-                ushort recordCrc = Utility.ReverseBytes(BitConverter.ToUInt16(tempData3, 14));
-                calculatedCrc = ModbusChecksum.CalculateCrc(tempData3, 0, (uint)(tempData3.Length - 2));
+                ushort recordCrc = Utility.ReverseBytes(BitConverter.ToUInt16(recordBytes, 14));
+                calculatedCrc = ModbusChecksum.CalculateCrc(recordBytes, 0, (uint)(recordBytes.Length - 2));
                 if (recordCrc != calculatedCrc)
                 {
                     ++sampleStart;
@@ -351,14 +351,14 @@ namespace Modbus.Garlavia.AS950.SampleLog
                     continue;
                 }
 
-                uint secondsSinceY2K = BitConverter.ToUInt32(tempData3, 2);
+                uint secondsSinceY2K = BitConverter.ToUInt32(recordBytes, 2);
 
-                byte customProgram = tempData3[6];
-                ushort sampleNumber = BitConverter.ToUInt16(tempData3, 7);
-                byte sampleStatus = tempData3[9];
-                byte resultTextId = tempData3[10];
-                byte bottleNumber = tempData3[11];
-                ushort volumeMl = BitConverter.ToUInt16(tempData3, 12);
+                byte customProgram = recordBytes[6];
+                ushort sampleNumber = BitConverter.ToUInt16(recordBytes, 7);
+                byte sampleStatus = recordBytes[9];
+                byte resultTextId = recordBytes[10];
+                byte bottleNumber = recordBytes[11];
+                ushort volumeMl = BitConverter.ToUInt16(recordBytes, 12);
 
                 SampleLogRecord rec = new SampleLogRecord(this, secondsSinceY2K, sampleNumber, sampleStatus, bottleNumber, volumeMl, customProgram, recordCrc, resultTextId);
                 _sampleRecords.Add(rec);
@@ -380,36 +380,36 @@ namespace Modbus.Garlavia.AS950.SampleLog
             // With no result strings the body CRC field is written as 0xFFFF.
             _bodyCrc = 0xFFFF;
 
-            byte[] tempData1 = new byte[Version1HeaderSize];
-            tempData1[0] = FileNumber;
-            Array.Copy(BitConverter.GetBytes((UInt16)ManufacturerId), 0, tempData1, 1, 2);
-            Array.Copy(BitConverter.GetBytes((UInt16)InstrumentId), 0, tempData1, 3, 2);
-            tempData1[5] = _version;
-            Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, tempData1, 10, 2);
+            byte[] headerBytes = new byte[Version1HeaderSize];
+            headerBytes[0] = FileNumber;
+            Array.Copy(BitConverter.GetBytes((UInt16)ManufacturerId), 0, headerBytes, 1, 2);
+            Array.Copy(BitConverter.GetBytes((UInt16)InstrumentId), 0, headerBytes, 3, 2);
+            headerBytes[5] = _version;
+            Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, headerBytes, 10, 2);
 
             // The header is written first as a placeholder and rewritten at the end once the size
             // and CRCs are known.
-            stream.Write(tempData1, 0, Version1HeaderSize);
+            stream.Write(headerBytes, 0, Version1HeaderSize);
 
             if (FileNumber == 0x21)
             {
-                StringBuilder tempString = new StringBuilder();
+                StringBuilder stringsText = new StringBuilder();
                 foreach (string result in ResultStrings)
-                    tempString.AppendFormat("{0}\0", result);
+                    stringsText.AppendFormat("{0}\0", result);
 
-                byte[] tempData = Encoding.UTF8.GetBytes(tempString.ToString());
-                byte[] tempData2 = new byte[4 + tempData.Length];
+                byte[] stringBytes = Encoding.UTF8.GetBytes(stringsText.ToString());
+                byte[] stringsBlock = new byte[4 + stringBytes.Length];
 
-                Array.Copy(BitConverter.GetBytes((UInt16)ResultStrings.Count), 0, tempData2, 0, 2);
-                Array.Copy(BitConverter.GetBytes((UInt16)tempData.Length), 0, tempData2, 2, 2);
-                Array.Copy(tempData, 0, tempData2, 4, tempData.Length);
+                Array.Copy(BitConverter.GetBytes((UInt16)ResultStrings.Count), 0, stringsBlock, 0, 2);
+                Array.Copy(BitConverter.GetBytes((UInt16)stringBytes.Length), 0, stringsBlock, 2, 2);
+                Array.Copy(stringBytes, 0, stringsBlock, 4, stringBytes.Length);
 
-                stream.Write(tempData2, 0, tempData2.Length);
+                stream.Write(stringsBlock, 0, stringsBlock.Length);
 
                 // Only the count/length prefix and string bytes are checksummed; sample records
                 // have their own CRCs.
-                _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(tempData2, 0, (uint)tempData2.Length));  //Only calculate over this data.
-                Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, tempData1, 10, 2);
+                _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(stringsBlock, 0, (uint)stringsBlock.Length));  //Only calculate over this data.
+                Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, headerBytes, 10, 2);
             }
 
             #endregion
@@ -434,7 +434,7 @@ namespace Modbus.Garlavia.AS950.SampleLog
             {
                 // Data size counts everything after the 14-byte header, e.g. 4 + 20 string bytes +
                 // 3 records of 16 = 72.
-                Array.Copy(BitConverter.GetBytes((UInt32)(endPos - (startPos + 14))), 0, tempData1, 6, 4);
+                Array.Copy(BitConverter.GetBytes((UInt32)(endPos - (startPos + 14))), 0, headerBytes, 6, 4);
                 // An odd total length gets one zero pad byte, which is not included in the data
                 // size.
                 if ((endPos - startPos) % 2 != 0)
@@ -445,10 +445,10 @@ namespace Modbus.Garlavia.AS950.SampleLog
 
                 // Header CRC covers the first 12 bytes, so it must follow the size and body CRC
                 // being filled in.
-                _headerCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(tempData1, 0, 12));
-                Array.Copy(BitConverter.GetBytes(_headerCrc.Value), 0, tempData1, 12, 2);
+                _headerCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(headerBytes, 0, 12));
+                Array.Copy(BitConverter.GetBytes(_headerCrc.Value), 0, headerBytes, 12, 2);
                 stream.Position = startPos;
-                stream.Write(tempData1, 0, Version1HeaderSize);
+                stream.Write(headerBytes, 0, Version1HeaderSize);
             }
             finally
             {
