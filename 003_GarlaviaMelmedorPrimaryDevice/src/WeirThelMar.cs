@@ -486,7 +486,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 int lastElem = DATAINFO[SizeIndex].NumParams - 1;
 
                 //Now get the value at the max level so we can compare the level...
-                double tblmaxLevelFt = DATAINFO[SizeIndex].Table[lastElem, 0];
+                double tblmaxLevelFt = DATAINFO[SizeIndex].Table[lastElem, COL_HEAD];
 
                 // get the level and convert it to ft...and the min in ft..
                 double levelFt = Unit.Convert(levelInches, Unit.UnitType.UM_IN, Unit.UnitType.UM_FT);
@@ -502,7 +502,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 byte nTblIndex = 0;
                 do
                 {
-                    if (DATAINFO[SizeIndex].Table[nTblIndex, 0] < levelFt)
+                    if (DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD] < levelFt)
                     {
                         ++nTblIndex;
                     }
@@ -514,9 +514,9 @@ namespace Garlavia.Melmedor.PrimaryDevice
 
                 // An exact match on a table head takes the table flow directly, with no
                 // interpolation.
-                if (DATAINFO[SizeIndex].Table[nTblIndex, 0] == levelFt)    //found it set the level
+                if (DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD] == levelFt)    //found it set the level
                 {
-                    flowFt3PS = DATAINFO[SizeIndex].Table[nTblIndex, 1];
+                    flowFt3PS = DATAINFO[SizeIndex].Table[nTblIndex, COL_FLOW];
                 }
                 else
                 {   // levels are in ft...convert if needed...
@@ -529,15 +529,15 @@ namespace Garlavia.Melmedor.PrimaryDevice
                     {
                         level1 = 0.0;
                         level2 = 0.0;
-                        flow1 = DATAINFO[SizeIndex].Table[nTblIndex, 0];
-                        flow2 = DATAINFO[SizeIndex].Table[nTblIndex, 1];
+                        flow1 = DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD];
+                        flow2 = DATAINFO[SizeIndex].Table[nTblIndex, COL_FLOW];
                     }
                     else
                     {
-                        level1 = DATAINFO[SizeIndex].Table[nTblIndex - 1, 0];
-                        level2 = DATAINFO[SizeIndex].Table[nTblIndex - 1, 1];
-                        flow1 = DATAINFO[SizeIndex].Table[nTblIndex, 0];
-                        flow2 = DATAINFO[SizeIndex].Table[nTblIndex, 1];
+                        level1 = DATAINFO[SizeIndex].Table[nTblIndex - 1, COL_HEAD];
+                        level2 = DATAINFO[SizeIndex].Table[nTblIndex - 1, COL_FLOW];
+                        flow1 = DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD];
+                        flow2 = DATAINFO[SizeIndex].Table[nTblIndex, COL_FLOW];
                     }
 
                     //interpolate the flow
@@ -572,7 +572,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 int lastElem = DATAINFO[SizeIndex].NumParams - 1;
 
                 //Now get the value at the max level so we can compare the level...
-                double tblmaxLevelFt = DATAINFO[SizeIndex].Table[lastElem, 0];
+                double tblmaxLevelFt = DATAINFO[SizeIndex].Table[lastElem, COL_HEAD];
 
                 // The table heads are in feet, so the result is converted to inches. For the 15.0
                 // size, 0.607 ft gives about 7.28 in.
