@@ -520,28 +520,28 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 }
                 else
                 {   // levels are in ft...convert if needed...
-                    double level1 = 0.0;
-                    double level2 = 0.0;
-                    double flow1 = 0.0;
-                    double flow2 = 0.0;
+                    double headLow = 0.0;
+                    double flowLow = 0.0;
+                    double headHigh = 0.0;
+                    double flowHigh = 0.0;
 
                     if (nTblIndex == 0)
                     {
-                        level1 = 0.0;
-                        level2 = 0.0;
-                        flow1 = DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD];
-                        flow2 = DATAINFO[SizeIndex].Table[nTblIndex, COL_FLOW];
+                        headLow = 0.0;
+                        flowLow = 0.0;
+                        headHigh = DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD];
+                        flowHigh = DATAINFO[SizeIndex].Table[nTblIndex, COL_FLOW];
                     }
                     else
                     {
-                        level1 = DATAINFO[SizeIndex].Table[nTblIndex - 1, COL_HEAD];
-                        level2 = DATAINFO[SizeIndex].Table[nTblIndex - 1, COL_FLOW];
-                        flow1 = DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD];
-                        flow2 = DATAINFO[SizeIndex].Table[nTblIndex, COL_FLOW];
+                        headLow = DATAINFO[SizeIndex].Table[nTblIndex - 1, COL_HEAD];
+                        flowLow = DATAINFO[SizeIndex].Table[nTblIndex - 1, COL_FLOW];
+                        headHigh = DATAINFO[SizeIndex].Table[nTblIndex, COL_HEAD];
+                        flowHigh = DATAINFO[SizeIndex].Table[nTblIndex, COL_FLOW];
                     }
 
                     //interpolate the flow
-                    flowFt3PS = this.LinearInterpolate(level1, level2, flow1, flow2, levelFt);
+                    flowFt3PS = this.LinearInterpolate(headLow, flowLow, headHigh, flowHigh, levelFt);
                 }
 
                 // Clamps the result so a negative flow is never reported.
