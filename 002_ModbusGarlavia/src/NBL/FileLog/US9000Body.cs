@@ -86,20 +86,20 @@ namespace Modbus.Garlavia.NBL.FileLog
 				// Switching to InPipe subtracts 5.25 from every stored distance, and switching to
 				// any other type adds it back. For example, 100.0 becomes 94.75 and then returns
 				// to 100.0.
-				float num;
+				float shift;
 				if (this._sensorType == US9000SensorType.InPipe)
 				{
-					num = -5.25f;
+					shift = -5.25f;
 				}
 				else
 				{
-					num = 5.25f;
+					shift = 5.25f;
 				}
-				this.DistanceFiltered += num;
-				this.ZeroLevelDistance += num;
+				this.DistanceFiltered += shift;
+				this.ZeroLevelDistance += shift;
 				for (int i = 0; i < this._distanceSubMeasurements.Count; i++)
 				{
-					this._distanceSubMeasurements[i] += num;
+					this._distanceSubMeasurements[i] += shift;
 				}
 			}
 		}
@@ -329,16 +329,16 @@ namespace Modbus.Garlavia.NBL.FileLog
 			{
 				return false;
 			}
-			byte b = 0;
+			byte bodyStart = 0;
 			if (includesAts)
 			{
-				b = 12;
+				bodyStart = 12;
 			}
 			try
 			{
 				// This reads the version without checking the length. An index error falls into
 				// the catch and returns false.
-				this.BodyFormatVersion = Utility.MakeWord(bytes[(int)b], bytes[(int)(b + 1)]);
+				this.BodyFormatVersion = Utility.MakeWord(bytes[(int)bodyStart], bytes[(int)(bodyStart + 1)]);
 				switch (this.BodyFormatVersion)
 				{
 				case 1:
@@ -379,71 +379,71 @@ namespace Modbus.Garlavia.NBL.FileLog
 
 		private byte[] GetBytes_V1()
 		{
-			byte[] array = new byte[130];
-			Buffer.BlockCopy(BitConverter.GetBytes(this.BodyFormatVersion), 0, array, 0, 2);
-			Buffer.BlockCopy(BitConverter.GetBytes((ushort)this.SenixModelNumber), 0, array, 2, 2);
+			byte[] bytes = new byte[130];
+			Buffer.BlockCopy(BitConverter.GetBytes(this.BodyFormatVersion), 0, bytes, 0, 2);
+			Buffer.BlockCopy(BitConverter.GetBytes((ushort)this.SenixModelNumber), 0, bytes, 2, 2);
 			// Only the first byte of the short is copied. This is the firmware byte on a
 			// little-endian platform.
-			Buffer.BlockCopy(BitConverter.GetBytes((short)this.FirmwareVersion), 0, array, 4, 1);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Temperature), 0, array, 5, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.DistanceFiltered), 0, array, 9, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Level), 0, array, 13, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Velocity), 0, array, 17, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Flow), 0, array, 21, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.ZeroLevelDistance), 0, array, 25, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes((short)this.FirmwareVersion), 0, bytes, 4, 1);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Temperature), 0, bytes, 5, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.DistanceFiltered), 0, bytes, 9, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Level), 0, bytes, 13, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Velocity), 0, bytes, 17, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Flow), 0, bytes, 21, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.ZeroLevelDistance), 0, bytes, 25, 4);
 			// The count is stored in one byte. The body has room for (130 - 30) / 2 = 50 samples.
 			// If there are more, BlockCopy throws and GetBytes returns null.
-			byte b = (byte)this._distanceSubMeasurements.Count;
-			Buffer.BlockCopy(BitConverter.GetBytes((short)b), 0, array, 29, 1);
-			int num = 30;
-			for (byte b2 = 0; b2 < b; b2 += 1)
+			byte count = (byte)this._distanceSubMeasurements.Count;
+			Buffer.BlockCopy(BitConverter.GetBytes((short)count), 0, bytes, 29, 1);
+			int pos = 30;
+			for (byte i = 0; i < count; i += 1)
 			{
-				Buffer.BlockCopy(BitConverter.GetBytes(US9000Body.DistanceToScaledValue(this._distanceSubMeasurements[(int)b2], this.SenixModelNumber)), 0, array, num, 2);
-				num += 2;
+				Buffer.BlockCopy(BitConverter.GetBytes(US9000Body.DistanceToScaledValue(this._distanceSubMeasurements[(int)i], this.SenixModelNumber)), 0, bytes, pos, 2);
+				pos += 2;
 			}
-			return array;
+			return bytes;
 		}
 
 		private bool LoadBody_V1(byte[] bytes, bool includesATS)
 		{
-			int num = 0;
+			int bodyStart = 0;
 			if (includesATS)
 			{
-				num += 12;
+				bodyStart += 12;
 			}
 			// The length must match exactly, including the header. Trailing or missing bytes
 			// reject the record before any field is changed.
-			if (bytes.Length != 130 + num)
+			if (bytes.Length != 130 + bodyStart)
 			{
 				return false;
 			}
 			try
 			{
-				if (BitConverter.ToUInt16(bytes, num) != 1)
+				if (BitConverter.ToUInt16(bytes, bodyStart) != 1)
 				{
 					return false;
 				}
-				this.SenixModelNumber = (US9000SenixModelNumberType)BitConverter.ToUInt16(bytes, 2 + num);
-				this.FirmwareVersion = bytes[4 + num];
-				this.Temperature = BitConverter.ToSingle(bytes, 5 + num);
+				this.SenixModelNumber = (US9000SenixModelNumberType)BitConverter.ToUInt16(bytes, 2 + bodyStart);
+				this.FirmwareVersion = bytes[4 + bodyStart];
+				this.Temperature = BitConverter.ToSingle(bytes, 5 + bodyStart);
 				// Layout 1 has no sensor-type field and no echo-loss flag, so distances are taken
 				// without any offset.
 				this.EchoLoss = false;
-				this.DistanceFiltered = BitConverter.ToSingle(bytes, 9 + num);
-				this.Level = BitConverter.ToSingle(bytes, 13 + num);
-				this.Velocity = BitConverter.ToSingle(bytes, 17 + num);
-				this.Flow = BitConverter.ToSingle(bytes, 21 + num);
-				this.ZeroLevelDistance = BitConverter.ToSingle(bytes, 25 + num);
+				this.DistanceFiltered = BitConverter.ToSingle(bytes, 9 + bodyStart);
+				this.Level = BitConverter.ToSingle(bytes, 13 + bodyStart);
+				this.Velocity = BitConverter.ToSingle(bytes, 17 + bodyStart);
+				this.Flow = BitConverter.ToSingle(bytes, 21 + bodyStart);
+				this.ZeroLevelDistance = BitConverter.ToSingle(bytes, 25 + bodyStart);
 				// Fields read earlier are already assigned, so a later exception leaves the object
 				// partly loaded.
 				this._distanceSubMeasurements.Clear();
-				byte b = bytes[29 + num];
-				int num2 = 30 + num;
-				for (byte b2 = 0; b2 < b; b2 += 1)
+				byte count = bytes[29 + bodyStart];
+				int pos = 30 + bodyStart;
+				for (byte i = 0; i < count; i += 1)
 				{
-					float item = US9000Body.ScaledValueToDistance(BitConverter.ToUInt16(bytes, num2), this.SenixModelNumber);
+					float item = US9000Body.ScaledValueToDistance(BitConverter.ToUInt16(bytes, pos), this.SenixModelNumber);
 					this._distanceSubMeasurements.Add(item);
-					num2 += 2;
+					pos += 2;
 				}
 			}
 			catch
@@ -455,89 +455,89 @@ namespace Modbus.Garlavia.NBL.FileLog
 
 		private byte[] GetBytes_V2()
 		{
-			byte[] array = new byte[132];
+			byte[] bytes = new byte[132];
 			// This is the inverse of LoadBody_V2. For InPipe, 94.75 is written as 100.0. A
 			// sub-measurement of 0 is also shifted here, so it is written as non-zero.
-			float num = (this.SensorType == US9000SensorType.InPipe) ? 5.25f : 0f;
-			Buffer.BlockCopy(BitConverter.GetBytes(this.BodyFormatVersion), 0, array, 0, 2);
-			Buffer.BlockCopy(BitConverter.GetBytes((ushort)this.SenixModelNumber), 0, array, 2, 2);
-			Buffer.BlockCopy(BitConverter.GetBytes((short)this.SensorType), 0, array, 4, 1);
-			Buffer.BlockCopy(BitConverter.GetBytes((short)this.FirmwareVersion), 0, array, 5, 1);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Temperature), 0, array, 6, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.DistanceFiltered + num), 0, array, 10, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Level), 0, array, 14, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Velocity), 0, array, 18, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.Flow), 0, array, 22, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.ZeroLevelDistance + num), 0, array, 26, 4);
+			float appliedOffset = (this.SensorType == US9000SensorType.InPipe) ? 5.25f : 0f;
+			Buffer.BlockCopy(BitConverter.GetBytes(this.BodyFormatVersion), 0, bytes, 0, 2);
+			Buffer.BlockCopy(BitConverter.GetBytes((ushort)this.SenixModelNumber), 0, bytes, 2, 2);
+			Buffer.BlockCopy(BitConverter.GetBytes((short)this.SensorType), 0, bytes, 4, 1);
+			Buffer.BlockCopy(BitConverter.GetBytes((short)this.FirmwareVersion), 0, bytes, 5, 1);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Temperature), 0, bytes, 6, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.DistanceFiltered + appliedOffset), 0, bytes, 10, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Level), 0, bytes, 14, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Velocity), 0, bytes, 18, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.Flow), 0, bytes, 22, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.ZeroLevelDistance + appliedOffset), 0, bytes, 26, 4);
 			// There is room for (132 - 31) / 2 = 50 samples here, and the final byte stays unused.
-			byte b = (byte)this._distanceSubMeasurements.Count;
-			Buffer.BlockCopy(BitConverter.GetBytes((short)b), 0, array, 30, 1);
-			int num2 = 31;
-			for (byte b2 = 0; b2 < b; b2 += 1)
+			byte count = (byte)this._distanceSubMeasurements.Count;
+			Buffer.BlockCopy(BitConverter.GetBytes((short)count), 0, bytes, 30, 1);
+			int pos = 31;
+			for (byte i = 0; i < count; i += 1)
 			{
-				Buffer.BlockCopy(BitConverter.GetBytes(US9000Body.DistanceToScaledValue(this._distanceSubMeasurements[(int)b2] + num, this.SenixModelNumber)), 0, array, num2, 2);
-				num2 += 2;
+				Buffer.BlockCopy(BitConverter.GetBytes(US9000Body.DistanceToScaledValue(this._distanceSubMeasurements[(int)i] + appliedOffset, this.SenixModelNumber)), 0, bytes, pos, 2);
+				pos += 2;
 			}
-			return array;
+			return bytes;
 		}
 
 		private bool LoadBody_V2(byte[] bytes, bool includesATS)
 		{
-			int num = 0;
+			int bodyStart = 0;
 			if (includesATS)
 			{
-				num += 12;
+				bodyStart += 12;
 			}
-			if (bytes.Length != 132 + num)
+			if (bytes.Length != 132 + bodyStart)
 			{
 				return false;
 			}
 			try
 			{
-				if (BitConverter.ToUInt16(bytes, num) != 2)
+				if (BitConverter.ToUInt16(bytes, bodyStart) != 2)
 				{
 					return false;
 				}
-				this.SenixModelNumber = (US9000SenixModelNumberType)BitConverter.ToUInt16(bytes, 2 + num);
+				this.SenixModelNumber = (US9000SenixModelNumberType)BitConverter.ToUInt16(bytes, 2 + bodyStart);
 				// SensorType is set before the distances are read, so the setter's shift lands on
 				// the old values. Those values are then overwritten, and the sub-measurement list
 				// is cleared before refilling.
-				this.SensorType = (US9000SensorType)bytes[4 + num];
+				this.SensorType = (US9000SensorType)bytes[4 + bodyStart];
 				// In layout 2, InPipe distances on disk include the 5.25 offset, and this load
 				// removes it. Other sensor types are stored as they are.
-				float num2 = (this.SensorType == US9000SensorType.InPipe) ? 5.25f : 0f;
-				this.FirmwareVersion = bytes[5 + num];
-				this.Temperature = BitConverter.ToSingle(bytes, 6 + num);
-				this.DistanceFiltered = BitConverter.ToSingle(bytes, 10 + num);
+				float appliedOffset = (this.SensorType == US9000SensorType.InPipe) ? 5.25f : 0f;
+				this.FirmwareVersion = bytes[5 + bodyStart];
+				this.Temperature = BitConverter.ToSingle(bytes, 6 + bodyStart);
+				this.DistanceFiltered = BitConverter.ToSingle(bytes, 10 + bodyStart);
 				// A raw distance below 0.01 means echo loss. The offset is not removed then, so
 				// the value stays near zero instead of going to about -5.24.
 				this.EchoLoss = (this.DistanceFiltered < 0.01f);
 				if (!this.EchoLoss)
 				{
-					this.DistanceFiltered -= num2;
+					this.DistanceFiltered -= appliedOffset;
 				}
-				this.Level = BitConverter.ToSingle(bytes, 14 + num);
-				this.Velocity = BitConverter.ToSingle(bytes, 18 + num);
-				this.Flow = BitConverter.ToSingle(bytes, 22 + num);
-				this.ZeroLevelDistance = BitConverter.ToSingle(bytes, 26 + num) - num2;
+				this.Level = BitConverter.ToSingle(bytes, 14 + bodyStart);
+				this.Velocity = BitConverter.ToSingle(bytes, 18 + bodyStart);
+				this.Flow = BitConverter.ToSingle(bytes, 22 + bodyStart);
+				this.ZeroLevelDistance = BitConverter.ToSingle(bytes, 26 + bodyStart) - appliedOffset;
 				this._distanceSubMeasurements.Clear();
-				byte b = bytes[30 + num];
-				int num3 = 31 + num;
-				for (byte b2 = 0; b2 < b; b2 += 1)
+				byte count = bytes[30 + bodyStart];
+				int pos = 31 + bodyStart;
+				for (byte i = 0; i < count; i += 1)
 				{
-					ushort num4 = BitConverter.ToUInt16(bytes, num3);
+					ushort scaledValue = BitConverter.ToUInt16(bytes, pos);
 					// A raw 0 stays 0 so that an empty slot does not turn into -5.25 after the
 					// offset is removed.
-					if (num4 == 0)
+					if (scaledValue == 0)
 					{
 						this._distanceSubMeasurements.Add(0f);
 					}
 					else
 					{
-						float num5 = US9000Body.ScaledValueToDistance(num4, this.SenixModelNumber);
-						this._distanceSubMeasurements.Add(num5 - num2);
+						float distance = US9000Body.ScaledValueToDistance(scaledValue, this.SenixModelNumber);
+						this._distanceSubMeasurements.Add(distance - appliedOffset);
 					}
-					num3 += 2;
+					pos += 2;
 				}
 			}
 			catch
@@ -556,7 +556,7 @@ namespace Modbus.Garlavia.NBL.FileLog
 		{
 			// en-US is used so that decimal points and dates parse the same on every machine. It
 			// must match WriteXml.
-			CultureInfo invariantCulture = CultureInfo.GetCultureInfo("en-US");
+			CultureInfo culture = CultureInfo.GetCultureInfo("en-US");
 			reader.MoveToContent();
 			// An empty element carries no fields, so the object keeps its current values.
 			bool isEmptyElement = reader.IsEmptyElement;
@@ -567,18 +567,18 @@ namespace Modbus.Garlavia.NBL.FileLog
 			}
 			// Elements must appear in exactly the order WriteXml writes them, because
 			// ReadElementString reads sequentially.
-			this.m_TimeStamp = DateTime.ParseExact(reader.ReadElementString("Timestamp"), "MM-dd-yyyy HH:mm:ss", invariantCulture);
-			this.m_RecordType = (TFileLog.eRecordType)int.Parse(reader.ReadElementString("RecordType"), invariantCulture);
-			this.m_DataSource = (TNBLDataSource.eDataSourceID)int.Parse(reader.ReadElementString("DataSource"), invariantCulture);
-			this.BodyFormatVersion = ushort.Parse(reader.ReadElementString("BodyFormatVersion"), invariantCulture);
-			this.FirmwareVersion = byte.Parse(reader.ReadElementString("FirmwareVersion"), invariantCulture);
+			this.m_TimeStamp = DateTime.ParseExact(reader.ReadElementString("Timestamp"), "MM-dd-yyyy HH:mm:ss", culture);
+			this.m_RecordType = (TFileLog.eRecordType)int.Parse(reader.ReadElementString("RecordType"), culture);
+			this.m_DataSource = (TNBLDataSource.eDataSourceID)int.Parse(reader.ReadElementString("DataSource"), culture);
+			this.BodyFormatVersion = ushort.Parse(reader.ReadElementString("BodyFormatVersion"), culture);
+			this.FirmwareVersion = byte.Parse(reader.ReadElementString("FirmwareVersion"), culture);
 			this.EchoLoss = bool.Parse(reader.ReadElementString("EchoLoss"));
-			this.Temperature = float.Parse(reader.ReadElementString("Temperature"), invariantCulture);
-			this.DistanceFiltered = float.Parse(reader.ReadElementString("DistanceFiltered"), invariantCulture);
-			this.ZeroLevelDistance = float.Parse(reader.ReadElementString("ZeroLevelDistance"), invariantCulture);
-			this.Level = float.Parse(reader.ReadElementString("Level"), invariantCulture);
-			this.Velocity = float.Parse(reader.ReadElementString("Velocity"), invariantCulture);
-			this.Flow = float.Parse(reader.ReadElementString("Flow"), invariantCulture);
+			this.Temperature = float.Parse(reader.ReadElementString("Temperature"), culture);
+			this.DistanceFiltered = float.Parse(reader.ReadElementString("DistanceFiltered"), culture);
+			this.ZeroLevelDistance = float.Parse(reader.ReadElementString("ZeroLevelDistance"), culture);
+			this.Level = float.Parse(reader.ReadElementString("Level"), culture);
+			this.Velocity = float.Parse(reader.ReadElementString("Velocity"), culture);
+			this.Flow = float.Parse(reader.ReadElementString("Flow"), culture);
 			// The values are space-separated and already corrected, so no offset is applied here.
 			// The XML carries no SensorType or SenixModelNumber.
 			string text = reader.ReadElementString("DistanceSubMeasurements");
@@ -588,28 +588,28 @@ namespace Modbus.Garlavia.NBL.FileLog
 			};
 			foreach (string s in text.Split(separator, StringSplitOptions.RemoveEmptyEntries))
 			{
-				this._distanceSubMeasurements.Add(Convert.ToSingle(s, invariantCulture));
+				this._distanceSubMeasurements.Add(Convert.ToSingle(s, culture));
 			}
 			reader.ReadEndElement();
 		}
 
 		public void WriteXml(XmlWriter writer)
 		{
-			CultureInfo invariantCulture = CultureInfo.GetCultureInfo("en-US");
+			CultureInfo culture = CultureInfo.GetCultureInfo("en-US");
 			// The timestamp is kept to whole seconds, so sub-second precision is lost on a round
 			// trip.
-			writer.WriteElementString("Timestamp", this.Timestamp.ToString("MM-dd-yyyy HH:mm:ss", invariantCulture));
-			writer.WriteElementString("RecordType", ((int)this.RecordType).ToString(invariantCulture));
-			writer.WriteElementString("DataSource", ((int)this.DataSource).ToString(invariantCulture));
-			writer.WriteElementString("BodyFormatVersion", this.BodyFormatVersion.ToString(invariantCulture));
-			writer.WriteElementString("FirmwareVersion", this.FirmwareVersion.ToString(invariantCulture));
+			writer.WriteElementString("Timestamp", this.Timestamp.ToString("MM-dd-yyyy HH:mm:ss", culture));
+			writer.WriteElementString("RecordType", ((int)this.RecordType).ToString(culture));
+			writer.WriteElementString("DataSource", ((int)this.DataSource).ToString(culture));
+			writer.WriteElementString("BodyFormatVersion", this.BodyFormatVersion.ToString(culture));
+			writer.WriteElementString("FirmwareVersion", this.FirmwareVersion.ToString(culture));
 			writer.WriteElementString("EchoLoss", this.EchoLoss.ToString());
-			writer.WriteElementString("Temperature", this.Temperature.ToString(invariantCulture));
-			writer.WriteElementString("DistanceFiltered", this.DistanceFiltered.ToString(invariantCulture));
-			writer.WriteElementString("ZeroLevelDistance", this.ZeroLevelDistance.ToString(invariantCulture));
-			writer.WriteElementString("Level", this.Level.ToString(invariantCulture));
-			writer.WriteElementString("Velocity", this.Velocity.ToString(invariantCulture));
-			writer.WriteElementString("Flow", this.Flow.ToString(invariantCulture));
+			writer.WriteElementString("Temperature", this.Temperature.ToString(culture));
+			writer.WriteElementString("DistanceFiltered", this.DistanceFiltered.ToString(culture));
+			writer.WriteElementString("ZeroLevelDistance", this.ZeroLevelDistance.ToString(culture));
+			writer.WriteElementString("Level", this.Level.ToString(culture));
+			writer.WriteElementString("Velocity", this.Velocity.ToString(culture));
+			writer.WriteElementString("Flow", this.Flow.ToString(culture));
 			StringBuilder stringBuilder = new StringBuilder();
 			for (int i = 0; i < this._distanceSubMeasurements.Count; i++)
 			{
@@ -618,7 +618,7 @@ namespace Modbus.Garlavia.NBL.FileLog
 					stringBuilder.Append(" ");
 				}
 				// "G" keeps the shortest round-trippable form for each float under en-US.
-				stringBuilder.AppendFormat(invariantCulture, "{0:G}", new object[]
+				stringBuilder.AppendFormat(culture, "{0:G}", new object[]
 				{
 					this._distanceSubMeasurements[i]
 				});
