@@ -354,14 +354,14 @@ namespace Modbus.Garlavia.AS950.AlarmLog
                 if (recordCrc != calcCrc) { continue; }
 
 
-                uint cumulativeAlarmTime = BitConverter.ToUInt32(alarmData, 2);
+                uint secondsSinceY2K = BitConverter.ToUInt32(alarmData, 2);
                 Enumerations.AlarmType alarmType = (Enumerations.AlarmType)alarmData[6];
-                byte alarmCondition = alarmData[7];
+                byte alarmIndex = alarmData[7];
                 Enumerations.AlarmStatusType alarmStatus = (Enumerations.AlarmStatusType)alarmData[8];
                 // The value is a 4-byte float at offset 9, in the machine's byte order.
                 float alarmValue = BitConverter.ToSingle(alarmData, 9);
-                byte alarmConditionSequence = alarmData[13];
-                AlarmLogRecord record = new AlarmLogRecord(this, cumulativeAlarmTime, alarmType, alarmCondition, alarmStatus, alarmValue, alarmConditionSequence, recordCrc);
+                byte alarmStringIndex = alarmData[13];
+                AlarmLogRecord record = new AlarmLogRecord(this, secondsSinceY2K, alarmType, alarmIndex, alarmStatus, alarmValue, alarmStringIndex, recordCrc);
                 _alarmRecords.Add(record);
             }//while(recordPosition + AlarmRecordSizeVersion1 <= fileLength)
         }
