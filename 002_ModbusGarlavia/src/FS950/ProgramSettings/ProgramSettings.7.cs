@@ -216,18 +216,18 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 int startOffset = 2835 + i * 0x18;
                 ((AnalogOutputSettings)_internalAnalogOutputSettings[i]).LoadFromBytes(buffer, startOffset, 2);
             }
-            // Byte 2907 holds the input enables and byte 2910 holds the output enables, whatever
-            // the local names say. The save side uses the same bytes in the same way.
-            byte enabledOutputsInternal = buffer[2907];
-            _internalDigitalInputSettings[0].IsEnabled = (enabledOutputsInternal & 0x01) != 0;
-            _internalDigitalInputSettings[1].IsEnabled = (enabledOutputsInternal & 0x02) != 0;
+            // Byte 2907 holds the input enables and byte 2910 holds the output enables. The save
+            // side uses the same bytes in the same way.
+            byte enabledInputsInternal = buffer[2907];
+            _internalDigitalInputSettings[0].IsEnabled = (enabledInputsInternal & 0x01) != 0;
+            _internalDigitalInputSettings[1].IsEnabled = (enabledInputsInternal & 0x02) != 0;
             byte inputTriggersInternal = buffer[2908];
             _internalDigitalInputSettings[0].Trigger = (inputTriggersInternal & 0x01) != 0 ? DigitalInputTriggerType.HighToLow : DigitalInputTriggerType.LowToHigh;
             _internalDigitalInputSettings[1].Trigger = (inputTriggersInternal & 0x02) != 0 ? DigitalInputTriggerType.HighToLow : DigitalInputTriggerType.LowToHigh;
             _internalDigitalInputPowerSourceType = (buffer[2909] & 0x01) != 0 ? DigitalInputPowerSourceType.CustomerSupplied : DigitalInputPowerSourceType.OnBoard;
-            byte enabledInputsInternal = buffer[2910];
-            _isInternalDigitalOutput1Enabled = (enabledInputsInternal & 0x01) != 0;
-            _isInternalDigitalOutput2Enabled = (enabledInputsInternal & 0x02) != 0;
+            byte enabledOutputsInternal = buffer[2910];
+            _isInternalDigitalOutput1Enabled = (enabledOutputsInternal & 0x01) != 0;
+            _isInternalDigitalOutput2Enabled = (enabledOutputsInternal & 0x02) != 0;
             byte relayEnablesInternal = buffer[2911];
             _isInternalAcRelay1Enabled = (relayEnablesInternal & 0x01) != 0;
             _isInternalAcRelay2Enabled = (relayEnablesInternal & 0x02) != 0;
