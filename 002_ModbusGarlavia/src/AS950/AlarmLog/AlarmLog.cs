@@ -326,7 +326,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
                 }//if(stringCount > 0 && stringsSize > 0)
                 // Moves past the 14-byte header, the 4-byte strings header and the string bytes,
                 // whether or not they were read.
-                stream.Position = streamStart + 4 + 14 + stringsSize;
+                stream.Position = streamStart + 4 + HeaderSizeVersion1 + stringsSize;
             }//if(FileNumber == FileType.AlarmLog)
 
             long recordPosition = stream.Position;
@@ -385,7 +385,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, headerBytes, 10, 2);
             // The header is written now so the body follows it; the size and CRC are filled in and
             // it is rewritten at the end.
-            stream.Write(headerBytes, 0, 14);
+            stream.Write(headerBytes, 0, HeaderSizeVersion1);
 
             if (FileNumber == (byte)FileType.AlarmLog)
             {//if(FileNumber == FileType.AlarmLog)
@@ -421,7 +421,7 @@ namespace Modbus.Garlavia.AS950.AlarmLog
             {//try...finally
                 // The body size counts everything after the header and is taken before padding.
                 // Example: 4+6 string bytes plus 2 records = 42.
-                Array.Copy(BitConverter.GetBytes((uint)(streamEnd - (streamStart + 14))), 0, headerBytes, 6, 4);
+                Array.Copy(BitConverter.GetBytes((uint)(streamEnd - (streamStart + HeaderSizeVersion1))), 0, headerBytes, 6, 4);
 
                 // Pads the whole file to an even length; the pad byte is not counted in the body
                 // size.
