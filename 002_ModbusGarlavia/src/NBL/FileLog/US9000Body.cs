@@ -89,11 +89,11 @@ namespace Modbus.Garlavia.NBL.FileLog
 				float shift;
 				if (this._sensorType == US9000SensorType.InPipe)
 				{
-					shift = -5.25f;
+					shift = -InPipeOffset;
 				}
 				else
 				{
-					shift = 5.25f;
+					shift = InPipeOffset;
 				}
 				this.DistanceFiltered += shift;
 				this.ZeroLevelDistance += shift;
@@ -332,7 +332,7 @@ namespace Modbus.Garlavia.NBL.FileLog
 			byte bodyStart = 0;
 			if (includesAts)
 			{
-				bodyStart = 12;
+				bodyStart = ATS_HEADER_SIZE;
 			}
 			try
 			{
@@ -379,7 +379,7 @@ namespace Modbus.Garlavia.NBL.FileLog
 
 		private byte[] GetBytes_V1()
 		{
-			byte[] bytes = new byte[130];
+			byte[] bytes = new byte[BODYSIZE_V1];
 			Buffer.BlockCopy(BitConverter.GetBytes(this.BodyFormatVersion), 0, bytes, 0, 2);
 			Buffer.BlockCopy(BitConverter.GetBytes((ushort)this.SenixModelNumber), 0, bytes, 2, 2);
 			// Only the first byte of the short is copied. This is the firmware byte on a
@@ -409,11 +409,11 @@ namespace Modbus.Garlavia.NBL.FileLog
 			int bodyStart = 0;
 			if (includesATS)
 			{
-				bodyStart += 12;
+				bodyStart += ATS_HEADER_SIZE;
 			}
 			// The length must match exactly, including the header. Trailing or missing bytes
 			// reject the record before any field is changed.
-			if (bytes.Length != 130 + bodyStart)
+			if (bytes.Length != BODYSIZE_V1 + bodyStart)
 			{
 				return false;
 			}
@@ -455,10 +455,10 @@ namespace Modbus.Garlavia.NBL.FileLog
 
 		private byte[] GetBytes_V2()
 		{
-			byte[] bytes = new byte[132];
+			byte[] bytes = new byte[BODYSIZE_V2];
 			// This is the inverse of LoadBody_V2. For InPipe, 94.75 is written as 100.0. A
 			// sub-measurement of 0 is also shifted here, so it is written as non-zero.
-			float appliedOffset = (this.SensorType == US9000SensorType.InPipe) ? 5.25f : 0f;
+			float appliedOffset = (this.SensorType == US9000SensorType.InPipe) ? InPipeOffset : 0f;
 			Buffer.BlockCopy(BitConverter.GetBytes(this.BodyFormatVersion), 0, bytes, 0, 2);
 			Buffer.BlockCopy(BitConverter.GetBytes((ushort)this.SenixModelNumber), 0, bytes, 2, 2);
 			Buffer.BlockCopy(BitConverter.GetBytes((short)this.SensorType), 0, bytes, 4, 1);
@@ -486,9 +486,9 @@ namespace Modbus.Garlavia.NBL.FileLog
 			int bodyStart = 0;
 			if (includesATS)
 			{
-				bodyStart += 12;
+				bodyStart += ATS_HEADER_SIZE;
 			}
-			if (bytes.Length != 132 + bodyStart)
+			if (bytes.Length != BODYSIZE_V2 + bodyStart)
 			{
 				return false;
 			}
@@ -505,7 +505,7 @@ namespace Modbus.Garlavia.NBL.FileLog
 				this.SensorType = (US9000SensorType)bytes[4 + bodyStart];
 				// In layout 2, InPipe distances on disk include the 5.25 offset, and this load
 				// removes it. Other sensor types are stored as they are.
-				float appliedOffset = (this.SensorType == US9000SensorType.InPipe) ? 5.25f : 0f;
+				float appliedOffset = (this.SensorType == US9000SensorType.InPipe) ? InPipeOffset : 0f;
 				this.FirmwareVersion = bytes[5 + bodyStart];
 				this.Temperature = BitConverter.ToSingle(bytes, 6 + bodyStart);
 				this.DistanceFiltered = BitConverter.ToSingle(bytes, 10 + bodyStart);
