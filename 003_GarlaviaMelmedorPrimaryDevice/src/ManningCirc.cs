@@ -137,9 +137,9 @@ namespace Garlavia.Melmedor.PrimaryDevice
                                  DiameterInches);
 
                 // Central angle of the wetted segment.
-                double areaInches = 2.0 * Math.Acos(1.0 - (2.0 * levelInches / DiameterInches));
+                double theta = 2.0 * Math.Acos(1.0 - (2.0 * levelInches / DiameterInches));
 
-                areaSquareInches = (Math.Pow(DiameterInches, 2.0) / 8.0) * (areaInches - Math.Sin(areaInches));
+                areaSquareInches = (Math.Pow(DiameterInches, 2.0) / 8.0) * (theta - Math.Sin(theta));
 
                 return PrimaryDeviceStatusType.Success;
             }
