@@ -338,7 +338,7 @@ namespace Modbus.Garlavia.NBL.FileLog
 			{
 				// This reads the version without checking the length. An index error falls into
 				// the catch and returns false.
-				this.BodyFormatVersion = Utility.MakeWord(bytes[(int)bodyStart], bytes[(int)(bodyStart + 1)]);
+				this.BodyFormatVersion = Utility.MakeWord(bytes[(int)bodyStart], bytes[bodyStart + 1]);
 				switch (this.BodyFormatVersion)
 				{
 				case 1:
