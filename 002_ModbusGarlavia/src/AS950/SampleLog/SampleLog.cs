@@ -434,7 +434,7 @@ namespace Modbus.Garlavia.AS950.SampleLog
             {
                 // Data size counts everything after the 14-byte header, e.g. 4 + 20 string bytes +
                 // 3 records of 16 = 72.
-                Array.Copy(BitConverter.GetBytes((UInt32)(endPos - (startPos + 14))), 0, headerBytes, 6, 4);
+                Array.Copy(BitConverter.GetBytes((UInt32)(endPos - (startPos + Version1HeaderSize))), 0, headerBytes, 6, 4);
                 // An odd total length gets one zero pad byte, which is not included in the data
                 // size.
                 if ((endPos - startPos) % 2 != 0)
