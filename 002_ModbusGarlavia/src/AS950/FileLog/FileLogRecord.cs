@@ -194,7 +194,7 @@ namespace Modbus.Garlavia.AS950.FileLog
                 BodySize = (ushort)bodyBuffer.Length;
 
                 // local header buffer
-                var headerBuffer = new byte[14];
+                var headerBuffer = new byte[HeaderSize];
                 // 2 bytes - (WORD): Start of Record Indicator = 0xAAAA
                 Array.Copy(BitConverter.GetBytes(StartOfRecordValue), 0, headerBuffer, 0, 2);
                 // 4 bytes - (DWORD): Timestamp in seconds
