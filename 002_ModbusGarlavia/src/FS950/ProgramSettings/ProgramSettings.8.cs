@@ -20,16 +20,16 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
         {
             // The count is read once; the list length is assumed not to change while sorting, and
             // it also bounds valid log channel indexes when outputs are checked below.
-            int clAlarmCount = _logChannels.Count;            
+            int logChannelCount = _logChannels.Count;            
             LogChannel tempLogChannel;
                         
             // First pass orders by source only. This is a selection-style exchange sort, not
             // stable, so entries with equal keys may change relative order; the later passes fix
             // sensor and parameter order within equal groups. With zero or one channel no pass
             // runs.
-            for (int indexI = 0; indexI < clAlarmCount - 1; indexI++)
+            for (int indexI = 0; indexI < logChannelCount - 1; indexI++)
             {
-                for (int indexJ = indexI + 1; indexJ < clAlarmCount; indexJ++)
+                for (int indexJ = indexI + 1; indexJ < logChannelCount; indexJ++)
                 {
                     if (_logChannels[indexJ].LogChannelSource < _logChannels[indexI].LogChannelSource)
                     {
@@ -60,7 +60,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                             // An index at or beyond the number of log channels cannot be resolved,
                             // so the output is disabled. This check runs on every swap, not only
                             // on the swapped entries.
-                            if (((int)_internalAnalogOutputSettings[outputIndex].LogChannelSource) >= clAlarmCount)
+                            if (((int)_internalAnalogOutputSettings[outputIndex].LogChannelSource) >= logChannelCount)
                             {
                                 _internalAnalogOutputSettings[outputIndex].IsEnabled = false;
                             }
@@ -83,7 +83,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                                 _io9000AnalogOutputSettings[outputIndex].LogChannelSource = (Enumerations.LogChannelSourceType)indexI;
                             }
 
-                            if (((int)_io9000AnalogOutputSettings[outputIndex].LogChannelSource) >= clAlarmCount)
+                            if (((int)_io9000AnalogOutputSettings[outputIndex].LogChannelSource) >= logChannelCount)
                             {
                                 _io9000AnalogOutputSettings[outputIndex].IsEnabled = false;
                             }
@@ -114,9 +114,9 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             // Second pass orders by sensor, but only compares channels that already share a
             // source, so it never breaks the source order set by the first pass.
-            for (int indexI = 0; indexI < clAlarmCount - 1; indexI++)
+            for (int indexI = 0; indexI < logChannelCount - 1; indexI++)
             {
-                for (int indexJ = indexI + 1; indexJ < clAlarmCount; indexJ++)
+                for (int indexJ = indexI + 1; indexJ < logChannelCount; indexJ++)
                 {
                     if (_logChannels[indexJ].LogChannelSource == _logChannels[indexI].LogChannelSource)
                     {
@@ -148,7 +148,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                                     _internalAnalogOutputSettings[outputIndex].LogChannelSource = (Enumerations.LogChannelSourceType)indexI;
                                 }
 
-                                if (((int)_internalAnalogOutputSettings[outputIndex].LogChannelSource) >= clAlarmCount)
+                                if (((int)_internalAnalogOutputSettings[outputIndex].LogChannelSource) >= logChannelCount)
                                 {
                                     _internalAnalogOutputSettings[outputIndex].IsEnabled = false;
                                 }
@@ -170,7 +170,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                                 }
 
 
-                                if (((int)_io9000AnalogOutputSettings[outputIndex].LogChannelSource) >= clAlarmCount)
+                                if (((int)_io9000AnalogOutputSettings[outputIndex].LogChannelSource) >= logChannelCount)
                                 {
                                     _io9000AnalogOutputSettings[outputIndex].IsEnabled = false;
                                 }
@@ -200,9 +200,9 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             // Third pass orders by parameter within channels sharing both source and sensor, after
             // the first two passes have grouped them.
-            for (int indexI = 0; indexI < clAlarmCount - 1; indexI++)
+            for (int indexI = 0; indexI < logChannelCount - 1; indexI++)
             {
-                for (int indexJ = indexI + 1; indexJ < clAlarmCount; indexJ++)
+                for (int indexJ = indexI + 1; indexJ < logChannelCount; indexJ++)
                 {
                     if ((_logChannels[indexJ].LogChannelSource == _logChannels[indexI].LogChannelSource)
                         && (_logChannels[indexJ].LogChannelSensor == _logChannels[indexI].LogChannelSensor))
@@ -236,7 +236,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                                     _internalAnalogOutputSettings[outputIndex].LogChannelSource = (Enumerations.LogChannelSourceType)indexI;
                                 }
 
-                                if (((int)_internalAnalogOutputSettings[outputIndex].LogChannelSource) >= clAlarmCount)
+                                if (((int)_internalAnalogOutputSettings[outputIndex].LogChannelSource) >= logChannelCount)
                                 {
                                     _internalAnalogOutputSettings[outputIndex].IsEnabled = false;
                                 }
@@ -258,7 +258,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                                 }
 
 
-                                if (((int)_io9000AnalogOutputSettings[outputIndex].LogChannelSource) >= clAlarmCount)
+                                if (((int)_io9000AnalogOutputSettings[outputIndex].LogChannelSource) >= logChannelCount)
                                 {
                                     _io9000AnalogOutputSettings[outputIndex].IsEnabled = false;
                                 }
