@@ -13,11 +13,11 @@ namespace Modbus.Garlavia.AS950.ExtensionMethods
         {
             // The serializer is built for the FileLogRecord base type, so the record passed in
             // must be that type or one it knows.
-            XmlSerializer reader = new XmlSerializer(typeof(FileLogRecord));
+            XmlSerializer serializer = new XmlSerializer(typeof(FileLogRecord));
             using (var textWriter = new StringWriter(formatProvider))
             using (XmlWriter.Create(textWriter))
             {
-                reader.Serialize(textWriter, record);
+                serializer.Serialize(textWriter, record);
                 return textWriter.ToString();
             }
         }
@@ -26,12 +26,12 @@ namespace Modbus.Garlavia.AS950.ExtensionMethods
             where T : FileLogRecord
         {
             // The type argument picks which record type the XML is read back as.
-            XmlSerializer writer = new XmlSerializer(typeof(T));
+            XmlSerializer serializer = new XmlSerializer(typeof(T));
 
             using (StringReader stringReader = new StringReader(xml))
             using (XmlReader reader = XmlReader.Create(stringReader))
             {
-                return (T)writer.Deserialize(reader);
+                return (T)serializer.Deserialize(reader);
             }
         }
     }
