@@ -155,7 +155,7 @@ namespace Modbus.Garlavia.NBL.AlarmLog
             // IDAT + RecordSize + LanguageID + AlarmTime + AlarmState + DisplayLength + AlarmID + MeasurementValue + CRC
             const byte MIN_RECORDSIZE = 19;
             bool isValid;
-            ushort i, j, recordIDAT, crc, cpsize;
+            ushort i, j, recordIDAT, crc, calculatedCrc;
             byte MessageLength, DisplayLength;
             byte[] record;
             long recordStart;
@@ -192,11 +192,11 @@ namespace Modbus.Garlavia.NBL.AlarmLog
                     if (isValid)
                     {
                         crc = Utility.MakeWord(record[MessageLength - 2], record[MessageLength - 1]);
-                        cpsize = ModbusChecksum.CalculateCrc(record, 0, (ushort)(MessageLength - 2)); // calculate CRC from payload source
+                        calculatedCrc = ModbusChecksum.CalculateCrc(record, 0, (ushort)(MessageLength - 2)); // calculate CRC from payload source
                         // The display text length at byte 10 must fit within the spare bytes above
                         // the fixed minimum, so the alarm id and value offsets stay inside the
                         // record.
-                        isValid = (crc == cpsize) && (record[10] <= MessageLength - MIN_RECORDSIZE);
+                        isValid = (crc == calculatedCrc) && (record[10] <= MessageLength - MIN_RECORDSIZE);
                     }
                     if (isValid)
                     {
