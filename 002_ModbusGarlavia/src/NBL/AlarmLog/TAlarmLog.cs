@@ -690,7 +690,7 @@ namespace Modbus.Garlavia.NBL.AlarmLog
                     {
                         // Ids up to 48 are accepted here, matching the system alarm range in
                         // AlarmType.
-                        if (AlarmID > 48)
+                        if (AlarmID > MAX_ALARMID)
                             throw new Exception("Invalid AlarmID");
                         try
                         {
@@ -717,7 +717,7 @@ namespace Modbus.Garlavia.NBL.AlarmLog
                 case eAlarmType.SystemAlarm:
                     if (pt != null)
                     {
-                        if (AlarmID > 48)
+                        if (AlarmID > MAX_ALARMID)
                             throw new Exception("Invalid AlarmID");
                         try
                         {
@@ -744,7 +744,7 @@ namespace Modbus.Garlavia.NBL.AlarmLog
                 // invalid, including the default 0xFFFF.
                 if (AlarmID <= 15)
                     return eAlarmType.ChannelAlarm;
-                else if (AlarmID <= 48)
+                else if (AlarmID <= MAX_ALARMID)
                     return eAlarmType.SystemAlarm;
                 else
                     return eAlarmType.Invalid;
@@ -768,7 +768,7 @@ namespace Modbus.Garlavia.NBL.AlarmLog
             {
                 // System alarm types are numbered from 0, so id 16 maps to type 0 and id 48 to
                 // type 32.
-                if ((AlarmID > 15) && (AlarmID <= 48))
+                if ((AlarmID > 15) && (AlarmID <= MAX_ALARMID))
                     return (TSystemAlarmSettings.eAlarmType) (AlarmID - 16);
                 else
                     return TSystemAlarmSettings.eAlarmType.Invalid;
