@@ -297,11 +297,11 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             _analogInputBUnit = (Enumerations.UnitType)buffer[39];
             _analogInputOnBoardUnit = (Enumerations.UnitType)buffer[40];
 
-            for (int units = 0; units < _logChannels.Count; units++)
+            for (int logChannelIndex = 0; logChannelIndex < _logChannels.Count; logChannelIndex++)
             {
                 // There are 16 log channels of 5 bytes each, at offsets 41 to 120.
-                int byteArrayOffset = 41 + (units * 5);
-                ((LogChannel)_logChannels[units]).LoadFromBytes(buffer, byteArrayOffset, 1);
+                int byteArrayOffset = 41 + (logChannelIndex * 5);
+                ((LogChannel)_logChannels[logChannelIndex]).LoadFromBytes(buffer, byteArrayOffset, 1);
             }
 
             for (int channel = 0; channel < 16; channel++)
@@ -579,10 +579,10 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             buffer[39] = (byte)_analogInputBUnit;
             buffer[40] = (byte)_analogInputOnBoardUnit;
 
-            for (int units = 0; units < _logChannels.Count; units++)
+            for (int logChannelIndex = 0; logChannelIndex < _logChannels.Count; logChannelIndex++)
             {
-                int byteArrayOffset = 41 + units * 5;
-                ((LogChannel)_logChannels[units]).SaveToBytes(buffer, byteArrayOffset, 1);
+                int byteArrayOffset = 41 + logChannelIndex * 5;
+                ((LogChannel)_logChannels[logChannelIndex]).SaveToBytes(buffer, byteArrayOffset, 1);
             }
 
             for (int channel = 0; channel < _channelAlarms.Count; channel++)
