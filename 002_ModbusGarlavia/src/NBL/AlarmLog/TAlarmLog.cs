@@ -123,7 +123,7 @@ namespace Modbus.Garlavia.NBL.AlarmLog
                 throw new Exception("Invalid file format");
 
             // File format
-            m_FileFormat = (byte)header[0];
+            m_FileFormat = header[0];
 
             // Serial number
             StringBuilder sb = new StringBuilder();
