@@ -1030,7 +1030,7 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
 
             // Size of data in struct following crc bytes
             // Since we don't save the crc, but calculate it only, we'll account for the correct size here.
-            idData[2] = 110;
+            idData[2] = (byte)(Version1Size - 5);
 
             // Version 
             idData[3] = 1;
@@ -1358,7 +1358,7 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
 
             // Size of data in struct following crc bytes
             // Since we don't save the crc, but calculate it only, we'll account for the correct size here.
-            idData[2] = Version1Size;
+            idData[2] = (byte)(Version2Size - 5);
 
             // Version 
             idData[3] = 2;
