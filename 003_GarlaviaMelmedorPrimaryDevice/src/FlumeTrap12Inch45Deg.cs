@@ -54,19 +54,19 @@ namespace Garlavia.Melmedor.PrimaryDevice
                     // Convert to feet for calculation.
                     double levelFeet = Unit.Convert(levelInches, Unit.UnitType.UM_IN, Unit.UnitType.UM_FT);
 
-                    // Flow at min. (>= 2.4)
-                    double minFlowCFS = Unit.Convert(MIN_LVL_INCHES,
-                                                     Unit.UnitType.UM_IN, 
-                                                     Unit.UnitType.UM_FT);
+                    // Min. level (2.4 in) in feet.
+                    double minFeet = Unit.Convert(MIN_LVL_INCHES,
+                                                  Unit.UnitType.UM_IN, 
+                                                  Unit.UnitType.UM_FT);
                     
-                    double flowAtMinLevelCps = 3.23 * Math.Pow(minFlowCFS,2.5) + 
-                                                      0.63 * Math.Pow(minFlowCFS,1.5) + 
+                    double flowAtMinLevelCps = 3.23 * Math.Pow(minFeet,2.5) + 
+                                                      0.63 * Math.Pow(minFeet,1.5) + 
                                                       0.05;
                     // (0 - 2.4)
                     flowCubicFeetPerSec = LinearInterpolate(
                                              /* X1 */ MIN_FLOW_CFS,
                                              /* Y1 */ MIN_FLOW_CFS,
-                                             /* X2 */ minFlowCFS,
+                                             /* X2 */ minFeet,
                                              /* Y2 */ flowAtMinLevelCps,
                                              /* X  */ levelFeet);
                 }
