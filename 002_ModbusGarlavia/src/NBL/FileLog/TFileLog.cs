@@ -121,7 +121,7 @@ namespace Modbus.Garlavia.NBL.FileLog
                     {
                         bodyStart = reader.BaseStream.Position;
                         idat = reader.ReadUInt16();
-                        if (idat != 0xAAAA)
+                        if (idat != IDAT)
                             reader.BaseStream.Seek(-1, System.IO.SeekOrigin.Current);
                     }
                     if(idat != IDAT)
@@ -145,10 +145,10 @@ namespace Modbus.Garlavia.NBL.FileLog
                         continue;
 
                     // Create a byte array to contain the body AND the ATS (12 bytes)
-                    byte[] tempBytes = reader.ReadBytes(12 + bodySize);
+                    byte[] tempBytes = reader.ReadBytes(BODYHEADERSIZE_V1 + bodySize);
 
                     // Verify the CRC
-                    ushort CRC_CALCED = ModbusChecksum.CalculateCrc(tempBytes, 4, Convert.ToUInt16(12 + bodySize - 4));	// Calc CRC from BODYHEADERVERSION to body end.
+                    ushort CRC_CALCED = ModbusChecksum.CalculateCrc(tempBytes, 4, Convert.ToUInt16(BODYHEADERSIZE_V1 + bodySize - 4));	// Calc CRC from BODYHEADERVERSION to body end.
                     if (bytesCRC == CRC_CALCED)
                     {
                         // Attempt to load the body
