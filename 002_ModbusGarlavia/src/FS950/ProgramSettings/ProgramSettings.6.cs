@@ -206,8 +206,8 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
         private void LoadFromStreamVersion1(System.IO.Stream stream)
         {
             // Load the version 1 file.
-            byte[] buffer = new byte[2750];
-            stream.Read(buffer, 0, 2750);
+            byte[] buffer = new byte[Version1HeaderSize + Version1BodySize];
+            stream.Read(buffer, 0, Version1HeaderSize + Version1BodySize);
 
             // Get the header CRC and check it.
             _headerCrc = BitConverter.ToUInt16(buffer, 12);
@@ -224,7 +224,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             // The body CRC covers 2734 bytes, from offset 14 through 2747. The trailing two bytes
             // at 2748-2749 are outside both CRCs.
-            if (_bodyCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 14, 2734)))
+            if (_bodyCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, Version1HeaderSize, 2734)))
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
             }
@@ -264,7 +264,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             }
 
             // Check the file size.
-            if (BitConverter.ToUInt32(buffer, 6) != (2750 - Version1HeaderSize))
+            if (BitConverter.ToUInt32(buffer, 6) != Version1BodySize)
             {
                 throw new InvalidOperationException("File body size mismatch.");
             }
@@ -530,7 +530,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
         private void SaveToStreamVersion1(System.IO.Stream stream)
         {
-            byte[] buffer = new byte[2750];
+            byte[] buffer = new byte[Version1HeaderSize + Version1BodySize];
 
             _version = Version1;
 
@@ -776,7 +776,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             Array.Copy(BitConverter.GetBytes((ushort)200), 0, buffer, 2748, 2);
 
             // Calculate the body CRC.
-            _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, 14, 2734));
+            _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(buffer, Version1HeaderSize, 2734));
             // The body CRC must be stored before the header CRC is computed, because bytes 10-11
             // lie inside the header CRC range.
             Array.Copy(BitConverter.GetBytes(_bodyCrc.Value), 0, buffer, 10, 2);
@@ -786,7 +786,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             Array.Copy(BitConverter.GetBytes(_headerCrc.Value), 0, buffer, 12, 2);
 
             // The whole 2750-byte image is written in a single call, after both CRCs are in place.
-            stream.Write(buffer, 0, 2750);
+            stream.Write(buffer, 0, Version1HeaderSize + Version1BodySize);
         }
     }
 }
