@@ -1255,7 +1255,7 @@ namespace Modbus.Garlavia.NBL
                 /// compute Modbus CRC from received message
                 ///  - function expects byte count, NOT length of array
                 /// </summary>
-                uint crcLen = 129; //ByteSize_V3 is total length, subtract the number of crc bytes (2)
+                uint crcLen = (uint)(ByteSize_V3 - 2); //ByteSize_V3 is total length, subtract the number of crc bytes (2)
                 ushort temp = ModbusChecksum.CalculateCrc(data, crcLen);
                 data[ByteSize_V3 - 2] = (byte)temp;
                 data[ByteSize_V3 - 1] = (byte)(temp >> 8);
@@ -1453,7 +1453,7 @@ namespace Modbus.Garlavia.NBL
                 /// compute Modbus CRC from received message
                 ///  - function expects byte count, NOT length of array
                 /// </summary>
-                uint crcLen = 130; //ByteSize_V4 is total length, subtract the number of crc bytes (2)
+                uint crcLen = (uint)(ByteSize_V4 - 2); //ByteSize_V4 is total length, subtract the number of crc bytes (2)
                 ushort temp = ModbusChecksum.CalculateCrc(data, crcLen);
                 data[ByteSize_V4 - 2] = (byte)temp;
                 data[ByteSize_V4 - 1] = (byte)(temp >> 8);
@@ -1652,7 +1652,7 @@ namespace Modbus.Garlavia.NBL
                 /// compute Modbus CRC from received message
                 ///  - function expects byte count, NOT length of array
                 /// </summary>
-                uint crcLen = 132; //ByteSize_V5 is total length, subtract the number of crc bytes (2)
+                uint crcLen = (uint)(ByteSize_V5 - 2); //ByteSize_V5 is total length, subtract the number of crc bytes (2)
                 ushort temp = ModbusChecksum.CalculateCrc(data, crcLen);
                 data[ByteSize_V5 - 2] = (byte)temp;
                 data[ByteSize_V5 - 1] = (byte)(temp >> 8);
@@ -1855,7 +1855,7 @@ namespace Modbus.Garlavia.NBL
                 /// compute Modbus CRC from received message
                 ///  - function expects byte count, NOT length of array
                 /// </summary>
-                uint crcLen = 134; //ByteSize_V6 is total length, subtract the number of crc bytes (2)
+                uint crcLen = (uint)(ByteSize_V6 - 2); //ByteSize_V6 is total length, subtract the number of crc bytes (2)
                 ushort temp = ModbusChecksum.CalculateCrc(data, crcLen);
                 data[ByteSize_V6 - 2] = (byte)temp;
                 data[ByteSize_V6 - 1] = (byte)(temp >> 8);
