@@ -1447,7 +1447,7 @@ namespace Modbus.Garlavia.NBL
                 data[127] = (byte)m_PctDataLogUsed;
                 data[128] = (byte)(m_PctDataLogUsed >> 8);
 
-                data[129] = (byte)m_PowerSupplyVoltage;
+                data[129] = m_PowerSupplyVoltage;
 
                 /// <summary>
                 /// compute Modbus CRC from received message
