@@ -14,8 +14,8 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
         {
             // A version 2 file is a fixed 3086-byte image. Every field below is read from a fixed
             // offset in this buffer, so moving any block shifts every later one.
-            byte[] buffer = new byte[3086];
-            stream.Read(buffer, 0, 3086);
+            byte[] buffer = new byte[Version1HeaderSize + Version2BodySize];
+            stream.Read(buffer, 0, Version1HeaderSize + Version2BodySize);
             // The header CRC sits in the last two header bytes and covers every header byte before
             // it, including the body CRC stored just ahead of it. Both CRCs are stored
             // byte-reversed, so the calculated ones are reversed to match before comparing.
@@ -50,7 +50,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                 throw new InvalidOperationException("Device mismatch.");
             }
             _version = buffer[5];
-            if (_version != 2)
+            if (_version != Version2)
             {
                 throw new InvalidOperationException("File version mismatch.");
             }
@@ -261,7 +261,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
         private void SaveToStreamVersion2(Stream stream)
         {
             // The buffer starts zeroed, so any byte that no step below writes is saved as 0.
-            byte[] buffer = new byte[3086];
+            byte[] buffer = new byte[Version1HeaderSize + Version2BodySize];
             // The version is forced to 2 here, so a settings object loaded from any version is
             // always written back in this layout.
             _version = 2;
@@ -426,7 +426,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             Array.Copy(BitConverter.GetBytes(_headerCrc.Value), 0, buffer, Version1HeaderSize - 2, 2);
 
             // The full fixed-size image is written in one call and always totals 3086 bytes.
-            stream.Write(buffer, 0, 3086);
+            stream.Write(buffer, 0, Version1HeaderSize + Version2BodySize);
         }
         #endregion
 
