@@ -107,7 +107,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
         /// </summary>
         /// <param name="levelInches">Converted from raw level in inches</param>
         /// <returns>The status of this call.</returns>
-        PrimaryDeviceStatusType CalculateArea(double levelInches, out double areaSquareFeet);
+        PrimaryDeviceStatusType CalculateArea(double levelInches, out double areaSquareInches);
 
         /// <summary>
         /// Gets the maximum allowable level, in inches, for this instance.
