@@ -10,8 +10,8 @@ namespace Garlavia.Melmedor.PrimaryDevice
         /// <summary>
         /// Every Initialize and CalculateFlow in these devices returns only Success or Error.
         /// </summary>
-        Success = (int)0,
-        Error = (int)1,
+        Success = 0,
+        Error = 1,
     };
 
 
@@ -24,43 +24,43 @@ namespace Garlavia.Melmedor.PrimaryDevice
         /// Each member has an explicit numeric value, so adding or reordering members does not
         /// change existing numbers. None is the last value.
         /// </summary>
-        AreaVelocityCircular = (int)0,
-        AreaVelocityRectangular = (int)1,
-        AreaVelocityTrapezoidal = (int)2,
-        AreaVelocityUShape = (int)3,
-        AreaVelocityLevelArea = (int)4,
-        WeirVNotch = (int)5,  //WEIR
-        WeirContractedRectangular = (int)6,
-        WeirNonContractedRectangular = (int)7,
-        WeirTrapezoidCipolleti = (int)8,
-        WeirComposite = (int)9,//v notch
-        WeirThelMar = (int)10,
-        NozzleKennison = (int)11,
-        NozzleCalifornia = (int)12,
-        FlumeParshall = (int)13,
-        FlumePalmerBowlus = (int)14,
-        FlumeLeopoldLagco = (int)15,
-        FlumeHSmall = (int)16,
-        FlumeHMedium = (int)17,
-        FlumeHLarge = (int)18,
-        FlumeMontana = (int)19, 
-        FlumeBritishRectangular = (int)20,
-        FlumeSanDimas = (int)21,
-        FlumeTrap12Inch45Degree = (int)22,
-        FlumeTrap2Inch45Degree = (int)23,
-        FlumeTrap8Inch60Degree = (int)24,
-        FlumeTrapSmall60Degree = (int)25,
-        FlumeTrapLarge60Degree = (int)26,
-        FlumeTrapXLarge60Degree = (int)27,
-        FlumeRBC = (int)28,
-        FlumeCutThroat = (int)29,
-        ManningCircular = (int)30,
-        ManningRectangular = (int)31,
-        ManningUShape = (int)32,
-        ManningTrapezoidal = (int)33,
-        HeadFlow = (int)34,
-        PowerEquation = (int)35,
-        None = (int)36
+        AreaVelocityCircular = 0,
+        AreaVelocityRectangular = 1,
+        AreaVelocityTrapezoidal = 2,
+        AreaVelocityUShape = 3,
+        AreaVelocityLevelArea = 4,
+        WeirVNotch = 5,  //WEIR
+        WeirContractedRectangular = 6,
+        WeirNonContractedRectangular = 7,
+        WeirTrapezoidCipolleti = 8,
+        WeirComposite = 9,//v notch
+        WeirThelMar = 10,
+        NozzleKennison = 11,
+        NozzleCalifornia = 12,
+        FlumeParshall = 13,
+        FlumePalmerBowlus = 14,
+        FlumeLeopoldLagco = 15,
+        FlumeHSmall = 16,
+        FlumeHMedium = 17,
+        FlumeHLarge = 18,
+        FlumeMontana = 19, 
+        FlumeBritishRectangular = 20,
+        FlumeSanDimas = 21,
+        FlumeTrap12Inch45Degree = 22,
+        FlumeTrap2Inch45Degree = 23,
+        FlumeTrap8Inch60Degree = 24,
+        FlumeTrapSmall60Degree = 25,
+        FlumeTrapLarge60Degree = 26,
+        FlumeTrapXLarge60Degree = 27,
+        FlumeRBC = 28,
+        FlumeCutThroat = 29,
+        ManningCircular = 30,
+        ManningRectangular = 31,
+        ManningUShape = 32,
+        ManningTrapezoidal = 33,
+        HeadFlow = 34,
+        PowerEquation = 35,
+        None = 36
     };
 
 
