@@ -1623,7 +1623,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                     // Every device object on a port gets that port's units, whatever sensor the
                     // port actually uses. This changes the in-memory device settings as a side
                     // effect of saving.
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < PortCount; i++)
                     {
                         PortUnitPreferences portPrefs = null;
                         switch (i)
@@ -1743,8 +1743,8 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 // The site ID is decoded as UTF-8 but saved by casting each char to a byte. Only
                 // characters below 0x80 survive a save and load unchanged. The trailing zero
                 // padding is removed by the property setter.
-                SiteID = encoder.GetString(bytes, 353, 16);
-                Location = encoder.GetString(bytes, 371, 30);
+                SiteID = encoder.GetString(bytes, 353, SiteIDSize);
+                Location = encoder.GetString(bytes, 371, LocationSize);
                 // Multi-byte numbers use BitConverter byte order (little-endian on the usual
                 // platforms), while the CRCs are stored high byte first.
                 GPSLatitude = BitConverter.ToSingle(bytes, 401);
@@ -1992,8 +1992,8 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
-                Location = encoder.GetString(data, 371, 30);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
+                Location = encoder.GetString(data, 371, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 401);
                 GPSLongitude = BitConverter.ToSingle(data, 405);
                 ModbusAddress = data[409];
@@ -2224,8 +2224,8 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
-                Location = encoder.GetString(data, 371, 30);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
+                Location = encoder.GetString(data, 371, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 401);
                 GPSLongitude = BitConverter.ToSingle(data, 405);
                 ModbusAddress = data[409];
@@ -2455,12 +2455,12 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
                 // From V8 the time zone sits inside the basic block at 369, and the location moves
                 // to 372. The SMS call interval is no longer stored, so it keeps its Clear
                 // default.
                 TimeZoneID = (TimeZoneID)data[369];
-                Location = encoder.GetString(data, 372, 30);
+                Location = encoder.GetString(data, 372, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 402);
                 GPSLongitude = BitConverter.ToSingle(data, 406);
                 ModbusAddress = data[410];
@@ -2690,9 +2690,9 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
                 TimeZoneID = (TimeZoneID)data[369];
-                Location = encoder.GetString(data, 372, 30);
+                Location = encoder.GetString(data, 372, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 402);
                 GPSLongitude = BitConverter.ToSingle(data, 406);
                 ModbusAddress = data[410];
@@ -2932,9 +2932,9 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
                 TimeZoneID = (TimeZoneID)data[369];
-                Location = encoder.GetString(data, 372, 30);
+                Location = encoder.GetString(data, 372, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 402);
                 GPSLongitude = BitConverter.ToSingle(data, 406);
                 ModbusAddress = data[410];
@@ -3173,9 +3173,9 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
                 TimeZoneID = (TimeZoneID)data[369];
-                Location = encoder.GetString(data, 372, 30);
+                Location = encoder.GetString(data, 372, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 402);
                 GPSLongitude = BitConverter.ToSingle(data, 406);
                 ModbusAddress = data[410];
@@ -3414,9 +3414,9 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
                 TimeZoneID = (TimeZoneID)data[369];
-                Location = encoder.GetString(data, 372, 30);
+                Location = encoder.GetString(data, 372, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 402);
                 GPSLongitude = BitConverter.ToSingle(data, 406);
                 ModbusAddress = data[410];
@@ -3665,9 +3665,9 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 if (!SMSSettings.LoadFromBytes(data, 313, 0))
                     return eProgramTemplateError.ReadBasicSettings;
 
-                SiteID = encoder.GetString(data, 353, 16);
+                SiteID = encoder.GetString(data, 353, SiteIDSize);
                 TimeZoneID = (TimeZoneID)data[369];
-                Location = encoder.GetString(data, 372, 30);
+                Location = encoder.GetString(data, 372, LocationSize);
                 GPSLatitude = BitConverter.ToSingle(data, 402);
                 GPSLongitude = BitConverter.ToSingle(data, 406);
                 ModbusAddress = data[410];
