@@ -1987,9 +1987,8 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             }
             #endregion
             #region AC Relay and 5V5 Auxiliary Settings
-            // Version1BodySize equals 2491, which is also the V2/V3 relay offset: 2489 plus the 2
-            // shifted bytes. Changing that constant would move this read.
-            var acRelay = bytes[Version1BodySize];
+            // The V2/V3 relay offset is 2491: the V1 offset 2489 plus the 2 shifted bytes.
+            var acRelay = bytes[2491];
             _isAcRelay1Enabled = ( acRelay & 0x01 ) != 0;
             _isAcRelay2Enabled = ( acRelay & 0x02 ) != 0;
             _isAcRelay3Enabled = ( acRelay & 0x04 ) != 0;
@@ -2147,9 +2146,8 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                                   ( _isAcRelay2Enabled ? 0x02 : 0x00 ) |
                                   ( _isAcRelay3Enabled ? 0x04 : 0x00 ) |
                                   ( _isAcRelay4Enabled ? 0x08 : 0x00 ) );
-            // The relay byte goes to offset 2491, through the same constant the V2 and V3 loaders
-            // read from.
-            Array.Copy(BitConverter.GetBytes((short)acRelays), 0, bytes, Version1BodySize, 1);
+            // The relay byte goes to offset 2491, where the V2 and V3 loaders read it.
+            Array.Copy(BitConverter.GetBytes((short)acRelays), 0, bytes, 2491, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowProcessValue), 0, bytes, 2492, 4);
             Array.Copy(BitConverter.GetBytes(_auxHighProcessValue), 0, bytes, 2496, 4);
             Array.Copy(BitConverter.GetBytes((short)(byte)_auxAnalogFlowInputUnit), 0, bytes, 2500, 1);
@@ -2358,7 +2356,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
             #endregion
             #region AC Relay and 5V5 Auxiliary Settings
             // The relay byte is at 2491, the same position as in V2.
-            var acRelay = bytes[Version1BodySize];
+            var acRelay = bytes[2491];
             _isAcRelay1Enabled = ( acRelay & 0x01 ) != 0;
             _isAcRelay2Enabled = ( acRelay & 0x02 ) != 0;
             _isAcRelay3Enabled = ( acRelay & 0x04 ) != 0;
@@ -2515,7 +2513,7 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                                   ( _isAcRelay2Enabled ? 0x02 : 0x00 ) |
                                   ( _isAcRelay3Enabled ? 0x04 : 0x00 ) |
                                   ( _isAcRelay4Enabled ? 0x08 : 0x00 ) );
-            Array.Copy(BitConverter.GetBytes((short)acRelays), 0, bytes, Version1BodySize, 1);
+            Array.Copy(BitConverter.GetBytes((short)acRelays), 0, bytes, 2491, 1);
             Array.Copy(BitConverter.GetBytes(_auxLowProcessValue), 0, bytes, 2492, 4);
             Array.Copy(BitConverter.GetBytes(_auxHighProcessValue), 0, bytes, 2496, 4);
             Array.Copy(BitConverter.GetBytes((short)(byte)_auxAnalogFlowInputUnit), 0, bytes, 2500, 1);
