@@ -88,7 +88,7 @@ namespace Modbus.Garlavia.AS950.DataLog
 
         #endregion Properties
 
-        #region IComparable, IComparble<DataRecord> Implementation
+        #region IComparable, IComparable<DataRecord> Implementation
 
         public int CompareTo(object obj)
         {
