@@ -220,10 +220,9 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 			}
 
 			_io9000AnalogInputSettings = new List<IAnalogInputSettings>();
-			// The bound is AnalogOutputIo9000Count - 1, which is 3 - 1 = 2, so two expansion
-			// analog inputs are created with indexes 0 and 1. The second constructor argument is
-			// false here and true for the single internal input below.
-			for (var i = 0; i < AnalogOutputIo9000Count - 1; i++)
+			// Two expansion analog inputs are created, with indexes 0 and 1. The second constructor
+			// argument is false here and true for the single internal input below.
+			for (var i = 0; i < AnalogInputSettings.AnalogInputCountIo9000; i++)
 			{
 				var analogInputSetting = new AnalogInputSettings((byte)i, false);
 				analogInputSetting.OnDataChanged += OnChildDataChanged;
