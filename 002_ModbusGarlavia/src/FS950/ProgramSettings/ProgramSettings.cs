@@ -275,7 +275,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 		/// This is the format version this class writes. It is separate from Version, which holds
 		/// the value for the loaded or edited file.
 		/// </summary>
-		public byte CurrentVersion { get { return 2; } }
+		public byte CurrentVersion { get { return Version2; } }
 
 		public byte FileNumber { get; private set; }
 		public ManufacturerIdType ManufacturerId { get; private set; }
