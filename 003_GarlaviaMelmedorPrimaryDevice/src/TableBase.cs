@@ -72,8 +72,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
         {
             // Inverse of ValueToScaledWord, apart from the truncation loss of up to one step,
             // maxRange/65535.
-            double result =  maxRange * ((double)scaledValue / ushort.MaxValue);
-            return result;
+            return maxRange * ((double)scaledValue / ushort.MaxValue);
         }
 
         #endregion
