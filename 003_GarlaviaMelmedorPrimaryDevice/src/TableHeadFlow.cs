@@ -79,18 +79,18 @@ namespace Garlavia.Melmedor.PrimaryDevice
 
         public override byte[] GetBytes()
         {
-            var listDoubles = new List<float>();
+            var singles = new List<float>();
             for (int i = 0; i < RecordCount; ++i)
             {
                 // Flows are narrowed to single precision, so 60 records give 240 bytes.
-                listDoubles.Add((float) _tableData[i]);
+                singles.Add((float) _tableData[i]);
             }
 
             using (var ms = new MemoryStream())
             {
-                foreach (var dbl in listDoubles)
+                foreach (var value in singles)
                 {
-                    byte[] bytes = BitConverter.GetBytes(dbl);
+                    byte[] bytes = BitConverter.GetBytes(value);
                     // The four bytes come in BitConverter's machine order, which is little-endian
                     // on the usual x86 hosts.
                     ms.WriteByte(bytes[0]);
