@@ -1067,7 +1067,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             // All 16 site id bytes are decoded, and the zero padding written by the save methods
             // is trimmed off.
             _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
-            _modbusAddress = (byte)buffer[54];
+            _modbusAddress = buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             // The floats are 4-byte IEEE 754 single-precision values at 56..59 and 60..63, in
             // BitConverter's byte order.
@@ -1229,7 +1229,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             // those it keeps its cleared value of false.
             _languageId = buffer[37];
             _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
-            _modbusAddress = (byte)buffer[54];
+            _modbusAddress = buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             _awrsRefrigerationSetpoint = BitConverter.ToSingle(buffer, 56);
             _awrsRefrigerationCalibrationOffset = BitConverter.ToSingle(buffer, 60);
@@ -1281,7 +1281,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             buffer[36] = (byte)Rs485Parity;
             // Byte 37 now carries LanguageId. Rs485Enabled has no place in this layout and is not
             // saved.
-            buffer[37] = (byte)LanguageId;
+            buffer[37] = LanguageId;
             var siteIdEncoding = Encoding.UTF8.GetBytes(SiteId);
             for (int siteIdIndex = 0; siteIdIndex < 16; siteIdIndex++)
             {
@@ -1376,7 +1376,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             _rs485Parity = (ParityType)buffer[36];
             _languageId = buffer[37];
             _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
-            _modbusAddress = (byte)buffer[54];
+            _modbusAddress = buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             _awrsRefrigerationSetpoint = BitConverter.ToSingle(buffer, 56);
             _awrsRefrigerationCalibrationOffset = BitConverter.ToSingle(buffer, 60);
@@ -1429,7 +1429,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             buffer[31] = ((byte)UsbRegisterDataOrder);
             Array.Copy(BitConverter.GetBytes((Int32)Rs485BaudRate), 0, buffer, 32, 4);
             buffer[36] = (byte)Rs485Parity;
-            buffer[37] = (byte)LanguageId;
+            buffer[37] = LanguageId;
             var siteIdEncoding = Encoding.UTF8.GetBytes(SiteId);
             for (int siteIdIndex = 0; siteIdIndex < 16; siteIdIndex++)
             {
@@ -1527,7 +1527,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             _rs485Parity = (ParityType)buffer[36];
             _languageId = buffer[37];
             _siteId = Encoding.UTF8.GetString(buffer, 38, 16).TrimEnd('\0');
-            _modbusAddress = (byte)buffer[54];
+            _modbusAddress = buffer[54];
             _timeZone = (TimeZoneType)buffer[55];
             _awrsRefrigerationSetpoint = BitConverter.ToSingle(buffer, 56);
             _awrsRefrigerationCalibrationOffset = BitConverter.ToSingle(buffer, 60);
@@ -1583,7 +1583,7 @@ namespace Modbus.Garlavia.AS950.GeneralSettings
             buffer[31] = ((byte)UsbRegisterDataOrder);
             Array.Copy(BitConverter.GetBytes((Int32)Rs485BaudRate), 0, buffer, 32, 4);
             buffer[36] = (byte)Rs485Parity;
-            buffer[37] = (byte)LanguageId;
+            buffer[37] = LanguageId;
             var siteIdEncoding = Encoding.UTF8.GetBytes(SiteId);
             for (int siteIdIndex = 0; siteIdIndex < 16; siteIdIndex++)
             {
