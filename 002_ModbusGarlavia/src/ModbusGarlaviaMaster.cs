@@ -236,7 +236,7 @@ namespace Modbus.Garlavia
 		{
 			usProgSeqResult = 0;
 			ushort[] buffer = new ushort[2];
-			int startTickCount;
+			int deadlineTickCount;
 			ModbusErrors.ModbusErrorCodes mbCode;
 
 			if ( bWakeController )
@@ -266,7 +266,7 @@ namespace Modbus.Garlavia
 
 				// The deadline is an int tick value, and the loop compares it directly with
 				// TickCount. A 5000 ms wait starting at tick 1000 polls until tick 6000.
-				startTickCount = Environment.TickCount + (int)ulWaitForResultTimeout;  
+				deadlineTickCount = Environment.TickCount + (int)ulWaitForResultTimeout;  
 				// The loop exits on the first successful read of the result register, whatever
 				// value that read returns. A failed read is retried every DefaultFileXferCmdDelay
 				// ms until the deadline.
@@ -280,7 +280,7 @@ namespace Modbus.Garlavia
 					}
 					Thread.Sleep(DefaultFileXferCmdDelay);
 				} 
-				while ( startTickCount > Environment.TickCount ); 
+				while ( deadlineTickCount > Environment.TickCount ); 
 			}
 
 			// Restore state if it was changed. 
@@ -402,7 +402,7 @@ namespace Modbus.Garlavia
 			byte[] rxBuffer = null;
 			ushort fileBlockSize = 0;
 			ushort blockUnit;
-			ushort numBytesLeft, numBytes;
+			ushort totalSize, numBytes;
 			int bufOffset;
 			bool doCancel = false;
 
@@ -481,18 +481,18 @@ namespace Modbus.Garlavia
 						rxBuffer = new byte[RXBufferSize];
 
 						// transfer file in blockUnit groups
-						numBytesLeft = fileBlockSize;
+						totalSize = fileBlockSize;
 						bufOffset = 0;
 
-						DoXferProgress(FileTransferState.FileReadInit, (ulong)(bufOffset*2), (ulong)(numBytesLeft*2));
+						DoXferProgress(FileTransferState.FileReadInit, (ulong)(bufOffset*2), (ulong)(totalSize*2));
 
 						timeout = Environment.TickCount;
-						while ( bufOffset < numBytesLeft )  
+						while ( bufOffset < totalSize )  
 						{
-							if (numBytesLeft - bufOffset > blockUnit)
+							if (totalSize - bufOffset > blockUnit)
 								numBytes = blockUnit;
 							else
-								numBytes = (ushort)(numBytesLeft - bufOffset);
+								numBytes = (ushort)(totalSize - bufOffset);
 
 							mbCode = ReadGeneralRef(usDevAddr, usFileNum, (ushort)bufOffset, numBytes, ref rxBuffer);
 
@@ -529,12 +529,12 @@ namespace Modbus.Garlavia
 							// start and once at the end.
 							if (System.Environment.TickCount-timeout > Modbus.Garlavia.ModbusGarlaviaMaster.Xfer_Progress_Interval)
 							{
-								DoXferProgress(FileTransferState.FileReadProgress, (ulong)(bufOffset*2), (ulong)(numBytesLeft*2));
+								DoXferProgress(FileTransferState.FileReadProgress, (ulong)(bufOffset*2), (ulong)(totalSize*2));
 								timeout = Environment.TickCount;
 							}
 						}
 					
-						DoXferProgress(FileTransferState.FileReadDone, (ulong)(bufOffset*2), (ulong)(numBytesLeft*2));
+						DoXferProgress(FileTransferState.FileReadDone, (ulong)(bufOffset*2), (ulong)(totalSize*2));
 					}
 				}
 			}
@@ -572,7 +572,7 @@ namespace Modbus.Garlavia
 			ushort v16_2;
 			GarlaviaDeviceInfo garlaviaDevInfo = new GarlaviaDeviceInfo();
 			uint fileBlockSize = 0;
-			uint numBytesLeft = 0;
+			uint totalSize = 0;
 			uint bufOffset;
 			byte[] rxBuffer = null;
 			int bufferSize;
@@ -651,18 +651,18 @@ namespace Modbus.Garlavia
 						rxBuffer = new byte[RXBufferSize];
 
 						// transfer file in blockUnit groups
-						numBytesLeft = fileBlockSize;
+						totalSize = fileBlockSize;
 						bufOffset = 0;
 
-						DoXferProgress(FileTransferState.FileReadInit, bufOffset, numBytesLeft);
+						DoXferProgress(FileTransferState.FileReadInit, bufOffset, totalSize);
 
 						timeout = Environment.TickCount;
-						while ( bufOffset < numBytesLeft )  
+						while ( bufOffset < totalSize )  
 						{
-							if (numBytesLeft - bufOffset > blockUnit)
+							if (totalSize - bufOffset > blockUnit)
 								blockUnit2 = blockUnit;
 							else
-								blockUnit2 = (ushort)(numBytesLeft - bufOffset);
+								blockUnit2 = (ushort)(totalSize - bufOffset);
 
 							mbCode = ReadLargeFileBlock(usDevAddr, usFileNum, bufOffset, blockUnit2, ref rxBuffer);  
                         
@@ -694,12 +694,12 @@ namespace Modbus.Garlavia
 							}
 							if (System.Environment.TickCount-timeout > Modbus.Garlavia.ModbusGarlaviaMaster.Xfer_Progress_Interval)
 							{
-								DoXferProgress(FileTransferState.FileReadProgress, bufOffset, numBytesLeft);
+								DoXferProgress(FileTransferState.FileReadProgress, bufOffset, totalSize);
 								timeout = Environment.TickCount;
 							}
 						}
 
-						DoXferProgress(FileTransferState.FileReadDone, bufOffset, numBytesLeft);
+						DoXferProgress(FileTransferState.FileReadDone, bufOffset, totalSize);
 					}
 				}
 			}
@@ -975,7 +975,7 @@ namespace Modbus.Garlavia
 			ushort v16;
 			GarlaviaDeviceInfo garlaviaDevInfo = new GarlaviaDeviceInfo();
 			uint numBytes;
-			uint numBytesLeft = 0;
+			uint totalSize = 0;
 			uint bufOffset;
 			byte[] txBuffer = null;
 			int bufferSize;
@@ -1060,18 +1060,18 @@ namespace Modbus.Garlavia
 				{
 					// Transfer file in blockUnit groups
 					txBuffer = new byte[TXBufferSize];
-					numBytesLeft = numBytes;
+					totalSize = numBytes;
 					bufOffset = 0;
 
-					DoXferProgress(FileTransferState.FileWriteInit, bufOffset, numBytesLeft);
+					DoXferProgress(FileTransferState.FileWriteInit, bufOffset, totalSize);
 
 					timeout = Environment.TickCount;
-					while (bufOffset < numBytesLeft)  
+					while (bufOffset < totalSize)  
 					{
-						if (numBytesLeft - bufOffset > blockUnit)
+						if (totalSize - bufOffset > blockUnit)
 							blockUnit2 = blockUnit;
 						else
-							blockUnit2 = (ushort)(numBytesLeft - bufOffset);
+							blockUnit2 = (ushort)(totalSize - bufOffset);
 
 						// A short read from the stream ends the transfer with StreamRead, and the
 						// control release in finally still runs.
@@ -1102,12 +1102,12 @@ namespace Modbus.Garlavia
 						if (System.Environment.TickCount-timeout > Modbus.Garlavia.ModbusGarlaviaMaster.Xfer_Progress_Interval)
 						{
 							DoXferProgress(FileTransferState.FileWriteProgress, 
-								bufOffset, numBytesLeft);
+								bufOffset, totalSize);
 							timeout = Environment.TickCount;
 						}
 					}
 
-					DoXferProgress(FileTransferState.FileWriteDone, bufOffset, numBytesLeft);
+					DoXferProgress(FileTransferState.FileWriteDone, bufOffset, totalSize);
 				}
 			}
 			finally  
