@@ -32,7 +32,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
             HeightInches     = 0.0;
             Slope            = 0.0;
             Roughness        = 0.0;
-            DiameterFeet_2   = 0.0;
+            RadiusFeet       = 0.0;
             Theta            = 0.0;
         }
 
@@ -45,7 +45,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
         public double Slope          { get; private set; }
         public double Roughness      { get; private set; }
 
-        private double DiameterFeet_2   { get; set; }
+        private double RadiusFeet       { get; set; }
         private double Theta            { get; set; }
 
         public override PrimaryDeviceType Type
@@ -69,7 +69,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
             HeightInches     = 0.0;
             Slope            = 0.0;
             Roughness        = 0.0;
-            DiameterFeet_2   = 0.0;
+            RadiusFeet       = 0.0;
             Theta            = 0.0;
 
             // Height must be more than the radius, so the channel rises above the round bottom.
@@ -81,7 +81,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
             {
                 DiameterInches = argument1;
                 // Stored as radius in feet for the wetted-perimeter terms.
-                DiameterFeet_2 = Unit.Convert(DiameterInches, Unit.UnitType.UM_IN, Unit.UnitType.UM_FT) / 2;
+                RadiusFeet = Unit.Convert(DiameterInches, Unit.UnitType.UM_IN, Unit.UnitType.UM_FT) / 2;
 
                 HeightInches   = argument2;             
                 Slope          = argument4;
@@ -112,13 +112,13 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 // angle that CalculateArea set, so CalculateArea must run before this.
                 if  (levelInches < DiameterInches / 2)
                 {
-                    wettedPerimeterFeet = Theta * DiameterFeet_2;
+                    wettedPerimeterFeet = Theta * RadiusFeet;
                 }
                 else
                 {
                     // At or above the centre, it is the half circle, pi * r, plus the two straight
                     // walls above the centre.
-                    wettedPerimeterFeet = Math.PI * DiameterFeet_2 + 2 * (levelFeet - DiameterFeet_2);
+                    wettedPerimeterFeet = Math.PI * RadiusFeet + 2 * (levelFeet - RadiusFeet);
                 }
 
                 double hydraulicRadiusFeet = 0.0;
