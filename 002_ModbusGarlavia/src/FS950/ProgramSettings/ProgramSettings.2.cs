@@ -97,24 +97,24 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
 
                 // Clear the ports
-                foreach (var postSettings in _floDarSettings) postSettings.Clear();
-                foreach (var postSettings in _floTote3Settings) postSettings.Clear();
-                foreach (var postSettings in _av9000Settings) postSettings.Clear();
+                foreach (var settings in _floDarSettings) settings.Clear();
+                foreach (var settings in _floTote3Settings) settings.Clear();
+                foreach (var settings in _av9000Settings) settings.Clear();
                 // The totalizer settings are a single object, unlike the per-port collections
                 // around it.
                 _totalizerSettings.Clear();
-                foreach (var postSettings in _us9000Settings) postSettings.Clear();
-                foreach (var postSettings in _bl9000Settings) postSettings.Clear();
-                foreach (var postSettings in _pHSensorSettings) postSettings.Clear();
-                foreach (var postSettings in _flowSettings) postSettings.Clear();
+                foreach (var settings in _us9000Settings) settings.Clear();
+                foreach (var settings in _bl9000Settings) settings.Clear();
+                foreach (var settings in _pHSensorSettings) settings.Clear();
+                foreach (var settings in _flowSettings) settings.Clear();
 
-                foreach (var postSettings in _io9000AnalogInputSettings) postSettings.Clear();
-                foreach (var postSettings in _io9000AnalogOutputSettings) postSettings.Clear();
+                foreach (var settings in _io9000AnalogInputSettings) settings.Clear();
+                foreach (var settings in _io9000AnalogOutputSettings) settings.Clear();
 
-                foreach (var postSettings in _internalAnalogOutputSettings) postSettings.Clear();
+                foreach (var settings in _internalAnalogOutputSettings) settings.Clear();
 
-                foreach (var postSettings in _io9000DigitalInputSettings) postSettings.Clear();
-                foreach (var postSettings in _internalDigitalInputSettings) postSettings.Clear();
+                foreach (var settings in _io9000DigitalInputSettings) settings.Clear();
+                foreach (var settings in _internalDigitalInputSettings) settings.Clear();
 
                 // All four ports are reset to the same value and marked as having no detected
                 // sensor until the instrument reports one.
@@ -375,16 +375,16 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             // blocks can be read the same way.
             for (ushort i = 0; i < 3; ++i)
             {
-                var io9000AnalogOutputSetting = InternalAnalogOutputSettings[i];
+                var internalAnalogOutputSetting = InternalAnalogOutputSettings[i];
                 programSettingsData.AppendFormat("\r\nOutputNum: {0}", i + 1);
-                programSettingsData.AppendFormat("\r\nIsEnabled: {0}", io9000AnalogOutputSetting.IsEnabled);
-                programSettingsData.AppendFormat("\r\nInputSource: {0}", io9000AnalogOutputSetting.LogChannelSource);
-                programSettingsData.AppendFormat("\r\nLoopScale: {0}", io9000AnalogOutputSetting.LoopScale);
-                programSettingsData.AppendFormat("\r\nLoopPower: {0}", io9000AnalogOutputSetting.LoopPower);
-                programSettingsData.AppendFormat("\r\nLowLoopValue: {0}", io9000AnalogOutputSetting.LowProcessValue);
-                programSettingsData.AppendFormat("\r\nHighLoopValue: {0}", io9000AnalogOutputSetting.HighProcessValue);
+                programSettingsData.AppendFormat("\r\nIsEnabled: {0}", internalAnalogOutputSetting.IsEnabled);
+                programSettingsData.AppendFormat("\r\nInputSource: {0}", internalAnalogOutputSetting.LogChannelSource);
+                programSettingsData.AppendFormat("\r\nLoopScale: {0}", internalAnalogOutputSetting.LoopScale);
+                programSettingsData.AppendFormat("\r\nLoopPower: {0}", internalAnalogOutputSetting.LoopPower);
+                programSettingsData.AppendFormat("\r\nLowLoopValue: {0}", internalAnalogOutputSetting.LowProcessValue);
+                programSettingsData.AppendFormat("\r\nHighLoopValue: {0}", internalAnalogOutputSetting.HighProcessValue);
                 programSettingsData.AppendFormat("\r\nErrorLoopValue: {0}",
-                    io9000AnalogOutputSetting.ErrorLoopValue);
+                    internalAnalogOutputSetting.ErrorLoopValue);
             }
 
             programSettingsData.AppendFormat("\r\nDigitalOutputs");
@@ -397,9 +397,9 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             programSettingsData.AppendFormat("\r\nPowerSource: {0}", InternalDigitalInputPowerSourceType);
             for (ushort i = 0; i < 2; ++i)
             {
-                var io9000DigitalInputSetting = InternalDigitalInputSettings[i];
+                var internalDigitalInputSetting = InternalDigitalInputSettings[i];
                 programSettingsData.AppendFormat("\r\nInputNum: {0}", i + 1);
-                programSettingsData.AppendFormat("\r\nIsEnabled: {0}", io9000DigitalInputSetting.IsEnabled);
+                programSettingsData.AppendFormat("\r\nIsEnabled: {0}", internalDigitalInputSetting.IsEnabled);
             }
 
             programSettingsData.AppendFormat("\r\nAcRelays");
