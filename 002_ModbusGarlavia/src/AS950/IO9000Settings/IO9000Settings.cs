@@ -616,7 +616,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
             // A version 1 record is 45 bytes: a 14 byte header (Version1HeaderSize) followed by a
             // 31 byte body (Version1BodySize). The read count is not checked, so a short stream
             // leaves the tail zero and the checks below reject it.
-            byte[] rawData = new byte[45];
+            byte[] rawData = new byte[Version1HeaderSize + Version1BodySize];
             stream.Read(rawData, 0, rawData.Length);
 
             // The header CRC at bytes 12-13 covers bytes 0-11, so it also covers the body CRC at
@@ -632,7 +632,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
             this._bodyCrc = BitConverter.ToUInt16(rawData, 10);
             // The body runs from offset 14 for 31 bytes and ends at byte 44, the last byte of the
             // buffer.
-            if (this._bodyCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(rawData, 14, 31)))
+            if (this._bodyCrc != Utility.ReverseBytes(ModbusChecksum.CalculateCrc(rawData, Version1HeaderSize, Version1BodySize)))
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
             }
@@ -659,7 +659,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
             }
             // The body size must be exactly 31. A different value means a layout this loader
             // cannot place fields in.
-            if (BitConverter.ToUInt32(rawData, 6) != 31)
+            if (BitConverter.ToUInt32(rawData, 6) != Version1BodySize)
             {
                 throw new InvalidOperationException("File body size mismatch.");
             }
@@ -703,7 +703,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
         /// <param name="stream">Destination stream to write an IO9000 settings file.</param>
         private void SaveToStreamVersion1(Stream stream)
         {
-            byte[] rawData = new byte[45];
+            byte[] rawData = new byte[Version1HeaderSize + Version1BodySize];
 
             #region Request Header
             // Saving always stamps the version 1 file number, manufacturer and version, whatever
@@ -719,7 +719,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
             rawData[5] = this._version;
             // The body length field (bytes 6-9) must equal Version1BodySize. The loader rejects
             // any record where it does not.
-            Array.Copy(BitConverter.GetBytes((uint)31), 0, rawData, 6, 4);
+            Array.Copy(BitConverter.GetBytes((uint)Version1BodySize), 0, rawData, 6, 4);
             // The manufacturing time is stored as a 32-bit count of seconds from Y2KTime, in
             // BitConverter's byte order, like every other multi-byte field here.
             Array.Copy(BitConverter.GetBytes(Y2KTime.SecondsFromTime(this._manufacturingTime)), 0,
@@ -759,7 +759,7 @@ namespace Modbus.Garlavia.AS950.IO9000Settings
 
             // The body CRC is computed only after every body byte (14-44) has been filled. Any
             // field written after this line would not be covered by the checksum.
-            this._bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(rawData, 14, 31));
+            this._bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(rawData, Version1HeaderSize, Version1BodySize));
             Array.Copy(BitConverter.GetBytes(this._bodyCrc.Value), 0, rawData, 10, 2);
             // This must follow the copy of the body CRC into bytes 10-11, because the header CRC
             // covers bytes 0-11. Computing it earlier would seal a header that still holds a zero
