@@ -80,10 +80,10 @@ namespace Garlavia.Melmedor.PrimaryDevice
 
             // All five values must pass together; any failure leaves every field at zero and
             // IsValid false. Roughness must lie in 0.001..0.750 and slope in (0, 1].
-            if ((argument1 > 0.0) &&
-                (argument2 > 0) &&
-                (argument3 > 0) &&
-                (argument4 > 0.0 && argument4 <= 1.0) &&
+            if ((argument1 > MIN_BOTTOM_WIDTH_INCHES) &&
+                (argument2 > MIN_HEIGHT_INCHES) &&
+                (argument3 > MIN_TOP_WIDTH_INCHES) &&
+                (argument4 > MIN_SLOPE && argument4 <= MAX_SLOPE) &&
                 (argument5 >= MIN_ROUGHNESS_COEF && argument5 <= MAX_ROUGHNESS_COEF))
             {
                 BottomWidthInches = argument1;

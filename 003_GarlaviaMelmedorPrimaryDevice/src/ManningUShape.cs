@@ -74,9 +74,9 @@ namespace Garlavia.Melmedor.PrimaryDevice
 
             // Height must be more than the radius, so the channel rises above the round bottom.
             // The third argument is ignored.
-            if ((argument1 > 0.0) &&
+            if ((argument1 > MIN_DIAM_INCHES) &&
                 (argument2 > argument1 / 2) &&
-                (argument4 > 0.0 && argument4 <= 1.0) &&
+                (argument4 > MIN_SLOPE && argument4 <= MAX_SLOPE) &&
                 (argument5 >= MIN_ROUGHNESS_COEF && argument5 <= MAX_ROUGHNESS_COEF))
             {
                 DiameterInches = argument1;
