@@ -463,7 +463,7 @@ public class ModbusGarlaviaAS950Master : ModbusGarlaviaMaster
         try
         {
             // Wait for the instrument to be ready...
-            TimeoutTicks = Environment.TickCount + 10000;
+            TimeoutTicks = Environment.TickCount + FileRead_XferStart_Timeout;
             // Polls for up to 10 seconds. Any state other than Ready leaves err non-success, so
             // the loop keeps polling until the timeout. A read error stops it at once. On timeout
             // err keeps the last state mapping.
@@ -593,7 +593,7 @@ public class ModbusGarlaviaAS950Master : ModbusGarlaviaMaster
         finally
         {
             // Signal the end of the transfer...
-            TimeoutTicks = Environment.TickCount + 10000;
+            TimeoutTicks = Environment.TickCount + FileRead_XferStart_Timeout;
             // The end-of-transfer write is retried for up to 10 seconds. Its result never changes
             // err.
             while (TimeoutTicks > Environment.TickCount)
@@ -789,7 +789,7 @@ public class ModbusGarlaviaAS950Master : ModbusGarlaviaMaster
         try
         {
             // Wait for the instrument to be ready...
-            TimeoutTicks = Environment.TickCount + 10000;
+            TimeoutTicks = Environment.TickCount + FileWrite_XferStart_Timeout;
             while (TimeoutTicks > Environment.TickCount)
             {
                 ushort FileXferState;
@@ -901,7 +901,7 @@ public class ModbusGarlaviaAS950Master : ModbusGarlaviaMaster
         finally
         {
             // Signal the end of the transfer...
-            TimeoutTicks = Environment.TickCount + 10000;
+            TimeoutTicks = Environment.TickCount + FileWrite_XferStart_Timeout;
             // The control register is reset exactly as in the read path. There is no length check
             // afterwards.
             while (TimeoutTicks > Environment.TickCount)
