@@ -114,9 +114,9 @@ namespace Garlavia.Melmedor.PrimaryDevice
                 double flowFt3PS = K_CONST * crestLengthFt * Math.Pow(levelFt, 1.5);
 
                 // Clamps the result so a negative flow is never reported.
-                if (flowFt3PS < 0.0)
+                if (flowFt3PS < MIN_FLOW_CFS)
                 {
-                    flowFt3PS = 0.0;
+                    flowFt3PS = MIN_FLOW_CFS;
                 }
 
                 flowGallonsPerMinute = Unit.Convert(flowFt3PS, Unit.UnitType.UM_FT3PS, Unit.UnitType.UM_GPM);
