@@ -205,8 +205,8 @@ namespace Modbus.Garlavia.NBL
                 wCount = Modbus.Garlavia.NBL.NBLRegisters.ServerVerificationCodeCount_8;
             }
 
-			ushort[] works = new ushort[wCount];
-			err = ReadHoldingRegisters(usDevAddr, wAddress, wCount, ref works);
+			ushort[] words = new ushort[wCount];
+			err = ReadHoldingRegisters(usDevAddr, wAddress, wCount, ref words);
 			if (err == ModbusErrors.ModbusErrorCodes.Success)
 			{
 				StringBuilder sb = new StringBuilder();
@@ -214,8 +214,8 @@ namespace Modbus.Garlavia.NBL
 				{
 					// Two characters per register, high byte first. NUL padding from a short write
 					// comes back as trailing '\0' characters.
-					sb.Append(Convert.ToChar((byte)(works[ix] >> 8)));
-					sb.Append(Convert.ToChar((byte)(works[ix])));
+					sb.Append(Convert.ToChar((byte)(words[ix] >> 8)));
+					sb.Append(Convert.ToChar((byte)(words[ix])));
 				}
 				svc = sb.ToString();
 			}
@@ -260,7 +260,7 @@ namespace Modbus.Garlavia.NBL
 
 			svc = sb.ToString();
 
-			ushort[] works = new ushort[wCount];
+			ushort[] words = new ushort[wCount];
 			int ix = 0;
 			int jx = 0;
 			while (ix < wCount)
@@ -268,7 +268,7 @@ namespace Modbus.Garlavia.NBL
 				// Packs two characters per register, high first. Only the low 8 bits of each
 				// character are meant to reach the device; a character above 0xFF spills into the
 				// neighbouring byte.
-				works[ix++] = (ushort)(svc[1 + jx] | (svc[jx] << 8));
+				words[ix++] = (ushort)(svc[1 + jx] | (svc[jx] << 8));
 				jx += 2;
 			}
 
@@ -278,7 +278,7 @@ namespace Modbus.Garlavia.NBL
 			err = RunProgramSequence(usDevAddr, NBLProgramSequenceCodes.EnableServerVerificationCodeWrites.Code, 0, 5000, out wResult);
 			if ((err == ModbusErrors.ModbusErrorCodes.Success) && (wResult == NBLProgramSequenceCodes.EnableServerVerificationCodeWrites.Result_Successful))
 			{
-				err = this.PresetMultipleRegisters(usDevAddr, wAddress, wCount, works);
+				err = this.PresetMultipleRegisters(usDevAddr, wAddress, wCount, words);
 
 				RunProgramSequence(usDevAddr, NBLProgramSequenceCodes.DisableServerVerificationCodeWrites.Code, 0, 5000, out wResult);
             }
@@ -293,11 +293,11 @@ namespace Modbus.Garlavia.NBL
 		{
 			modelType = eModelType.Unknown;
 
-			ushort[] works = new ushort[1];
-            ModbusErrors.ModbusErrorCodes err = ReadHoldingRegisters(usDevAddr, Modbus.Garlavia.NBL.NBLRegisters.ModelType, 1, ref works);
+			ushort[] words = new ushort[1];
+            ModbusErrors.ModbusErrorCodes err = ReadHoldingRegisters(usDevAddr, Modbus.Garlavia.NBL.NBLRegisters.ModelType, 1, ref words);
 			if (err == ModbusErrors.ModbusErrorCodes.Success)
 			{
-				modelType = (eModelType)works[0];
+				modelType = (eModelType)words[0];
 			}
 
 			return err;
@@ -732,7 +732,7 @@ namespace Modbus.Garlavia.NBL
 			ushort usnWriteCount;
 			ushort usnBlockCount;
 			ushort usDemandStatus;
-			uint startPosition, position, endPosition;
+			uint totalLength, position, endPosition;
 			int iTimeout;
 			byte[] arData = null;
 			int varBlockSize;
@@ -839,22 +839,22 @@ namespace Modbus.Garlavia.NBL
 					
 					//start position.
 					position = 0;
-					// startPosition actually holds the total length and is the loop bound.
-					startPosition = endPosition;	//endPosition is really the size of the data, due to the Seek() set at the start of this method.
+					// totalLength is the loop bound.
+					totalLength = endPosition;	//endPosition is really the size of the data, due to the Seek() set at the start of this method.
                     
-					DoXferProgress(FileTransferState.FileWriteInit, position, startPosition);
+					DoXferProgress(FileTransferState.FileWriteInit, position, totalLength);
 
 					iTimeout = Environment.TickCount;
-					while (position < startPosition)
+					while (position < totalLength)
 					{
 						//Read a block of the memory stream whose size is at most the current write count.
-						if (startPosition - position > usnWriteCount)
+						if (totalLength - position > usnWriteCount)
 						{
 							usnBlockCount = usnWriteCount;
 						}
 						else
 						{
-							usnBlockCount = (ushort)(startPosition - position);
+							usnBlockCount = (ushort)(totalLength - position);
 						}
 
                         //Save the stream position incase we need to reset the stream on a failure so we can re-transfer the block of data.
@@ -928,14 +928,14 @@ namespace Modbus.Garlavia.NBL
                         //UPDATE WHERE WE ARE DURING THE TRANSFER.
 						if (Environment.TickCount - iTimeout > (int)Xfer_Progress_Interval)
 						{
-							DoXferProgress(FileTransferState.FileWriteProgress, position, startPosition);
+							DoXferProgress(FileTransferState.FileWriteProgress, position, totalLength);
 							iTimeout = Environment.TickCount;
 						}
 
 						
 					}
 
-					DoXferProgress(FileTransferState.FileWriteDone, position, startPosition);
+					DoXferProgress(FileTransferState.FileWriteDone, position, totalLength);
 						
 					
 				}
