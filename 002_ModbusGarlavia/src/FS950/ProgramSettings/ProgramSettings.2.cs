@@ -229,15 +229,15 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             programSettingsData.AppendFormat("\r\nUnitsBins: {0}", BinsUnit);
 
             // List the log channels
-            for (ushort i = 0; i < 16; ++i)
+            for (ushort i = 0; i < LogChannelCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\nLog Channel {0}:\r\n{1}", i, LogChannels[i]);
 
             // List the channel alarms
-            for (ushort i = 0; i < 32; ++i)
+            for (ushort i = 0; i < ChannelAlarmCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\nChannel Alarm {0}:\r\n{1}", i, ChannelAlarms[i]);
 
             // List the system alarms
-            for (ushort i = 0; i < 32; ++i)
+            for (ushort i = 0; i < SystemAlarmCount; ++i)
                 programSettingsData.AppendFormat("\r\nSystem Alarms:\r\n{0}", SystemAlarms[i]);
 
             // List the alarm recipients
@@ -261,27 +261,27 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             }
 
             // List the Flo-Dar port configurations
-            for (ushort i = 0; i < 4; ++i)
+            for (ushort i = 0; i < PortCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\nFlo-Dar Port {0}:\r\n{1}", i, FloDarSettings[i]);
 
             // List the Flo-Tote3 port configurations
-            for (ushort i = 0; i < 4; ++i)
+            for (ushort i = 0; i < PortCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\nFlo-Tote Port {0}:\r\n{1}", i, FloTote3Settings[i]);
 
             // List the AV9000 port configurations
-            for (ushort i = 0; i < 4; ++i)
+            for (ushort i = 0; i < PortCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\nAV9000 Port {0}:\r\n{1}", i, Av9000Settings[i]);
 
             // List the US 9000 port configurations
-            for (ushort i = 0; i < 4; ++i)
+            for (ushort i = 0; i < PortCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\nUS9000 Port {0}:\r\n{1}", i, Us9000Settings[i]);
 
             // List the pH port configurations
-            for (ushort i = 0; i < 4; ++i)
+            for (ushort i = 0; i < PortCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\npH Port {0}:\r\n{1}", i, pHSensorSettings[i]);
 
             // List the Flow port configurations
-            for (ushort i = 0; i < 4; ++i)
+            for (ushort i = 0; i < FlowSettingCount; ++i)
                 programSettingsData.AppendFormat("\r\n\r\nFlow Setting {0}:\r\n{1}", i, FlowSettings[i]);
 
             // List the IO9000 settings
@@ -290,7 +290,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             // List Analog Inputs
             programSettingsData.AppendFormat("\r\nAnalogInputs\r\n");
             // Two IO9000 analog inputs are listed, numbered from 1 in the output.
-            for (ushort i = 0; i < 2; ++i)
+            for (ushort i = 0; i < AnalogInputSettings.AnalogInputCountIo9000; ++i)
             {
                 var io9000AnalogInputSetting = Io9000AnalogInputSettings[i];
                 programSettingsData.AppendFormat("\r\nInputNum: {0}", i + 1);
@@ -310,7 +310,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             programSettingsData.AppendFormat("\r\nAnalogOutputs");
             // Three IO9000 analog outputs are listed; the cast to short keeps the number an
             // integer, so index 0 prints as OutputNum: 1.
-            for (ushort i = 0; i < 3; ++i)
+            for (ushort i = 0; i < AnalogOutputIo9000Count; ++i)
             {
                 var io9000AnalogOutputSetting = Io9000AnalogOutputSettings[i];
                 programSettingsData.AppendFormat("\r\nOutputNum: {0}", (short)i + 1);
@@ -336,7 +336,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             // The digital input power source applies to all four IO9000 digital inputs, so it is
             // printed once before them.
             programSettingsData.AppendFormat("\r\nPowerSource: {0}", Io9000DigitalInputPowerSourceType);
-            for (ushort i = 0; i < 4; ++i)
+            for (ushort i = 0; i < DigitalInputIo9000Count; ++i)
             {
                 var io9000DigitalInputSetting = Io9000DigitalInputSettings[i];
                 programSettingsData.AppendFormat("\r\nInputNum: {0}", i + 1);
@@ -373,7 +373,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             programSettingsData.AppendFormat("\r\nAnalogOutputs");
             // The internal analog outputs use the same layout as the IO9000 outputs above, so both
             // blocks can be read the same way.
-            for (ushort i = 0; i < 3; ++i)
+            for (ushort i = 0; i < AnalogOutputInternalCount; ++i)
             {
                 var internalAnalogOutputSetting = InternalAnalogOutputSettings[i];
                 programSettingsData.AppendFormat("\r\nOutputNum: {0}", i + 1);
@@ -395,7 +395,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
             programSettingsData.AppendFormat("\r\nDigitalInputs");
             // The internal digital inputs share one power source, printed before the two inputs.
             programSettingsData.AppendFormat("\r\nPowerSource: {0}", InternalDigitalInputPowerSourceType);
-            for (ushort i = 0; i < 2; ++i)
+            for (ushort i = 0; i < DigitalInputInternalCount; ++i)
             {
                 var internalDigitalInputSetting = InternalDigitalInputSettings[i];
                 programSettingsData.AppendFormat("\r\nInputNum: {0}", i + 1);

@@ -86,7 +86,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     writer.WriteStartElement("LogChannels");
                     // Exactly 16 channels are always written, whatever is configured.
                     // GetLogChannel must accept indexes 0 to 15.
-                    for (int i = 0; i < 16; i++)
+                    for (int i = 0; i < LogChannelCount; i++)
                     {
                         var logChannel = GetLogChannel(i);
 
@@ -113,7 +113,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // ChannelAlarms must hold at least 32 entries, or the indexer fails part-way
                     // through writing. The count written is always 32, even if the collection is
                     // longer.
-                    for (int i = 0; i < 32; i++)
+                    for (int i = 0; i < ChannelAlarmCount; i++)
                     {
                         var alarmParms = ChannelAlarms[i];
 
@@ -231,7 +231,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // Four port entries are written for every sensor family, whether or not a
                     // sensor of that type is attached. Each per-port collection must therefore
                     // hold at least four entries.
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < PortCount; i++)
                     {
                         IFloDarSettings parsedSettings = FloDarSettings[i];
 
@@ -305,7 +305,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     writer.WriteStartElement("Bl9000Settings");
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < PortCount; i++)
                     {
                         IBl9000Settings parsedSettings = Bl9000Settings[i];
 
@@ -327,7 +327,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     writer.WriteStartElement("FloTote3Settings");
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < PortCount; i++)
                     {
                         IFloTote3Settings parsedSettings = FloTote3Settings[i];
 
@@ -364,7 +364,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // (Av9000Settings). A reader keys off the element name written here.
                     writer.WriteStartElement("AnchoSettings");
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < PortCount; i++)
                     {
                         IAv9000Settings parsedSettings = Av9000Settings[i];
 
@@ -427,7 +427,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     writer.WriteStartElement("US9000Settings");
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < PortCount; i++)
                     {
                         IUs9000Settings parsedSettings = Us9000Settings[i];
 
@@ -458,7 +458,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     writer.WriteStartElement("pHSettings");
 
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < PortCount; i++)
                     {
                         IpHSensorSettings parsedSettings = pHSensorSettings[i];
 
@@ -479,7 +479,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     writer.WriteStartElement("FlowSettings");
 
                     // Four flow definitions are always written, numbered 1 to 4.
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < FlowSettingCount; i++)
                     {
                         IFlowSettings parsedSettings = FlowSettings[i];
 
@@ -580,7 +580,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // The expansion I/O block writes two analog inputs, three analog outputs, four
                     // digital inputs and outputs, and four AC relays. Each backing collection must
                     // hold at least that many entries.
-                    for (int i = 0; i < 2; i++)
+                    for (int i = 0; i < AnalogInputSettings.AnalogInputCountIo9000; i++)
                     {
                         IAnalogInputSettings parsedSettings = Io9000AnalogInputSettings[i];
 
@@ -604,7 +604,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     writer.WriteStartElement("AnalogOutputs");
 
-                    for (int i = 0; i < 3; i++)
+                    for (int i = 0; i < AnalogOutputIo9000Count; i++)
                     {
                         IAnalogOutputSettings parsedSettings = Io9000AnalogOutputSettings[i];
 
@@ -641,7 +641,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // PowerSource is an attribute of DigitalInputs, so it must be written before
                     // the first Record child is opened, or the writer throws.
                     writer.WriteAttributeString("PowerSource", ((Byte)Io9000DigitalInputPowerSourceType).ToString(cInfo));
-                    for (int i = 0; i < 4; i++)
+                    for (int i = 0; i < DigitalInputIo9000Count; i++)
                     {
                         IDigitalInputSettings parsedSettings = Io9000DigitalInputSettings[i];
 
@@ -707,7 +707,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // The internal board writes three analog outputs in the same layout as the
                     // expansion outputs, but only two digital outputs, two digital inputs and two
                     // AC relays.
-                    for (int i = 0; i < 3; i++)
+                    for (int i = 0; i < AnalogOutputInternalCount; i++)
                     {
                         IAnalogOutputSettings parsedSettings = InternalAnalogOutputSettings[i];
 
@@ -739,7 +739,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // As with the expansion board, PowerSource must come before the Record
                     // children.
                     writer.WriteAttributeString("PowerSource", ((Byte)InternalDigitalInputPowerSourceType).ToString(cInfo));
-                    for (int i = 0; i < 2; i++)
+                    for (int i = 0; i < DigitalInputInternalCount; i++)
                     {
                         IDigitalInputSettings parsedSettings = InternalDigitalInputSettings[i];
 

@@ -8,8 +8,8 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 	public partial class ProgramSettings : IProgramSettings
 	{
 		/// <summary>
-		/// There are four sensor ports. This constant is the inclusive upper bound of the port
-		/// loops in the constructor, not the number of iterations.
+		/// There are four sensor ports. The port loops in the constructor start at SensorPort1 and
+		/// use this constant as their inclusive upper bound.
 		/// </summary>
 		private const byte PortCount = 4;
 		public const byte LogChannelCount = 16;
