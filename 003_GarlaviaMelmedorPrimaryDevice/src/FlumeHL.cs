@@ -48,7 +48,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
         /// Each row's Coef and Exp arrays must each hold POLY_ORDER entries. The row order must
         /// match FlumeSizeType.
         /// </summary>
-        private static readonly DataTblStruct[] TABLEDATA = new DataTblStruct[2]
+        private static readonly DataTblStruct[] TABLEDATA = new DataTblStruct[(int)FlumeSizeType.FLUME_SZ_NUM]
         {
             new DataTblStruct() { SizeInFt = 3.0,
                                 Coef = new double[4] { 0.000373, -0.00046, 1.877055, 3.038756 },
