@@ -938,10 +938,9 @@ public class ModbusGarlaviaAS950Master : ModbusGarlaviaMaster
             // FileShare.Read lets other readers open the file while it is being sent.
             FileStream localFile = new FileStream(filename, FileMode.Open,
                 FileAccess.Read, FileShare.Read);
-            Stream strm = localFile;
             using (localFile)
             {
-                err = VarBlockWriteFile(deviceAddress, fileNumber, useReverseWord, strm);
+                err = VarBlockWriteFile(deviceAddress, fileNumber, useReverseWord, localFile);
             }
         }
         catch
