@@ -490,11 +490,9 @@ namespace Modbus.Garlavia.NBL
 						// so ReadVarFileBlock's length check passes.
 						bytes = new byte[varBlockSize];
 
-						uint uiPos = dataLogSize;
-
 						//start position.
 						uiPosition = 0;
-						uiEndPosition = uiPos;
+						uiEndPosition = dataLogSize;
 
 						DoXferProgress(FileTransferState.FileReadInit, uiPosition, uiEndPosition);
 
