@@ -233,7 +233,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // hold at least four entries.
                     for (int i = 0; i < PortCount; i++)
                     {
-                        IFloDarSettings parsedSettings = FloDarSettings[i];
+                        IFloDarSettings settings = FloDarSettings[i];
 
                         // All attributes of Port must be written before the nested Surcharge
                         // element is opened. XmlWriter rejects an attribute once element content
@@ -241,33 +241,33 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                         writer.WriteStartElement("Port");
 
                         writer.WriteAttributeString("PortNum", ((byte)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("VelMethod", ((Byte) parsedSettings.VelocityMethod).ToString(cInfo));
-                        writer.WriteAttributeString("VelMultiplier", parsedSettings.SiteMultiplier.ToString(cInfo));
-                        writer.WriteAttributeString("USonicSensorType", ((Byte) parsedSettings.UltrasonicSensor).ToString(cInfo));
-                        writer.WriteAttributeString("SensorHeight", parsedSettings.SensorHeight.ToString(cInfo));
-                        writer.WriteAttributeString("Sediment", parsedSettings.SedimentHeight.ToString(cInfo));
-                        writer.WriteAttributeString("LevCal", parsedSettings.LevelCalibration.ToString(cInfo));
-                        writer.WriteAttributeString("MinFFTLimit", parsedSettings.MinimumFftLimit.ToString(cInfo));
-                        writer.WriteAttributeString("MaxFFTLimit", parsedSettings.MaximumFftLimit.ToString(cInfo));
+                        writer.WriteAttributeString("VelMethod", ((Byte) settings.VelocityMethod).ToString(cInfo));
+                        writer.WriteAttributeString("VelMultiplier", settings.SiteMultiplier.ToString(cInfo));
+                        writer.WriteAttributeString("USonicSensorType", ((Byte) settings.UltrasonicSensor).ToString(cInfo));
+                        writer.WriteAttributeString("SensorHeight", settings.SensorHeight.ToString(cInfo));
+                        writer.WriteAttributeString("Sediment", settings.SedimentHeight.ToString(cInfo));
+                        writer.WriteAttributeString("LevCal", settings.LevelCalibration.ToString(cInfo));
+                        writer.WriteAttributeString("MinFFTLimit", settings.MinimumFftLimit.ToString(cInfo));
+                        writer.WriteAttributeString("MaxFFTLimit", settings.MaximumFftLimit.ToString(cInfo));
 
                         writer.WriteStartElement("Surcharge");
 
-                        writer.WriteAttributeString("SVSDataSourceID", ((Byte) parsedSettings.SvsSource).ToString(cInfo));
+                        writer.WriteAttributeString("SVSDataSourceID", ((Byte) settings.SvsSource).ToString(cInfo));
                         // Booleans in this section are written as "1"/"0". Elsewhere
                         // bool.ToString(cInfo) is used, which ignores the provider and writes
                         // "True"/"False", so a reader has to accept both forms.
-                        writer.WriteAttributeString("SVSReversed", parsedSettings.IsSvsSensorReversed ? "1" : "0");
-                        writer.WriteAttributeString("AutoCalEnabled", parsedSettings.IsSurchargeLevelAutoCalibrationEnabled ? "1" : "0");
-                        writer.WriteAttributeString("SurchLevCal", parsedSettings.SurchargeLevelCalibration.ToString(cInfo));
-                        writer.WriteAttributeString("StabilityVariance", parsedSettings.SurchargeLevelStabilityVariance.ToString(cInfo));
-                        writer.WriteAttributeString("TriggerCount", parsedSettings.SurchargeLevelTriggerCount.ToString(cInfo));
-                        writer.WriteAttributeString("AutoCalMin", parsedSettings.SurchargeLevelAutoCalMinimum.ToString(cInfo));
-                        writer.WriteAttributeString("AutoCalMax", parsedSettings.SurchargeLevelAutoCalMaximum.ToString(cInfo));
-                        writer.WriteAttributeString("DistTurnOn", parsedSettings.SvsTurnOnDistance.ToString(cInfo));
-                        writer.WriteAttributeString("DistSwitchOver", parsedSettings.SvsSwitchoverDistance.ToString(cInfo));
-                        writer.WriteAttributeString("SurchLevTrigger", parsedSettings.SurchargeLevelTrigger.ToString(cInfo));
-                        writer.WriteAttributeString("CondTrigger", parsedSettings.SvsConductivityTrigger.ToString(cInfo));
-                        writer.WriteAttributeString("SurchVelMultiplier", parsedSettings.SurchargeVelocityMultiplier.ToString(cInfo));
+                        writer.WriteAttributeString("SVSReversed", settings.IsSvsSensorReversed ? "1" : "0");
+                        writer.WriteAttributeString("AutoCalEnabled", settings.IsSurchargeLevelAutoCalibrationEnabled ? "1" : "0");
+                        writer.WriteAttributeString("SurchLevCal", settings.SurchargeLevelCalibration.ToString(cInfo));
+                        writer.WriteAttributeString("StabilityVariance", settings.SurchargeLevelStabilityVariance.ToString(cInfo));
+                        writer.WriteAttributeString("TriggerCount", settings.SurchargeLevelTriggerCount.ToString(cInfo));
+                        writer.WriteAttributeString("AutoCalMin", settings.SurchargeLevelAutoCalMinimum.ToString(cInfo));
+                        writer.WriteAttributeString("AutoCalMax", settings.SurchargeLevelAutoCalMaximum.ToString(cInfo));
+                        writer.WriteAttributeString("DistTurnOn", settings.SvsTurnOnDistance.ToString(cInfo));
+                        writer.WriteAttributeString("DistSwitchOver", settings.SvsSwitchoverDistance.ToString(cInfo));
+                        writer.WriteAttributeString("SurchLevTrigger", settings.SurchargeLevelTrigger.ToString(cInfo));
+                        writer.WriteAttributeString("CondTrigger", settings.SvsConductivityTrigger.ToString(cInfo));
+                        writer.WriteAttributeString("SurchVelMultiplier", settings.SurchargeVelocityMultiplier.ToString(cInfo));
                         
                         // This closes Surcharge only. The Port element stays open so QualityParams
                         // nests beside Surcharge inside it.
@@ -275,24 +275,24 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                         writer.WriteStartElement("QualityParams");
 
-                        writer.WriteAttributeString("PMR1Min", parsedSettings.Pmr1Minimum.ToString(cInfo));
-                        writer.WriteAttributeString("PMR1Max", parsedSettings.Pmr1Maximum.ToString(cInfo));
-                        writer.WriteAttributeString("NOS1Min", parsedSettings.Nos1Minimum.ToString(cInfo));
-                        writer.WriteAttributeString("NOS1Max", parsedSettings.Nos1Maximum.ToString(cInfo));
-                        writer.WriteAttributeString("PMR2Min", parsedSettings.Pmr2Minimum.ToString(cInfo));
-                        writer.WriteAttributeString("PMR2Max", parsedSettings.Pmr2Maximum.ToString(cInfo));
-                        writer.WriteAttributeString("NOS2Min", parsedSettings.Nos2Minimum.ToString(cInfo));
-                        writer.WriteAttributeString("NOS2Max", parsedSettings.Nos2Maximum.ToString(cInfo));
-                        writer.WriteAttributeString("NOH", parsedSettings.Noh.ToString(cInfo));
-                        writer.WriteAttributeString("NOL", parsedSettings.Nol.ToString(cInfo));
+                        writer.WriteAttributeString("PMR1Min", settings.Pmr1Minimum.ToString(cInfo));
+                        writer.WriteAttributeString("PMR1Max", settings.Pmr1Maximum.ToString(cInfo));
+                        writer.WriteAttributeString("NOS1Min", settings.Nos1Minimum.ToString(cInfo));
+                        writer.WriteAttributeString("NOS1Max", settings.Nos1Maximum.ToString(cInfo));
+                        writer.WriteAttributeString("PMR2Min", settings.Pmr2Minimum.ToString(cInfo));
+                        writer.WriteAttributeString("PMR2Max", settings.Pmr2Maximum.ToString(cInfo));
+                        writer.WriteAttributeString("NOS2Min", settings.Nos2Minimum.ToString(cInfo));
+                        writer.WriteAttributeString("NOS2Max", settings.Nos2Maximum.ToString(cInfo));
+                        writer.WriteAttributeString("NOH", settings.Noh.ToString(cInfo));
+                        writer.WriteAttributeString("NOL", settings.Nol.ToString(cInfo));
                         // These two values are formatted without cInfo, so the culture of the
                         // current thread applies instead of the culture passed in.
-                        writer.WriteAttributeString("MedianVSize", parsedSettings.VelocityMedianFilter.ToString());
-                        writer.WriteAttributeString("MedianLSize", parsedSettings.LevelMedianFilter.ToString());
-                        writer.WriteAttributeString("MinVelCutout", parsedSettings.MinimumVelocityCutout.ToString(cInfo));
-                        writer.WriteAttributeString("MaxVelCutout", parsedSettings.MaximumVelocityCutout.ToString(cInfo));
-                        writer.WriteAttributeString("LowLevCutout", parsedSettings.LowLevelCutout.ToString(cInfo));
-                        writer.WriteAttributeString("SubstituteVelocity", parsedSettings.SubstituteVelocity.ToString(cInfo));
+                        writer.WriteAttributeString("MedianVSize", settings.VelocityMedianFilter.ToString());
+                        writer.WriteAttributeString("MedianLSize", settings.LevelMedianFilter.ToString());
+                        writer.WriteAttributeString("MinVelCutout", settings.MinimumVelocityCutout.ToString(cInfo));
+                        writer.WriteAttributeString("MaxVelCutout", settings.MaximumVelocityCutout.ToString(cInfo));
+                        writer.WriteAttributeString("LowLevCutout", settings.LowLevelCutout.ToString(cInfo));
+                        writer.WriteAttributeString("SubstituteVelocity", settings.SubstituteVelocity.ToString(cInfo));
 
                         writer.WriteEndElement();
 
@@ -307,18 +307,18 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     for (int i = 0; i < PortCount; i++)
                     {
-                        IBl9000Settings parsedSettings = Bl9000Settings[i];
+                        IBl9000Settings settings = Bl9000Settings[i];
 
                         writer.WriteStartElement("Port");
 
                         writer.WriteAttributeString("PortNum", ((byte)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("BubblerRate", ((Byte)parsedSettings.BubblerRate).ToString(cInfo));
-                        writer.WriteAttributeString("IsPurgeEnabled", parsedSettings.IsPurgeEnabled ? "1" : "0");
-                        writer.WriteAttributeString("PurgeRate", parsedSettings.PurgeRate.ToString(cInfo));
-                        writer.WriteAttributeString("SensorOffset", parsedSettings.SensorOffset.ToString(cInfo));
-                        writer.WriteAttributeString("LevelCalibration", parsedSettings.LevelCalibration.ToString(cInfo));
-                        writer.WriteAttributeString("LevelAdjust", parsedSettings.LevelAdjust.ToString(cInfo));
-                        writer.WriteAttributeString("Sediment", parsedSettings.Sediment.ToString(cInfo));
+                        writer.WriteAttributeString("BubblerRate", ((Byte)settings.BubblerRate).ToString(cInfo));
+                        writer.WriteAttributeString("IsPurgeEnabled", settings.IsPurgeEnabled ? "1" : "0");
+                        writer.WriteAttributeString("PurgeRate", settings.PurgeRate.ToString(cInfo));
+                        writer.WriteAttributeString("SensorOffset", settings.SensorOffset.ToString(cInfo));
+                        writer.WriteAttributeString("LevelCalibration", settings.LevelCalibration.ToString(cInfo));
+                        writer.WriteAttributeString("LevelAdjust", settings.LevelAdjust.ToString(cInfo));
+                        writer.WriteAttributeString("Sediment", settings.Sediment.ToString(cInfo));
 
                         writer.WriteEndElement();
                     }
@@ -329,29 +329,29 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     for (int i = 0; i < PortCount; i++)
                     {
-                        IFloTote3Settings parsedSettings = FloTote3Settings[i];
+                        IFloTote3Settings settings = FloTote3Settings[i];
 
                         writer.WriteStartElement("Port");
 
                         writer.WriteAttributeString("PortNum", ((byte)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("SampleCount", parsedSettings.NumberOfSamples.ToString(cInfo));
-                        writer.WriteAttributeString("SiteCoeff", parsedSettings.SiteCoefficient.ToString(cInfo));
-                        writer.WriteAttributeString("LevOffset", parsedSettings.SensorOffset.ToString(cInfo));
-                        writer.WriteAttributeString("LevCalibration", parsedSettings.LevelCalibration.ToString(cInfo));
-                        writer.WriteAttributeString("Sediment", parsedSettings.SedimentHeight.ToString(cInfo));
+                        writer.WriteAttributeString("SampleCount", settings.NumberOfSamples.ToString(cInfo));
+                        writer.WriteAttributeString("SiteCoeff", settings.SiteCoefficient.ToString(cInfo));
+                        writer.WriteAttributeString("LevOffset", settings.SensorOffset.ToString(cInfo));
+                        writer.WriteAttributeString("LevCalibration", settings.LevelCalibration.ToString(cInfo));
+                        writer.WriteAttributeString("Sediment", settings.SedimentHeight.ToString(cInfo));
 
                         // The quality parameters nest inside this port's element, so every Port
                         // attribute above must be written first.
                         writer.WriteStartElement("QualityParams");
 
-                        writer.WriteAttributeString("LowLevCutout", parsedSettings.LowLevelCutout.ToString(cInfo));
-                        writer.WriteAttributeString("BadVelMin", parsedSettings.BadVelocityMinimum.ToString(cInfo));
-                        writer.WriteAttributeString("BadVelMax", parsedSettings.BadVelocityMaximum.ToString(cInfo));
-                        writer.WriteAttributeString("SubstituteVelocity", parsedSettings.SubstituteVelocity.ToString(cInfo));
+                        writer.WriteAttributeString("LowLevCutout", settings.LowLevelCutout.ToString(cInfo));
+                        writer.WriteAttributeString("BadVelMin", settings.BadVelocityMinimum.ToString(cInfo));
+                        writer.WriteAttributeString("BadVelMax", settings.BadVelocityMaximum.ToString(cInfo));
+                        writer.WriteAttributeString("SubstituteVelocity", settings.SubstituteVelocity.ToString(cInfo));
                         // The median filter sizes are formatted without cInfo here too, so they
                         // follow the current thread's culture.
-                        writer.WriteAttributeString("MedianVSize", parsedSettings.VelocityMedianFilter.ToString());
-                        writer.WriteAttributeString("MedianLSize", parsedSettings.LevelMedianFilter.ToString());
+                        writer.WriteAttributeString("MedianVSize", settings.VelocityMedianFilter.ToString());
+                        writer.WriteAttributeString("MedianLSize", settings.LevelMedianFilter.ToString());
 
                         writer.WriteEndElement();
 
@@ -366,59 +366,59 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     for (int i = 0; i < PortCount; i++)
                     {
-                        IAv9000Settings parsedSettings = Av9000Settings[i];
+                        IAv9000Settings settings = Av9000Settings[i];
 
                         writer.WriteStartElement("Port");
 
                         writer.WriteAttributeString("PortNum", ((byte)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("LowLevCutout", parsedSettings.LowLevelCutout.ToString(cInfo));
-                        writer.WriteAttributeString("SubstituteVelocity", parsedSettings.SubstituteVelocity.ToString(cInfo));
-                        writer.WriteAttributeString("IsLowLevelCutoutEnabled", parsedSettings.IsLowLevelCutoutEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsVelocityMedianFilterEnabled", parsedSettings.IsVelocityMedianFilterEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsVelocityAverageFilterEnabled", parsedSettings.IsVelocityAverageFilterEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsLevelMedianFilterEnabled", parsedSettings.IsLevelMedianFilterEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsLevelAverageFilterEnabled", parsedSettings.IsLevelAverageFilterEnabled ? "1" : "0");
-                        writer.WriteAttributeString("SiteMultiplier", parsedSettings.SiteMultiplier.ToString(cInfo));
-                        writer.WriteAttributeString("Sediment", parsedSettings.SedimentHeight.ToString(cInfo));
-                        writer.WriteAttributeString("SensorOffset", parsedSettings.SensorOffset.ToString(cInfo));
-                        writer.WriteAttributeString("LevCalibration", parsedSettings.LevelCalibration.ToString(cInfo));
-                        writer.WriteAttributeString("IsVelocityCheckingEnabled", parsedSettings.IsVelocityCheckingEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsIsolatedBinRejectEnabled", parsedSettings.IsIsoBinRejectEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsAutoSmoothingEnabled", parsedSettings.IsAutoSmoothingEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsWideCarrierNotchEnabled", parsedSettings.IsWideCarrierNotchEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsLowFrequencyRejectEnabled", parsedSettings.IsLowFrequencyRejectEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsHighFrequencyRejectEnabled", parsedSettings.IsHighFrequencyRejectEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsAlternateWindowEnabled", parsedSettings.IsAlternateWindowEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsSingleScaleReportingEnabled", parsedSettings.IsSingleScaleReportingEnabled ? "1" : "0");
-                        writer.WriteAttributeString("ScaleSelect", parsedSettings.ScaleSelect.ToString(cInfo));
-                        writer.WriteAttributeString("DiagnosticsMode", parsedSettings.DiagnosticsMode.ToString(cInfo));
-                        writer.WriteAttributeString("QualityParameter", parsedSettings.QualityParameter.ToString(cInfo));
-                        writer.WriteAttributeString("DisableDrive", parsedSettings.DisableDrive ? "1" : "0");
-                        writer.WriteAttributeString("TargetSets", parsedSettings.TargetSets.ToString(cInfo));
-                        writer.WriteAttributeString("IsRepeatAutoRangeEnabled", parsedSettings.IsRepeatAutoRangeEnabled ? "1" : "0");
-                        writer.WriteAttributeString("ReversedSensor", parsedSettings.ReversedSensor ? "1" : "0");
-                        writer.WriteAttributeString("SetNegativeVelocityToZero", parsedSettings.SetNegativeVelocityToZero ? "1" : "0");
-                        writer.WriteAttributeString("IsManualGainEnabled", parsedSettings.IsManualGainEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsDspClockOutEnabled", parsedSettings.IsDspClockOutEnabled ? "1" : "0");
-                        writer.WriteAttributeString("IsDifferentialClockEnabled", parsedSettings.IsDifferentialClockEnabled ? "1" : "0");
-                        writer.WriteAttributeString("ApplicationPreset", parsedSettings.ApplicationPreset.ToString(cInfo));
-                        writer.WriteAttributeString("Salinity", parsedSettings.Salinity.ToString(cInfo));
-                        writer.WriteAttributeString("FFTAverageCountScale3", parsedSettings.FftAverageCountScale3.ToString(cInfo));
-                        writer.WriteAttributeString("FFTAverageCountScale4", parsedSettings.FftAverageCountScale4.ToString(cInfo));
-                        writer.WriteAttributeString("FFTAverageCountScale5", parsedSettings.FftAverageCountScale5.ToString(cInfo));
-                        writer.WriteAttributeString("ThresholdingMarginScale3", parsedSettings.ThresholdingMarginScale3.ToString(cInfo));
-                        writer.WriteAttributeString("ThresholdingMarginScale4", parsedSettings.ThresholdingMarginScale4.ToString(cInfo));
-                        writer.WriteAttributeString("ThresholdingMarginScale5", parsedSettings.ThresholdingMarginScale5.ToString(cInfo));
-                        writer.WriteAttributeString("VelocityHeadroom", parsedSettings.VelocityHeadroom.ToString(cInfo));
+                        writer.WriteAttributeString("LowLevCutout", settings.LowLevelCutout.ToString(cInfo));
+                        writer.WriteAttributeString("SubstituteVelocity", settings.SubstituteVelocity.ToString(cInfo));
+                        writer.WriteAttributeString("IsLowLevelCutoutEnabled", settings.IsLowLevelCutoutEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsVelocityMedianFilterEnabled", settings.IsVelocityMedianFilterEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsVelocityAverageFilterEnabled", settings.IsVelocityAverageFilterEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsLevelMedianFilterEnabled", settings.IsLevelMedianFilterEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsLevelAverageFilterEnabled", settings.IsLevelAverageFilterEnabled ? "1" : "0");
+                        writer.WriteAttributeString("SiteMultiplier", settings.SiteMultiplier.ToString(cInfo));
+                        writer.WriteAttributeString("Sediment", settings.SedimentHeight.ToString(cInfo));
+                        writer.WriteAttributeString("SensorOffset", settings.SensorOffset.ToString(cInfo));
+                        writer.WriteAttributeString("LevCalibration", settings.LevelCalibration.ToString(cInfo));
+                        writer.WriteAttributeString("IsVelocityCheckingEnabled", settings.IsVelocityCheckingEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsIsolatedBinRejectEnabled", settings.IsIsoBinRejectEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsAutoSmoothingEnabled", settings.IsAutoSmoothingEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsWideCarrierNotchEnabled", settings.IsWideCarrierNotchEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsLowFrequencyRejectEnabled", settings.IsLowFrequencyRejectEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsHighFrequencyRejectEnabled", settings.IsHighFrequencyRejectEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsAlternateWindowEnabled", settings.IsAlternateWindowEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsSingleScaleReportingEnabled", settings.IsSingleScaleReportingEnabled ? "1" : "0");
+                        writer.WriteAttributeString("ScaleSelect", settings.ScaleSelect.ToString(cInfo));
+                        writer.WriteAttributeString("DiagnosticsMode", settings.DiagnosticsMode.ToString(cInfo));
+                        writer.WriteAttributeString("QualityParameter", settings.QualityParameter.ToString(cInfo));
+                        writer.WriteAttributeString("DisableDrive", settings.DisableDrive ? "1" : "0");
+                        writer.WriteAttributeString("TargetSets", settings.TargetSets.ToString(cInfo));
+                        writer.WriteAttributeString("IsRepeatAutoRangeEnabled", settings.IsRepeatAutoRangeEnabled ? "1" : "0");
+                        writer.WriteAttributeString("ReversedSensor", settings.ReversedSensor ? "1" : "0");
+                        writer.WriteAttributeString("SetNegativeVelocityToZero", settings.SetNegativeVelocityToZero ? "1" : "0");
+                        writer.WriteAttributeString("IsManualGainEnabled", settings.IsManualGainEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsDspClockOutEnabled", settings.IsDspClockOutEnabled ? "1" : "0");
+                        writer.WriteAttributeString("IsDifferentialClockEnabled", settings.IsDifferentialClockEnabled ? "1" : "0");
+                        writer.WriteAttributeString("ApplicationPreset", settings.ApplicationPreset.ToString(cInfo));
+                        writer.WriteAttributeString("Salinity", settings.Salinity.ToString(cInfo));
+                        writer.WriteAttributeString("FFTAverageCountScale3", settings.FftAverageCountScale3.ToString(cInfo));
+                        writer.WriteAttributeString("FFTAverageCountScale4", settings.FftAverageCountScale4.ToString(cInfo));
+                        writer.WriteAttributeString("FFTAverageCountScale5", settings.FftAverageCountScale5.ToString(cInfo));
+                        writer.WriteAttributeString("ThresholdingMarginScale3", settings.ThresholdingMarginScale3.ToString(cInfo));
+                        writer.WriteAttributeString("ThresholdingMarginScale4", settings.ThresholdingMarginScale4.ToString(cInfo));
+                        writer.WriteAttributeString("ThresholdingMarginScale5", settings.ThresholdingMarginScale5.ToString(cInfo));
+                        writer.WriteAttributeString("VelocityHeadroom", settings.VelocityHeadroom.ToString(cInfo));
                         // For this sensor, the filter sizes go through cInfo and use different
                         // attribute names than in the other sections.
-                        writer.WriteAttributeString("MedianFilterSizeLevel", parsedSettings.LevelMedianFilter.ToString(cInfo));
-                        writer.WriteAttributeString("MedianFilterSizeVelocity", parsedSettings.VelocityMedianFilter.ToString(cInfo));
-                        writer.WriteAttributeString("LevelAverages", parsedSettings.LevelAverages.ToString(cInfo));
-                        writer.WriteAttributeString("RepeatCount", parsedSettings.RepeatCount.ToString(cInfo));
-                        writer.WriteAttributeString("DelayTime", parsedSettings.DelayTime.ToString(cInfo));
-                        writer.WriteAttributeString("DopplerMinVel", parsedSettings.DopplerMinimumVelocity.ToString(cInfo));
-                        writer.WriteAttributeString("DopplerMaxVel", parsedSettings.DopplerMaximumVelocity.ToString(cInfo));
+                        writer.WriteAttributeString("MedianFilterSizeLevel", settings.LevelMedianFilter.ToString(cInfo));
+                        writer.WriteAttributeString("MedianFilterSizeVelocity", settings.VelocityMedianFilter.ToString(cInfo));
+                        writer.WriteAttributeString("LevelAverages", settings.LevelAverages.ToString(cInfo));
+                        writer.WriteAttributeString("RepeatCount", settings.RepeatCount.ToString(cInfo));
+                        writer.WriteAttributeString("DelayTime", settings.DelayTime.ToString(cInfo));
+                        writer.WriteAttributeString("DopplerMinVel", settings.DopplerMinimumVelocity.ToString(cInfo));
+                        writer.WriteAttributeString("DopplerMaxVel", settings.DopplerMaximumVelocity.ToString(cInfo));
 
                         writer.WriteEndElement();
                     }
@@ -429,27 +429,27 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     for (int i = 0; i < PortCount; i++)
                     {
-                        IUs9000Settings parsedSettings = Us9000Settings[i];
+                        IUs9000Settings settings = Us9000Settings[i];
 
                         writer.WriteStartElement("Port");
 
                         writer.WriteAttributeString("PortNum", ((byte)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("SensorType", ((Int16) parsedSettings.SensorType).ToString(cInfo));
-                        writer.WriteAttributeString("Sediment", parsedSettings.SedimentHeight.ToString(cInfo));
-                        writer.WriteAttributeString("LevelOffset", parsedSettings.LevelOffset.ToString(cInfo));
+                        writer.WriteAttributeString("SensorType", ((Int16) settings.SensorType).ToString(cInfo));
+                        writer.WriteAttributeString("Sediment", settings.SedimentHeight.ToString(cInfo));
+                        writer.WriteAttributeString("LevelOffset", settings.LevelOffset.ToString(cInfo));
                         // The level median filter is cast to Byte, so only its low eight bits
                         // reach the file.
-                        writer.WriteAttributeString("MedianFilterLevel", ((Byte) parsedSettings.LevelMedianFilter).ToString(cInfo));
-                        writer.WriteAttributeString("InputRejectionFilterSize", parsedSettings.InputRejectionFilterSize.ToString(cInfo));
-                        writer.WriteAttributeString("InputRejectionFilterUpperSize", parsedSettings.InputRejectionFilterUpper.ToString(cInfo));
-                        writer.WriteAttributeString("InputRejectionFilterLowerSize", parsedSettings.InputRejectionFilterLower.ToString(cInfo));
-                        writer.WriteAttributeString("NumberOfHolds", parsedSettings.NumberOfHolds.ToString(cInfo));
-                        writer.WriteAttributeString("ZeroLevelDistance", parsedSettings.ZeroLevelDistance.ToString(cInfo));
-                        writer.WriteAttributeString("SampleRate", parsedSettings.SampleRate.ToString(cInfo));
-                        writer.WriteAttributeString("MinimumDistance", parsedSettings.MinimumDistance.ToString(cInfo));
-                        writer.WriteAttributeString("MaximumDistance", parsedSettings.MaximumDistance.ToString(cInfo));
-                        writer.WriteAttributeString("GainProfile", ((Int16) parsedSettings.GainProfile).ToString(cInfo));
-                        writer.WriteAttributeString("TransmitPower", parsedSettings.TransmitPower.ToString(cInfo));
+                        writer.WriteAttributeString("MedianFilterLevel", ((Byte) settings.LevelMedianFilter).ToString(cInfo));
+                        writer.WriteAttributeString("InputRejectionFilterSize", settings.InputRejectionFilterSize.ToString(cInfo));
+                        writer.WriteAttributeString("InputRejectionFilterUpperSize", settings.InputRejectionFilterUpper.ToString(cInfo));
+                        writer.WriteAttributeString("InputRejectionFilterLowerSize", settings.InputRejectionFilterLower.ToString(cInfo));
+                        writer.WriteAttributeString("NumberOfHolds", settings.NumberOfHolds.ToString(cInfo));
+                        writer.WriteAttributeString("ZeroLevelDistance", settings.ZeroLevelDistance.ToString(cInfo));
+                        writer.WriteAttributeString("SampleRate", settings.SampleRate.ToString(cInfo));
+                        writer.WriteAttributeString("MinimumDistance", settings.MinimumDistance.ToString(cInfo));
+                        writer.WriteAttributeString("MaximumDistance", settings.MaximumDistance.ToString(cInfo));
+                        writer.WriteAttributeString("GainProfile", ((Int16) settings.GainProfile).ToString(cInfo));
+                        writer.WriteAttributeString("TransmitPower", settings.TransmitPower.ToString(cInfo));
                         
                         writer.WriteEndElement();
                     }
@@ -460,16 +460,16 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     for (int i = 0; i < PortCount; i++)
                     {
-                        IpHSensorSettings parsedSettings = pHSensorSettings[i];
+                        IpHSensorSettings settings = pHSensorSettings[i];
 
                         writer.WriteStartElement("Port");
 
                         writer.WriteAttributeString("PortNum", ((byte)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("AcFrequency", ((Byte) parsedSettings.AcFrequency).ToString(cInfo));
+                        writer.WriteAttributeString("AcFrequency", ((Byte) settings.AcFrequency).ToString(cInfo));
                         // PowerMode is formatted without a numeric cast. If it is an enum, this
                         // writes its name rather than its code, unlike every other enum in the
                         // file.
-                        writer.WriteAttributeString("PowerMode", parsedSettings.PowerMode.ToString());
+                        writer.WriteAttributeString("PowerMode", settings.PowerMode.ToString());
 
                         writer.WriteEndElement();
                     }
@@ -481,26 +481,26 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // Four flow definitions are always written, numbered 1 to 4.
                     for (int i = 0; i < FlowSettingCount; i++)
                     {
-                        IFlowSettings parsedSettings = FlowSettings[i];
+                        IFlowSettings settings = FlowSettings[i];
 
                         writer.WriteStartElement("Flow");
 
                         writer.WriteAttributeString("FlowNum", ((byte)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("VelocityInputSource", ((Byte) parsedSettings.VelocityInputSource).ToString(cInfo));
+                        writer.WriteAttributeString("VelocityInputSource", ((Byte) settings.VelocityInputSource).ToString(cInfo));
                         // The primary device code written here also decides which of the two
                         // tables below receives real values.
-                        writer.WriteAttributeString("PrimaryDeviceID", ((Int16) parsedSettings.PrimaryDeviceId).ToString(cInfo));
-                        writer.WriteAttributeString("TotalizerUnit", ((Byte) parsedSettings.FlowTotalizerUnit).ToString(cInfo));
-                        writer.WriteAttributeString("MaxLevel", parsedSettings.MaxLevel.ToString(cInfo));
+                        writer.WriteAttributeString("PrimaryDeviceID", ((Int16) settings.PrimaryDeviceId).ToString(cInfo));
+                        writer.WriteAttributeString("TotalizerUnit", ((Byte) settings.FlowTotalizerUnit).ToString(cInfo));
+                        writer.WriteAttributeString("MaxLevel", settings.MaxLevel.ToString(cInfo));
 
                         writer.WriteStartElement("Arguments");
 
                         // The counter is a byte, so the argument count must stay below 256.
                         // Otherwise the counter wraps past 255 before reaching the count. An
                         // argument count of zero leaves an empty Arguments element.
-                        for (byte j = 0; j < parsedSettings.PrimaryDeviceArgumentCount; j++)
+                        for (byte j = 0; j < settings.PrimaryDeviceArgumentCount; j++)
                         {
-                            var value = parsedSettings.GetPrimaryDeviceArgumentValue(j);
+                            var value = settings.GetPrimaryDeviceArgumentValue(j);
 
                             writer.WriteStartElement("Argument");
 
@@ -525,10 +525,10 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                             // The level-area table holds data only for the level/area
                             // device. Table row 0 supplies Area and row 1 supplies VMult, for each
                             // of the 60 columns.
-                            if (parsedSettings.PrimaryDeviceId == PrimaryDeviceType.AreaVelocityLevelArea)
+                            if (settings.PrimaryDeviceId == PrimaryDeviceType.AreaVelocityLevelArea)
                             {
-                                writer.WriteAttributeString("Area", parsedSettings.GetTableValue(0, j).ToString(cInfo));
-                                writer.WriteAttributeString("VMult", parsedSettings.GetTableValue(1, j).ToString(cInfo));
+                                writer.WriteAttributeString("Area", settings.GetTableValue(0, j).ToString(cInfo));
+                                writer.WriteAttributeString("VMult", settings.GetTableValue(1, j).ToString(cInfo));
                             }
                             else
                             {
@@ -554,9 +554,9 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                             // The head-flow table holds data only for the head/flow device, which
                             // reads row 0 of the same table storage the flume uses. Only one of
                             // the two tables can therefore be non-zero for a given flow.
-                            if (parsedSettings.PrimaryDeviceId == PrimaryDeviceType.HeadFlow)
+                            if (settings.PrimaryDeviceId == PrimaryDeviceType.HeadFlow)
                             {
-                                writer.WriteAttributeString("FlowRate", parsedSettings.GetTableValue(0, j).ToString(cInfo));
+                                writer.WriteAttributeString("FlowRate", settings.GetTableValue(0, j).ToString(cInfo));
                             }
                             else
                             {
@@ -582,20 +582,20 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // hold at least that many entries.
                     for (int i = 0; i < AnalogInputSettings.AnalogInputCountIo9000; i++)
                     {
-                        IAnalogInputSettings parsedSettings = Io9000AnalogInputSettings[i];
+                        IAnalogInputSettings settings = Io9000AnalogInputSettings[i];
 
                         writer.WriteStartElement("Record");
 
                         writer.WriteAttributeString("InputNum", ((Int16) (i + 1)).ToString(cInfo));
                         // bool.ToString ignores the format provider, so this writes "True" or
                         // "False", never "1"/"0".
-                        writer.WriteAttributeString("IsEnabled", parsedSettings.IsEnabled.ToString(cInfo));
-                        writer.WriteAttributeString("ParameterType", ((Int16) parsedSettings.ParameterType).ToString(cInfo));
-                        writer.WriteAttributeString("LoopScale", ((Byte) parsedSettings.LoopScale).ToString(cInfo));
-                        writer.WriteAttributeString("LowEndCalibrationAdcCounts", parsedSettings.LowEndCalibrationAdcCounts.ToString(cInfo));
-                        writer.WriteAttributeString("HighEndCalibrationAdcCounts", parsedSettings.HighEndCalibrationAdcCounts.ToString(cInfo));
-                        writer.WriteAttributeString("LowProcessValue", parsedSettings.LowProcessValue.ToString(cInfo));
-                        writer.WriteAttributeString("HighProcessValue", parsedSettings.HighProcessValue.ToString(cInfo));
+                        writer.WriteAttributeString("IsEnabled", settings.IsEnabled.ToString(cInfo));
+                        writer.WriteAttributeString("ParameterType", ((Int16) settings.ParameterType).ToString(cInfo));
+                        writer.WriteAttributeString("LoopScale", ((Byte) settings.LoopScale).ToString(cInfo));
+                        writer.WriteAttributeString("LowEndCalibrationAdcCounts", settings.LowEndCalibrationAdcCounts.ToString(cInfo));
+                        writer.WriteAttributeString("HighEndCalibrationAdcCounts", settings.HighEndCalibrationAdcCounts.ToString(cInfo));
+                        writer.WriteAttributeString("LowProcessValue", settings.LowProcessValue.ToString(cInfo));
+                        writer.WriteAttributeString("HighProcessValue", settings.HighProcessValue.ToString(cInfo));
 
                         writer.WriteEndElement();
                     }
@@ -606,21 +606,21 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
                     for (int i = 0; i < AnalogOutputIo9000Count; i++)
                     {
-                        IAnalogOutputSettings parsedSettings = Io9000AnalogOutputSettings[i];
+                        IAnalogOutputSettings settings = Io9000AnalogOutputSettings[i];
 
                         writer.WriteStartElement("Record");
 
                         writer.WriteAttributeString("OutputNum", ((Int16) (i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("IsEnabled", parsedSettings.IsEnabled.ToString(cInfo));
-                        writer.WriteAttributeString("InputSource", ((Byte) parsedSettings.LogChannelSource).ToString(cInfo));
-                        writer.WriteAttributeString("LoopScale", ((Byte) parsedSettings.LoopScale).ToString(cInfo));
-                        writer.WriteAttributeString("LoopPower", ((Byte) parsedSettings.LoopPower).ToString(cInfo));
+                        writer.WriteAttributeString("IsEnabled", settings.IsEnabled.ToString(cInfo));
+                        writer.WriteAttributeString("InputSource", ((Byte) settings.LogChannelSource).ToString(cInfo));
+                        writer.WriteAttributeString("LoopScale", ((Byte) settings.LoopScale).ToString(cInfo));
+                        writer.WriteAttributeString("LoopPower", ((Byte) settings.LoopPower).ToString(cInfo));
                         // The attribute names here differ from the property names (LowProcessValue
                         // is written as LowLoopValue). The file format follows the attribute
                         // names.
-                        writer.WriteAttributeString("LowLoopValue", parsedSettings.LowProcessValue.ToString(cInfo));
-                        writer.WriteAttributeString("HighLoopValue", parsedSettings.HighProcessValue.ToString(cInfo));
-                        writer.WriteAttributeString("ErrorLoopValue", parsedSettings.ErrorLoopValue.ToString(cInfo));
+                        writer.WriteAttributeString("LowLoopValue", settings.LowProcessValue.ToString(cInfo));
+                        writer.WriteAttributeString("HighLoopValue", settings.HighProcessValue.ToString(cInfo));
+                        writer.WriteAttributeString("ErrorLoopValue", settings.ErrorLoopValue.ToString(cInfo));
 
                         writer.WriteEndElement();
                     }
@@ -643,13 +643,13 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     writer.WriteAttributeString("PowerSource", ((Byte)Io9000DigitalInputPowerSourceType).ToString(cInfo));
                     for (int i = 0; i < DigitalInputIo9000Count; i++)
                     {
-                        IDigitalInputSettings parsedSettings = Io9000DigitalInputSettings[i];
+                        IDigitalInputSettings settings = Io9000DigitalInputSettings[i];
 
                         writer.WriteStartElement("Record");
 
                         writer.WriteAttributeString("InputNum", ((Int16) (i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("IsEnabled", parsedSettings.IsEnabled.ToString(cInfo));
-                        writer.WriteAttributeString("Trigger", ((Byte) parsedSettings.Trigger).ToString(cInfo));
+                        writer.WriteAttributeString("IsEnabled", settings.IsEnabled.ToString(cInfo));
+                        writer.WriteAttributeString("Trigger", ((Byte) settings.Trigger).ToString(cInfo));
 
                         writer.WriteEndElement();
                     }
@@ -709,18 +709,18 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     // AC relays.
                     for (int i = 0; i < AnalogOutputInternalCount; i++)
                     {
-                        IAnalogOutputSettings parsedSettings = InternalAnalogOutputSettings[i];
+                        IAnalogOutputSettings settings = InternalAnalogOutputSettings[i];
 
                         writer.WriteStartElement("Record");
 
                         writer.WriteAttributeString("OutputNum", ((Int16)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("IsEnabled", parsedSettings.IsEnabled.ToString(cInfo));
-                        writer.WriteAttributeString("InputSource", ((Byte)parsedSettings.LogChannelSource).ToString(cInfo));
-                        writer.WriteAttributeString("LoopScale", ((Byte)parsedSettings.LoopScale).ToString(cInfo));
-                        writer.WriteAttributeString("LoopPower", ((Byte)parsedSettings.LoopPower).ToString(cInfo));
-                        writer.WriteAttributeString("LowLoopValue", parsedSettings.LowProcessValue.ToString(cInfo));
-                        writer.WriteAttributeString("HighLoopValue", parsedSettings.HighProcessValue.ToString(cInfo));
-                        writer.WriteAttributeString("ErrorLoopValue", parsedSettings.ErrorLoopValue.ToString(cInfo));
+                        writer.WriteAttributeString("IsEnabled", settings.IsEnabled.ToString(cInfo));
+                        writer.WriteAttributeString("InputSource", ((Byte)settings.LogChannelSource).ToString(cInfo));
+                        writer.WriteAttributeString("LoopScale", ((Byte)settings.LoopScale).ToString(cInfo));
+                        writer.WriteAttributeString("LoopPower", ((Byte)settings.LoopPower).ToString(cInfo));
+                        writer.WriteAttributeString("LowLoopValue", settings.LowProcessValue.ToString(cInfo));
+                        writer.WriteAttributeString("HighLoopValue", settings.HighProcessValue.ToString(cInfo));
+                        writer.WriteAttributeString("ErrorLoopValue", settings.ErrorLoopValue.ToString(cInfo));
 
                         writer.WriteEndElement();
                     }
@@ -741,13 +741,13 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
                     writer.WriteAttributeString("PowerSource", ((Byte)InternalDigitalInputPowerSourceType).ToString(cInfo));
                     for (int i = 0; i < DigitalInputInternalCount; i++)
                     {
-                        IDigitalInputSettings parsedSettings = InternalDigitalInputSettings[i];
+                        IDigitalInputSettings settings = InternalDigitalInputSettings[i];
 
                         writer.WriteStartElement("Record");
 
                         writer.WriteAttributeString("InputNum", ((Int16)(i + 1)).ToString(cInfo));
-                        writer.WriteAttributeString("IsEnabled", parsedSettings.IsEnabled.ToString(cInfo));
-                        writer.WriteAttributeString("Trigger", ((Byte)parsedSettings.Trigger).ToString(cInfo));
+                        writer.WriteAttributeString("IsEnabled", settings.IsEnabled.ToString(cInfo));
+                        writer.WriteAttributeString("Trigger", ((Byte)settings.Trigger).ToString(cInfo));
 
                         writer.WriteEndElement();
                     }
