@@ -516,7 +516,7 @@ namespace Modbus.Garlavia.NBL
 
 							if (m_FileXferCmdDelay > 0)
 							{
-                                Thread.Sleep((int)m_FileXferCmdDelay);
+                                Thread.Sleep(m_FileXferCmdDelay);
 							}
 
                             //Write block of data to datalog
@@ -585,7 +585,7 @@ namespace Modbus.Garlavia.NBL
 							}
 
                             //UPDATE WHERE WE ARE DURING THE TRANSFER.
-							if (Environment.TickCount - iTimeout > (int)Xfer_Progress_Interval)
+							if (Environment.TickCount - iTimeout > Xfer_Progress_Interval)
 							{
 								DoXferProgress(FileTransferState.FileReadProgress, uiPosition, uiEndPosition);
 								iTimeout = Environment.TickCount;
@@ -924,7 +924,7 @@ namespace Modbus.Garlavia.NBL
 						}
 
                         //UPDATE WHERE WE ARE DURING THE TRANSFER.
-						if (Environment.TickCount - iTimeout > (int)Xfer_Progress_Interval)
+						if (Environment.TickCount - iTimeout > Xfer_Progress_Interval)
 						{
 							DoXferProgress(FileTransferState.FileWriteProgress, position, totalLength);
 							iTimeout = Environment.TickCount;
