@@ -51,12 +51,12 @@ namespace Garlavia.Melmedor.PrimaryDevice
         private static readonly DataTblStruct[] TABLEDATA = new DataTblStruct[(int)FlumeSizeType.FLUME_SZ_NUM]
         {
             new DataTblStruct() { SizeInFt = 3.0,
-                                Coef = new double[4] { 0.000373, -0.00046, 1.877055, 3.038756 },
-                                Exp = new double[4] { 0.0, 0.5, 1.5, 2.5 }
+                                Coef = new double[POLY_ORDER] { 0.000373, -0.00046, 1.877055, 3.038756 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.5, 1.5, 2.5 }
                                 },
             new DataTblStruct() { SizeInFt = 4.0,
-                                Coef = new double[4] { -0.00422, 0.014891, 2.47817, 3.046828 },
-                                Exp = new double[4] { 0.0, 0.5, 1.5, 2.5 }
+                                Coef = new double[POLY_ORDER] { -0.00422, 0.014891, 2.47817, 3.046828 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.5, 1.5, 2.5 }
                                 }
         };
 

@@ -65,30 +65,30 @@ namespace Garlavia.Melmedor.PrimaryDevice
         private static readonly DataTblStruct[] TABLEDATA = new DataTblStruct[(int)FlumeSizeType.FLUME_SZ_NUM]
         {
             new DataTblStruct() { SizeInFt = 0.5,
-                                Coef = new double[4] { 0.000112, -0.00195, 0.167309, 1.62001 },
-                                Exp = new double[4] { 0.0, 0.5, 1.5, 2.5 }
+                                Coef = new double[POLY_ORDER] { 0.000112, -0.00195, 0.167309, 1.62001 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.5, 1.5, 2.5 }
                                 },
             new DataTblStruct() { SizeInFt = 0.75,
-                                Coef = new double[4] { 0.000522, -0.00602, 0.308582, 1.615606 },
-                                Exp = new double[4] { 0.0, 0.5, 1.5, 2.6 } },
+                                Coef = new double[POLY_ORDER] { 0.000522, -0.00602, 0.308582, 1.615606 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.5, 1.5, 2.6 } },
             new DataTblStruct() { SizeInFt = 1.0,
-                                Coef = new double[4] { 0.000207, -0.00523, 0.274445, 1.691257 },
-                                Exp = new double[4] { 0.0, 0.5, 1.4, 2.5 } },
+                                Coef = new double[POLY_ORDER] { 0.000207, -0.00523, 0.274445, 1.691257 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.5, 1.4, 2.5 } },
             new DataTblStruct() { SizeInFt = 1.5,
-                                Coef = new double[4] { -0.00014, -0.00141, 0.474778, 1.63086 },
-                                Exp = new double[4] { 0.0, 0.5, 1.5, 2.5 } },
+                                Coef = new double[POLY_ORDER] { -0.00014, -0.00141, 0.474778, 1.63086 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.5, 1.5, 2.5 } },
             new DataTblStruct() { SizeInFt = 2.0,
-                                Coef = new double[4] { 0.000787, -0.01082, 0.745962, 1.511207 },
-                                Exp = new double[4] { 0.0, 0.5, 1.5, 2.6 } },
+                                Coef = new double[POLY_ORDER] { 0.000787, -0.01082, 0.745962, 1.511207 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.5, 1.5, 2.6 } },
             new DataTblStruct() { SizeInFt = 2.5,
-                                Coef = new double[4] { 0.001499, -0.01992, 0.727294, 1.698273 },
-                                Exp = new double[4] { 0.0, 0.4, 1.4, 2.5 } },
+                                Coef = new double[POLY_ORDER] { 0.001499, -0.01992, 0.727294, 1.698273 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.4, 1.4, 2.5 } },
             new DataTblStruct() { SizeInFt = 3.0,
-                                Coef = new double[4] { -0.00036, -0.00228, 0.95356, 1.614733 },
-                                Exp = new double[4] { 0.0, 0.4, 1.5, 2.5 } },
+                                Coef = new double[POLY_ORDER] { -0.00036, -0.00228, 0.95356, 1.614733 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.4, 1.5, 2.5 } },
             new DataTblStruct() { SizeInFt = 4.5,
-                                Coef = new double[4] { 0.000752, -0.00261, 1.419935, 1.615803 },
-                                Exp = new double[4] { 0.0, 0.1, 1.5, 2.5 } }
+                                Coef = new double[POLY_ORDER] { 0.000752, -0.00261, 1.419935, 1.615803 },
+                                Exp = new double[POLY_ORDER] { 0.0, 0.1, 1.5, 2.5 } }
         };
 
         #endregion Private Data Members
