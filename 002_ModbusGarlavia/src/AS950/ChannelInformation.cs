@@ -35,7 +35,7 @@ namespace Modbus.Garlavia.AS950
 			else
 			{
 				// IO port channels take their parameter from the analog input settings
-				int analogInputIndex = (byte)logChannel.LogChannelParameter - 23;
+				int analogInputIndex = (byte)logChannel.LogChannelParameter - (byte)ChannelType.AnalogInputA;
 				ChannelParameter = programSettings.AnalogInputSettings[analogInputIndex].ParameterType;
 			}
 
