@@ -333,17 +333,17 @@ namespace Modbus.Garlavia.FS950.DataLog
             // The starting value is 60, so the result always divides 60 or is 1. For example,
             // channels with intervals 15 and 10 give gcd(60, 15) = 15, then gcd(10, 15) = 5,
             // provided 5 is a defined interval.
-            var smallestIndex = 60;
+            var commonIntervalMinutes = 60;
             foreach (var channel in _dataChannels)
             {
-                smallestIndex = GreatestCommonDivisor((Int32)channel.SmallestInterval, smallestIndex);
+                commonIntervalMinutes = GreatestCommonDivisor((Int32)channel.SmallestInterval, commonIntervalMinutes);
                 // 1 divides everything, so no later channel can change the result.
-                if (smallestIndex == 1)
+                if (commonIntervalMinutes == 1)
                 {
                     break;
                 }
             }
-            return (LoggingIntervalType) smallestIndex;
+            return (LoggingIntervalType) commonIntervalMinutes;
         }
 
         /// <summary>
