@@ -414,7 +414,7 @@ namespace Modbus.Garlavia.NBL
             
 			//Start Query
 			//clear busy status.
-			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, 0);
+			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, (ushort)LargeFileXferCtrl.Mode_None);
 			if (usErrCode != ModbusErrors.ModbusErrorCodes.Success)
 			{
                 //This forces e exception response back to the client
@@ -430,7 +430,7 @@ namespace Modbus.Garlavia.NBL
 			}
 
 			//issue read request
-			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, 1);
+			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, (ushort)LargeFileXferCtrl.Mode_Read);
 			if (usErrCode != ModbusErrors.ModbusErrorCodes.Success)
 			{
 				return usErrCode;
@@ -439,7 +439,7 @@ namespace Modbus.Garlavia.NBL
 			try
 			{
                 //Wait for unit to come ready.
-				iTimeout = Environment.TickCount + 10000;
+				iTimeout = Environment.TickCount + FileRead_XferStart_Timeout;
 				// Polls for up to 10 s. A status other than 3 keeps polling, so after a timeout
 				// the last non-success code, FileXfer or UnknownError, is returned.
 				while (iTimeout > Environment.TickCount)
@@ -451,13 +451,13 @@ namespace Modbus.Garlavia.NBL
 						break;
 					}
 
-					switch (usDemandStatus)
+					switch ((LargeFileXferCtrl)usDemandStatus)
 					{
-						case 3:
+						case LargeFileXferCtrl.ModeAcitve:
 							usErrCode = ModbusErrors.ModbusErrorCodes.Success;
 							break;
 
-						case 4:
+						case LargeFileXferCtrl.Xfer_Nack:
 							usErrCode = ModbusErrors.ModbusErrorCodes.FileXfer;
 							break;
 						default:
@@ -602,10 +602,10 @@ namespace Modbus.Garlavia.NBL
 			finally
 			{
                 //Clear Transfer status to free the Modbus for other operations now that the xfer is successful.
-				iTimeout = Environment.TickCount + 10000;
+				iTimeout = Environment.TickCount + FileRead_XferStart_Timeout;
 				while (iTimeout > Environment.TickCount)
 				{
-					if (WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, 0) == ModbusErrors.ModbusErrorCodes.Success)
+					if (WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, (ushort)LargeFileXferCtrl.Mode_None) == ModbusErrors.ModbusErrorCodes.Success)
 					{
 						break;
 					}
@@ -767,7 +767,7 @@ namespace Modbus.Garlavia.NBL
             
 			//Start Query
 			//clear busy status.
-			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, 0);
+			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, (ushort)LargeFileXferCtrl.Mode_None);
 			if (usErrCode != ModbusErrors.ModbusErrorCodes.Success)
 			{
                 //This forces e exception response back to the client
@@ -789,7 +789,7 @@ namespace Modbus.Garlavia.NBL
 			}
 
 			//issue write request
-			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, 2);
+			usErrCode = WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, (ushort)LargeFileXferCtrl.Mode_Write);
 			if (usErrCode != ModbusErrors.ModbusErrorCodes.Success)
 			{
 				return usErrCode;
@@ -799,7 +799,7 @@ namespace Modbus.Garlavia.NBL
 			{
 
                 //Wait for unit to come ready.
-				iTimeout = Environment.TickCount + 10000;
+				iTimeout = Environment.TickCount + FileWrite_XferStart_Timeout;
 				while (iTimeout > Environment.TickCount)
 				{
 					
@@ -809,13 +809,13 @@ namespace Modbus.Garlavia.NBL
 						break;
 					}
 
-					switch (usDemandStatus)
+					switch ((LargeFileXferCtrl)usDemandStatus)
 					{
-						case 3:
+						case LargeFileXferCtrl.ModeAcitve:
 							usErrCode = ModbusErrors.ModbusErrorCodes.Success;
 							break;
 
-						case 4:
+						case LargeFileXferCtrl.Xfer_Nack:
 							usErrCode = ModbusErrors.ModbusErrorCodes.FileXfer;
 							break;
 						default:
@@ -941,10 +941,10 @@ namespace Modbus.Garlavia.NBL
 			finally
 			{
                 //Clear Transfer status to free the Modbus for other operations now that the xfer is successful.
-				iTimeout = Environment.TickCount + 10000;
+				iTimeout = Environment.TickCount + FileWrite_XferStart_Timeout;
 				while (iTimeout > Environment.TickCount)
 				{
-					if (WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, 0) == ModbusErrors.ModbusErrorCodes.Success)
+					if (WriteUInt16(usDevAddr, Registers.LargeFileXferCtrl, (ushort)LargeFileXferCtrl.Mode_None) == ModbusErrors.ModbusErrorCodes.Success)
 					{
 						break;
 					}
