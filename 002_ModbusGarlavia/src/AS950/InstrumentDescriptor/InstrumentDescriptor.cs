@@ -1328,7 +1328,7 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
             // data log percent full
             // 0.00 - 100.00
             _dataLogPercentFull =
-                (float)Math.Round(BitConverter.ToUInt16(idData, Version1Size) / 100.0F, 2);
+                (float)Math.Round(BitConverter.ToUInt16(idData, 115) / 100.0F, 2);
 
             // Power supply voltage
             // Value of battery in tenths of a volt
@@ -1490,7 +1490,7 @@ namespace Modbus.Garlavia.AS950.InstrumentDescriptor
             System.Array.Copy(BitConverter.GetBytes((ushort)deviceStatus), 0, idData, 113, 2);
 
             // data log percent full
-            System.Array.Copy(BitConverter.GetBytes((ushort)Math.Round(_dataLogPercentFull * 100, 2) ), 0, idData, Version1Size, 2);
+            System.Array.Copy(BitConverter.GetBytes((ushort)Math.Round(_dataLogPercentFull * 100, 2) ), 0, idData, 115, 2);
 
             // Power supply voltage
             idData[117] = (byte)Math.Round(_powerSupplyVoltage * 10.0F, 1);
