@@ -173,8 +173,8 @@ namespace Modbus.Garlavia.FS950
 		{
 			instrumentDescriptor = null;
 
-            ushort deviceStatus;
-            ModbusErrors.ModbusErrorCodes eMBErrorCode = ReadUInt16(usDevAddr, 40003, out deviceStatus);
+            ushort descriptorLength;
+            ModbusErrors.ModbusErrorCodes eMBErrorCode = ReadUInt16(usDevAddr, 40003, out descriptorLength);
 			if (eMBErrorCode != ModbusErrors.ModbusErrorCodes.Success)
 			{
                 return eMBErrorCode;
@@ -182,7 +182,7 @@ namespace Modbus.Garlavia.FS950
 
 			// The register value minus 2 is taken as the expected response length. A value below 2
 			// wraps around in the ushort cast.
-			ushort nBytes = (ushort)(deviceStatus - 2);
+			ushort nBytes = (ushort)(descriptorLength - 2);
 			BufferTX[0] = (byte)usDevAddr;
 			BufferTX[1] = 100;
 			eMBErrorCode = MBMessage(BufferTX, 2, ref BufferRX, nBytes);
@@ -221,9 +221,9 @@ namespace Modbus.Garlavia.FS950
 				return ModbusErrors.ModbusErrorCodes.BadParameter;
 			}
 
-			ushort wQueryLength = (ushort)(byteCount + 8);
+			ushort responseLength = (ushort)(byteCount + 8);
 			// Refuses a block that would not fit in VarBlockRx, rather than overrunning it.
-			if (wQueryLength > VarBlockRx.Length)
+			if (responseLength > VarBlockRx.Length)
 			{
 				return ModbusErrors.ModbusErrorCodes.BufferOverflow;
 			}
@@ -239,10 +239,10 @@ namespace Modbus.Garlavia.FS950
 			VarBlockTx[8] = (byte)(byteCount >> 8);
 			VarBlockTx[9] = (byte)byteCount;
 
-			ModbusErrors.ModbusErrorCodes eMBErrorCode = MBMessage(VarBlockTx, 10, ref VarBlockRx, wQueryLength);
+			ModbusErrors.ModbusErrorCodes eMBErrorCode = MBMessage(VarBlockTx, 10, ref VarBlockRx, responseLength);
 			if (eMBErrorCode == ModbusErrors.ModbusErrorCodes.Success)
 			{
-				Array.Copy(VarBlockRx, 8, data, 0, wQueryLength - 8);
+				Array.Copy(VarBlockRx, 8, data, 0, responseLength - 8);
 			}
 
 			return eMBErrorCode;
