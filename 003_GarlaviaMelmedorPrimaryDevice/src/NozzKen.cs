@@ -398,7 +398,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
         /// This order pairs with MAX_NUM_TBL. The search in Initialize scans only the first
         /// MAX_NUM_TBL entries.
         /// </summary>
-        static readonly TblInfoStruct[] DATAINFO = new TblInfoStruct[9]
+        static readonly TblInfoStruct[] DATAINFO = new TblInfoStruct[MAX_NUM_TBL]
         {
             new TblInfoStruct {Size = 6.0, NumParams = TBL_SZ_6IN, Table = TBL6IN},
             new TblInfoStruct {Size = 8.0, NumParams =TBL_SZ_8IN, Table =TBL8IN},
