@@ -71,7 +71,7 @@ namespace Garlavia.Melmedor.PrimaryDevice
         }
 
         /// <summary>Look-up table</summary>
-        private static readonly double[,] TABLEDATA = new double[16, 5] {
+        private static readonly double[,] TABLEDATA = new double[(int)FlumeSizeType.FLUME_SZ_NUM, 5] {
 		    {1.0, 18.0, 0.5, 6.1, 2.15},
 		    {2.0, 18.0, 0.5, 6.1, 2.15},
 		    {2.0, 36.0, 1.0, 4.5, 1.84},
