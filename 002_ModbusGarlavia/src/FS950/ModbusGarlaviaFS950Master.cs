@@ -758,8 +758,7 @@ namespace Modbus.Garlavia.FS950
 			{
 				using (FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
 				{
-					Stream tempStream = stream;
-					return VarBlockWriteFile(deviceAddress, fileNumber, useReverseWord, tempStream);
+					return VarBlockWriteFile(deviceAddress, fileNumber, useReverseWord, stream);
 				}
 			}
 			catch
