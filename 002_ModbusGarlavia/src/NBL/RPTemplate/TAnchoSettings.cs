@@ -498,7 +498,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 SensorOffset = BitConverter.ToSingle(data, 17 + dataPos);
                 LevelCalibration = BitConverter.ToSingle(data, 21 + dataPos);
                 // From V3 on, all 32 bits of OptionsFlag round-trip.
-                OptionsFlag = (uint)BitConverter.ToUInt32(data, 25 + dataPos);
+                OptionsFlag = BitConverter.ToUInt32(data, 25 + dataPos);
                 Salinity = data[29 + dataPos];
                 // From V3 on, each FFT count takes two bytes, so values up to 65535 round-trip.
                 FFTAverageCountScale3 = BitConverter.ToUInt16(data, 30 + dataPos);
@@ -595,7 +595,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 SubstituteVelocity = BitConverter.ToSingle(data, 13 + dataPos);
                 SensorOffset = BitConverter.ToSingle(data, 17 + dataPos);
                 LevelCalibration = BitConverter.ToSingle(data, 21 + dataPos);
-                OptionsFlag = (uint)BitConverter.ToUInt32(data, 25 + dataPos);
+                OptionsFlag = BitConverter.ToUInt32(data, 25 + dataPos);
                 Salinity = data[29 + dataPos];
                 FFTAverageCountScale3 = BitConverter.ToUInt16(data, 30 + dataPos);
                 FFTAverageCountScale4 = BitConverter.ToUInt16(data, 32 + dataPos);
@@ -693,7 +693,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 SubstituteVelocity = BitConverter.ToSingle(data, 13 + dataPos);
                 SensorOffset = BitConverter.ToSingle(data, 17 + dataPos);
                 LevelCalibration = BitConverter.ToSingle(data, 21 + dataPos);
-                OptionsFlag = (uint)BitConverter.ToUInt32(data, 25 + dataPos);
+                OptionsFlag = BitConverter.ToUInt32(data, 25 + dataPos);
                 Salinity = data[29 + dataPos];
                 FFTAverageCountScale3 = BitConverter.ToUInt16(data, 30 + dataPos);
                 FFTAverageCountScale4 = BitConverter.ToUInt16(data, 32 + dataPos);
@@ -796,7 +796,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 SubstituteVelocity = BitConverter.ToSingle(data, 11 + dataPos);
                 SensorOffset = BitConverter.ToSingle(data, 15 + dataPos);
                 LevelCalibration = BitConverter.ToSingle(data, 19 + dataPos);
-                OptionsFlag = (uint)BitConverter.ToUInt32(data, 23 + dataPos);
+                OptionsFlag = BitConverter.ToUInt32(data, 23 + dataPos);
                 Salinity = data[27 + dataPos];
                 FFTAverageCountScale3 = BitConverter.ToUInt16(data, 28 + dataPos);
                 FFTAverageCountScale4 = BitConverter.ToUInt16(data, 30 + dataPos);

@@ -931,7 +931,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 				MedianFilterLevelSize = data[20 + dataPos];
 				VelocityMethod = (eFloDarVelocityMethod)data[21 + dataPos];
 				// allow negative numbers
-				VelocityMultiplier = ((short)BitConverter.ToInt16(data, 22 + dataPos)) / 100.0f;
+				VelocityMultiplier = (BitConverter.ToInt16(data, 22 + dataPos)) / 100.0f;
 				// The floats start at 24, two bytes earlier than in version 1.
 				MinFFTLimit = BitConverter.ToSingle(data, 24 + dataPos);
 				MaxFFTLimit = BitConverter.ToSingle(data, 28 + dataPos);

@@ -241,7 +241,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
             {
                 Data[DataPos] = (byte)VelocityUnit;
                 Data[1 + DataPos] = (byte)LevelUnit;
-                Data[2 + DataPos] = (byte)SampleCount;
+                Data[2 + DataPos] = SampleCount;
 
                 // Rounding to one decimal before the cast stops a float product just under an
                 // integer from truncating down; e.g. 0.011f * 10000 gives 110, not 109.
@@ -261,7 +261,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 Data[9 + DataPos] = (byte)Value;
                 Data[10 + DataPos] = (byte)(Value >> 8);
 
-                Data[11 + DataPos] = (byte)MedianFilterVelocitySize;
+                Data[11 + DataPos] = MedianFilterVelocitySize;
 
                 // Int16 rather than UInt16 so a negative calibration keeps its sign in the two
                 // bytes.
@@ -277,7 +277,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
                 Data[16 + DataPos] = (byte)Value;
                 Data[17 + DataPos] = (byte)(Value >> 8);
 
-                Data[18 + DataPos] = (byte)MedianFilterLevelSize;
+                Data[18 + DataPos] = MedianFilterLevelSize;
 
                 return true;
             }
@@ -338,19 +338,19 @@ namespace Modbus.Garlavia.NBL.RPTemplate
             {
                 Data[DataPos] = (byte)VelocityUnit;
                 Data[1 + DataPos] = (byte)LevelUnit;
-                Data[2 + DataPos] = (byte)SampleCount;
+                Data[2 + DataPos] = SampleCount;
                 Buffer.BlockCopy(BitConverter.GetBytes((UInt16)Math.Round(SiteCoefficient * 10000.0f, 1)), 0, Data, 3 + DataPos, 2);
                 Buffer.BlockCopy(BitConverter.GetBytes(LowLevelCutout), 0, Data, 5 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(BadVelocityRangeMin), 0, Data, 9 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(BadVelocityRangeMax), 0, Data, 13 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(SubstituteVelocity), 0, Data, 17 + DataPos, 4);
 
-                Data[21 + DataPos] = (byte)MedianFilterVelocitySize;
+                Data[21 + DataPos] = MedianFilterVelocitySize;
 
                 Buffer.BlockCopy(BitConverter.GetBytes(LevelCalibration), 0, Data, 22 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(LevelOffset), 0, Data, 26 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(Sediment), 0, Data, 30 + DataPos, 4);
-                Data[34 + DataPos] = (byte)MedianFilterLevelSize;
+                Data[34 + DataPos] = MedianFilterLevelSize;
 
                 return true;
             }
@@ -406,19 +406,19 @@ namespace Modbus.Garlavia.NBL.RPTemplate
             }
             try
             {
-                Data[0 + DataPos] = (byte)SampleCount;
+                Data[0 + DataPos] = SampleCount;
                 Buffer.BlockCopy(BitConverter.GetBytes((UInt16)Math.Round(SiteCoefficient * 10000.0f, 1)), 0, Data, 1 + DataPos, 2);
                 Buffer.BlockCopy(BitConverter.GetBytes(LowLevelCutout), 0, Data, 3 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(BadVelocityRangeMin), 0, Data, 7 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(BadVelocityRangeMax), 0, Data, 11 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(SubstituteVelocity), 0, Data, 15 + DataPos, 4);
 
-                Data[19 + DataPos] = (byte)MedianFilterVelocitySize;
+                Data[19 + DataPos] = MedianFilterVelocitySize;
 
                 Buffer.BlockCopy(BitConverter.GetBytes(LevelCalibration), 0, Data, 20 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(LevelOffset), 0, Data, 24 + DataPos, 4);
                 Buffer.BlockCopy(BitConverter.GetBytes(Sediment), 0, Data, 28 + DataPos, 4);
-                Data[32 + DataPos] = (byte)MedianFilterLevelSize;
+                Data[32 + DataPos] = MedianFilterLevelSize;
 
                 return true;
             }

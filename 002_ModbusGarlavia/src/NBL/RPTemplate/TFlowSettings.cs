@@ -1036,7 +1036,7 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 				var maxColumnValues = new float[2];
 
 				ushort val = (ushort)PrimaryDeviceID;
-				System.Buffer.BlockCopy(System.BitConverter.GetBytes((ushort)val), 0, data, dataPos, 2);
+				System.Buffer.BlockCopy(System.BitConverter.GetBytes(val), 0, data, dataPos, 2);
 
 				ushort offset = (ushort)(2 + dataPos);
 
