@@ -303,7 +303,7 @@ namespace Modbus.Garlavia.FS950
 			{
 				// The device gets 10 s to reach the ready state. Note that FileXfer and unknown
 				// states keep polling until the deadline instead of failing at once.
-				int timeoutTimer = Environment.TickCount + 10000;
+				int timeoutTimer = Environment.TickCount + FileRead_XferStart_Timeout;
 				while (timeoutTimer > Environment.TickCount)
 				{
 					ushort fileXferCtrl;
@@ -433,7 +433,7 @@ namespace Modbus.Garlavia.FS950
 			{
 				// The control register is reset on every exit path, so the device is not left in
 				// transfer mode. Retries continue for up to 10 s.
-				int timeoutTimer = Environment.TickCount + 10000;
+				int timeoutTimer = Environment.TickCount + FileRead_XferStart_Timeout;
 				while (timeoutTimer > Environment.TickCount)
 				{
 					if (WriteUInt16(deviceAddress, Registers.LargeFileXferCtrl, 0x0000)
@@ -606,7 +606,7 @@ namespace Modbus.Garlavia.FS950
 
 			try
 			{
-				int timeoutTimer = Environment.TickCount + 10000;
+				int timeoutTimer = Environment.TickCount + FileWrite_XferStart_Timeout;
 				while (timeoutTimer > Environment.TickCount)
 				{
 					ushort fileXferCtrl;
@@ -721,7 +721,7 @@ namespace Modbus.Garlavia.FS950
 			}
 			finally
 			{
-				int timeoutTimer = Environment.TickCount + 10000;
+				int timeoutTimer = Environment.TickCount + FileWrite_XferStart_Timeout;
 				while (timeoutTimer > Environment.TickCount)
 				{
 					if (WriteUInt16(deviceAddress, Registers.LargeFileXferCtrl, 0x0000)
