@@ -418,7 +418,7 @@ namespace Modbus
                     }
                 case (byte)ModbusNBLFunctions.FunctionCodes.ReadCustomHoldingRegisters:   //107
                     {
-                        ushort NumReg = (ushort)Utility.MakeWord(command[5], command[4]);
+                        ushort NumReg = Utility.MakeWord(command[5], command[4]);
                         retMessage = ReadHoldingRegisters(startReg, NumReg, out Data);
 
                         if (retMessage != ModbusErrors.ModbusErrorCodes.Success)
