@@ -410,7 +410,7 @@ namespace Modbus.Garlavia.FS950.EventLog
             // property.
             byte[] recordData = new byte[Version1RecordSize];
             byte[] eventData = new byte[Version1DataSize];
-            byte[] eventDataLength;
+            byte[] parameterBytes;
 
             // Unk, swapped
             Array.Copy(BitConverter.GetBytes((ushort) 0xaaaa), 0, recordData, 0, 2);
@@ -428,13 +428,13 @@ namespace Modbus.Garlavia.FS950.EventLog
             recordData[9] = this.Param1Precision;
 
             // Parameter 1, swapped
-            eventDataLength = GetEventData(this.Param1DataType, this.Parmeter1Data);
+            parameterBytes = GetEventData(this.Param1DataType, this.Parmeter1Data);
             Array.Clear(eventData, 0, Version1DataSize);
-            if (eventDataLength != null)
+            if (parameterBytes != null)
             {
                 // Data longer than the 25-byte field makes Array.Copy throw. Text must therefore
                 // encode to at most 25 UTF-8 bytes, and a character such as µ takes 2 of them.
-                Array.Copy(eventDataLength, 0, eventData, 0, eventDataLength.Length);
+                Array.Copy(parameterBytes, 0, eventData, 0, parameterBytes.Length);
             }
 
             Array.Copy(eventData, 0, recordData, 10, Version1DataSize);
@@ -446,14 +446,14 @@ namespace Modbus.Garlavia.FS950.EventLog
             recordData[36] = this.Param2Precision;
 
             // Parameter 2, swapped
-            eventDataLength = GetEventData(this.Param2DataType, this.Parmeter2Data);
+            parameterBytes = GetEventData(this.Param2DataType, this.Parmeter2Data);
             // The eventData buffer is shared by both parameters, so it must be zeroed here.
             // Otherwise a shorter parameter 2, such as a 4-byte integer after a long text, would
             // keep the tail of parameter 1 in bytes 4 to 24.
             Array.Clear(eventData, 0, Version1DataSize);
-            if (eventDataLength != null)
+            if (parameterBytes != null)
             {
-                Array.Copy(eventDataLength, 0, eventData, 0, eventDataLength.Length);
+                Array.Copy(parameterBytes, 0, eventData, 0, parameterBytes.Length);
             }
 
             Array.Copy(eventData, 0, recordData, 37, Version1DataSize);
