@@ -247,7 +247,7 @@ namespace Modbus
                     response[idx - 1] = (byte)(crc >> 8);
                     retMessage = ModbusErrors.ModbusErrorCodes.Success;
                     break;
-                case 100:   // custom slave ID report
+                case (byte)ModbusNBLFunctions.FunctionCodes.ReadCustomSlaveID:   // custom slave ID report
                     Data = new byte[m_NBLCustomSlaveID.GetInstrumentDescriptorSize()];
                     m_NBLCustomSlaveID.BroadcastSlaveAddress = command[0];
                     m_NBLCustomSlaveID.FunctionCode = command[1];
@@ -279,7 +279,7 @@ namespace Modbus
                     response[idx - 2] = (byte)crc;
                     response[idx - 1] = (byte)(crc >> 8);
                     break;
-                case 105:   // block read
+                case (byte)ModbusNBLFunctions.FunctionCodes.ReadVarBlockFile:   // block read
                     {
                         if (cmdLength < 12)     // slaveID, fcn, file(2), offset(4), size(2), crc(2)
                         {
