@@ -543,7 +543,7 @@ namespace Modbus.Garlavia.FS950.EventLog
             try
             {
                 // update data length
-                Array.Copy(BitConverter.GetBytes((uint)(endPosition - (startPosition + 14))), 0, headerBuffer, 6, 4);
+                Array.Copy(BitConverter.GetBytes((uint)(endPosition - (startPosition + HeaderSizeVersion1))), 0, headerBuffer, 6, 4);
 
                 // pad to make file contiguous
                 if ((endPosition - startPosition) % 2 != 0)
