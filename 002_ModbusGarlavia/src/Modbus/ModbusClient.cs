@@ -476,13 +476,13 @@ namespace Modbus
 
             if (regAddress == Registers.ControllerTime)
             {
-                TimeSpan MySpan = DateTime.Now.Subtract(new DateTime(2000, 1, 1));
+                TimeSpan sinceY2K = DateTime.Now.Subtract(new DateTime(2000, 1, 1));
                 data = new byte[4];
-                uint nTotal = (uint)(MySpan.TotalSeconds);
-                data[0] = (byte)(nTotal >> 8);
-                data[1] = (byte)(nTotal);
-                data[2] = (byte)(nTotal >> 24);
-                data[3] = (byte)(nTotal >> 16);
+                uint seconds = (uint)(sinceY2K.TotalSeconds);
+                data[0] = (byte)(seconds >> 8);
+                data[1] = (byte)(seconds);
+                data[2] = (byte)(seconds >> 24);
+                data[3] = (byte)(seconds >> 16);
                 retMessage = ModbusErrors.ModbusErrorCodes.Success;
             }
 
