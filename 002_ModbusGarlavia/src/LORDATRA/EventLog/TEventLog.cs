@@ -268,7 +268,7 @@ namespace Modbus.Garlavia.NBL.EventLog
 				bool recordInvalidOrCalculatedPastEndOfFile = false;
 
 				UInt16 IDATVal = 0;
- 				UInt32 status = 0;
+ 				UInt32 offsetsTried = 0;
 
 				while (!recordInvalidOrCalculatedPastEndOfFile)
 				{
@@ -284,7 +284,7 @@ namespace Modbus.Garlavia.NBL.EventLog
 						eventStartOffset = m_Reader.BaseStream.Position;
 						
 						// First, seek the IDAT signature.
-						status = 0;
+						offsetsTried = 0;
 						IDATVal = 0;
 						// The scan reads two bytes and then steps back one, so the signature is
 						// tested at every byte offset. A signature that starts at an odd offset is
@@ -293,14 +293,14 @@ namespace Modbus.Garlavia.NBL.EventLog
 						{
 							// A value of 1 means the signature was found at the first offset
 							// tried. Anything higher means bytes were skipped.
-							status++;
+							offsetsTried++;
 							IDATVal = m_Reader.ReadUInt16();
 							if (IDATVal != IDAT)
 								m_Reader.BaseStream.Seek(-1, SeekOrigin.Current);
 						}
 						
 						// Save as an error if there's a gap in the record
-						if (status > 1)
+						if (offsetsTried > 1)
 							parseErrorList.Add(eventStartOffset);
 						
 						// If we didn't find an IDAT, we've reached the end of the data.
@@ -446,10 +446,10 @@ namespace Modbus.Garlavia.NBL.EventLog
 				// first.
 				for(int i = 2; i >= 0; i--)
 				{
-					byte toolow = (byte)SN[i];
-					byte toohigh = (byte)(SN[i] >> 8);
-                    builder.Append(toolow.ToString("X2"));
-					builder.Append(toohigh.ToString("X2"));
+					byte lowByte = (byte)SN[i];
+					byte highByte = (byte)(SN[i] >> 8);
+                    builder.Append(lowByte.ToString("X2"));
+					builder.Append(highByte.ToString("X2"));
 				}
 			
 				m_serialNum = builder.ToString();
