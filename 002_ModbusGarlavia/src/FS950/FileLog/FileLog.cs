@@ -274,7 +274,7 @@ namespace Modbus.Garlavia.FS950.FileLog
 
                 // The version byte sits at offset 5 of the header, after the file number,
                 // manufacturer and instrument fields.
-                int answer;
+                int version;
                 try
                 {
                     // The stream must be seekable; the version is peeked and the position restored
@@ -286,7 +286,7 @@ namespace Modbus.Garlavia.FS950.FileLog
 
                     // ReadByte returns -1 at end of stream, which then fails as an unsupported
                     // version.
-                    answer = stream.ReadByte();
+                    version = stream.ReadByte();
 
                     if(stream.Seek(initialPosition, SeekOrigin.Begin) != initialPosition)
                     {
@@ -298,13 +298,13 @@ namespace Modbus.Garlavia.FS950.FileLog
                     throw new InvalidOperationException("Could not read the file log version.", ex);
                 }
 
-                if(answer == 1)
+                if(version == 1)
                 {
                     this.LoadFromStreamVersion1(stream);
                 }
                 else
                 {
-                    throw new InvalidOperationException(string.Format("File log version '{0}' is not supported.", answer));
+                    throw new InvalidOperationException(string.Format("File log version '{0}' is not supported.", version));
                 }
 
                 this.DoDataChanged(string.Empty);
@@ -535,7 +535,7 @@ namespace Modbus.Garlavia.FS950.FileLog
         /// </param>
         private void SaveToStreamVersion1(Stream stream)
         {
-            var initalPosition = stream.Position;
+            var initialPosition = stream.Position;
 
             // Saving always writes version 1 and file number 28, whatever the fields held before.
             this._version = 1;
@@ -562,18 +562,18 @@ namespace Modbus.Garlavia.FS950.FileLog
             }
 
             // Now we need to write out the header for real
-            var finalSite = stream.Position;
+            var endPosition = stream.Position;
             // The length counts only the record bytes after the header, and is taken before the
             // padding byte below. Example: header at 0 and stream ending at 114 gives a length of
             // 100.
-            Array.Copy(BitConverter.GetBytes((uint)(finalSite - (initalPosition + FileLog.Version1HeaderSize))), 0, headerBuffer, 6, 4);
+            Array.Copy(BitConverter.GetBytes((uint)(endPosition - (initialPosition + FileLog.Version1HeaderSize))), 0, headerBuffer, 6, 4);
 
             // Pads the whole file to an even size; the padding byte is outside the recorded
             // length.
-            if((finalSite - initalPosition) % 2 != 0)
+            if((endPosition - initialPosition) % 2 != 0)
             {
                 stream.WriteByte(0);
-                finalSite++;
+                endPosition++;
             }
 
             // The checksum is stored byte-swapped, matching the reversal done when loading.
@@ -581,11 +581,11 @@ namespace Modbus.Garlavia.FS950.FileLog
             Array.Copy(BitConverter.GetBytes(this._headerCrc.Value), 0, headerBuffer, 12, 2);
 
             // Requires a seekable stream, to go back and overwrite the placeholder header.
-            stream.Position = initalPosition;
+            stream.Position = initialPosition;
             stream.Write(headerBuffer, 0, FileLog.Version1HeaderSize);
 
             // Leaves the stream after the padding so the caller can keep writing.
-            stream.Position = finalSite;
+            stream.Position = endPosition;
         }
 
         #endregion
