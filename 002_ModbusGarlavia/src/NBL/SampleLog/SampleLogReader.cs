@@ -375,14 +375,14 @@ namespace Modbus.Garlavia.NBL.SampleLog
           return eSampleLogError.InvalidHeaderSize;
         }
 
-        byte is30 = m_Reader.ReadByte();
-        if (is30 != 0x1E)
+        byte fileFormatId = m_Reader.ReadByte();
+        if (fileFormatId != 0x1E)
         {
           return eSampleLogError.InvalidFileFormat;
         }
 
-        byte is1 = m_Reader.ReadByte();
-        if (is1 != 1)
+        byte headerMarker = m_Reader.ReadByte();
+        if (headerMarker != 1)
         {
           return eSampleLogError.MissingHeader;
         }
