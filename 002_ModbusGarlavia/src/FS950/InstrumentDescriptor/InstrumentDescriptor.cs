@@ -1575,22 +1575,22 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 			buffer[39] = _slaveAddress;
 
-            uint data64channelAlarmState = 0;
+            uint data32channelAlarmState = 0;
             for (int i = 0; i < 32; i++)
             {
                 byte s = (byte)(_channelAlarmState[i] ? 1 : 0);
-                data64channelAlarmState = (uint)(data64channelAlarmState | ((uint)s << i));
+                data32channelAlarmState = (uint)(data32channelAlarmState | ((uint)s << i));
             }
 
-            uint data64systemAlarmState = 0;
+            uint data32systemAlarmState = 0;
             for (int i = 0; i < 32; i++)
             {
                 byte s = (byte)(_systemAlarmState[i] ? 1 : 0);
-                data64systemAlarmState = (uint)(data64systemAlarmState | ((uint)s << i));
+                data32systemAlarmState = (uint)(data32systemAlarmState | ((uint)s << i));
             }
 
 		    Array.Copy(
-				BitConverter.GetBytes(Utility.MakeLong64(data64channelAlarmState, data64systemAlarmState)),
+				BitConverter.GetBytes(Utility.MakeLong64(data32channelAlarmState, data32systemAlarmState)),
 				0,
 				buffer,
 				40,
@@ -1835,22 +1835,22 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 
 			buffer[39] = _slaveAddress;
 
-			uint data64channelAlarmState = 0;
+			uint data32channelAlarmState = 0;
 		    for (int i = 0; i < 32; i++)
 		    {
 		        byte s = (byte)(_channelAlarmState[i] ? 1 : 0);
-		        data64channelAlarmState = (uint)(data64channelAlarmState | ((uint)s << i));
+		        data32channelAlarmState = (uint)(data32channelAlarmState | ((uint)s << i));
 		    }
 
-		    uint data64systemAlarmState = 0;
+		    uint data32systemAlarmState = 0;
 		    for (int i = 0; i < 32; i++)
 		    {
 		        byte s = (byte)(_systemAlarmState[i] ? 1 : 0);
-		        data64systemAlarmState = (uint)(data64systemAlarmState | ((uint)s << i));
+		        data32systemAlarmState = (uint)(data32systemAlarmState | ((uint)s << i));
 		    }
 
 		    Array.Copy(
-				BitConverter.GetBytes(Utility.MakeLong64(data64channelAlarmState, data64systemAlarmState)),
+				BitConverter.GetBytes(Utility.MakeLong64(data32channelAlarmState, data32systemAlarmState)),
 				0,
 				buffer,
 				40,
