@@ -1579,14 +1579,14 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
             for (int i = 0; i < 32; i++)
             {
                 byte s = (byte)(_channelAlarmState[i] ? 1 : 0);
-                data32channelAlarmState = (uint)(data32channelAlarmState | ((uint)s << i));
+                data32channelAlarmState = data32channelAlarmState | ((uint)s << i);
             }
 
             uint data32systemAlarmState = 0;
             for (int i = 0; i < 32; i++)
             {
                 byte s = (byte)(_systemAlarmState[i] ? 1 : 0);
-                data32systemAlarmState = (uint)(data32systemAlarmState | ((uint)s << i));
+                data32systemAlarmState = data32systemAlarmState | ((uint)s << i);
             }
 
 		    Array.Copy(
@@ -1839,14 +1839,14 @@ namespace Modbus.Garlavia.FS950.InstrumentDescriptor
 		    for (int i = 0; i < 32; i++)
 		    {
 		        byte s = (byte)(_channelAlarmState[i] ? 1 : 0);
-		        data32channelAlarmState = (uint)(data32channelAlarmState | ((uint)s << i));
+		        data32channelAlarmState = data32channelAlarmState | ((uint)s << i);
 		    }
 
 		    uint data32systemAlarmState = 0;
 		    for (int i = 0; i < 32; i++)
 		    {
 		        byte s = (byte)(_systemAlarmState[i] ? 1 : 0);
-		        data32systemAlarmState = (uint)(data32systemAlarmState | ((uint)s << i));
+		        data32systemAlarmState = data32systemAlarmState | ((uint)s << i);
 		    }
 
 		    Array.Copy(
