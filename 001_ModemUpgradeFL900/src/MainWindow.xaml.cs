@@ -381,7 +381,7 @@ namespace ModemUpgradeFL900
                 // Integer arithmetic truncates, so 7 of 28 steps gives 700 / 28 = 25 and 27 of 28
                 // gives 96. TotalFile is set to zero by every reset, and this check keeps that
                 // from dividing by zero.
-                prgPatchBar.Value = (int)(FilesExecuated * 100 / TotalFile);
+                prgPatchBar.Value = FilesExecuated * 100 / TotalFile;
             }
 
             // Only the passthrough wait message contains "few", and no percentage is shown while
