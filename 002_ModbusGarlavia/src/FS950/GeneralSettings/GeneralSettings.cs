@@ -684,17 +684,17 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             }
 
             // The first child of the root is expected to be the Site element holding all the
-            // sections; a missing section makes the cast yield null and the attribute read throw.
+            // sections; a missing section makes the lookup yield null and the attribute read throw.
             XmlNode page = readXML.DocumentElement.FirstChild;
 
-            XmlElement element = (XmlElement)page["FileHeader"];
+            XmlElement element = page["FileHeader"];
             // Setting Version goes through the property, so the body CRC is invalidated and
             // recomputed from the loaded values on demand.
             this.Version = Convert.ToByte(element.GetAttribute("FileVersion"), cInfo);
             this.ManufacturerId = (ManufacturerIdType)Enum.Parse(typeof(ManufacturerIdType), element.GetAttribute("ManufactureID"));
             this.InstrumentId = (InstrumentIdType)Enum.Parse(typeof(InstrumentIdType), element.GetAttribute("InstrumentID"));
 
-            element = (XmlElement)page["RS485PortSettings"];
+            element = page["RS485PortSettings"];
             this.Rs485InputBufferSize = Convert.ToUInt16(element.GetAttribute("InBufferSize"), cInfo);
             this.Rs485OutputBufferSize = Convert.ToUInt16(element.GetAttribute("OutBufferSize"), cInfo);
             this.Rs485BaudRate = (BaudRateType)Convert.ToInt32(element.GetAttribute("Baud"), cInfo);
@@ -703,14 +703,14 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             this.Rs485MaximumTimeout = Convert.ToUInt16(element.GetAttribute("MaxResponseTime"), cInfo);
             this.Rs485RegisterDataOrder = (EndianOrderType)Convert.ToInt16(element.GetAttribute("EndianOrder"), cInfo);
 
-            element = (XmlElement)page["USBPortSettings"];
+            element = page["USBPortSettings"];
             this.UsbInputBufferSize = Convert.ToUInt16(element.GetAttribute("InBufferSize"), cInfo);
             this.UsbOutputBufferSize = Convert.ToUInt16(element.GetAttribute("OutBufferSize"), cInfo);
             this.UsbMinimumTimeout = Convert.ToUInt16(element.GetAttribute("MinResponseTime"), cInfo);
             this.UsbMaximumTimeout = Convert.ToUInt16(element.GetAttribute("MaxResponseTime"), cInfo);
             this.UsbRegisterDataOrder = (EndianOrderType)Convert.ToInt16(element.GetAttribute("EndianOrder"), cInfo);
 
-            element = (XmlElement)page["ModemPortSettings"];
+            element = page["ModemPortSettings"];
             this.ModemInputBufferSize = Convert.ToUInt16(element.GetAttribute("InBufferSize"), cInfo);
             this.ModemOutputBufferSize = Convert.ToUInt16(element.GetAttribute("OutBufferSize"), cInfo);
             this.ModemMinimumTimeout = Convert.ToUInt16(element.GetAttribute("MinResponseTime"), cInfo);
@@ -719,7 +719,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             this.ModemBaudRate = (BaudRateType)Convert.ToInt32(element.GetAttribute("Baud"), cInfo);
             this.ModemParity = (ParityType)Convert.ToInt16(element.GetAttribute("Parity"), cInfo);
 
-            element = (XmlElement)page["BasicSettings"];
+            element = page["BasicSettings"];
             // These conversions use the current thread culture rather than cInfo, unlike the port
             // sections.
             this.LanguageId = Convert.ToByte(element.GetAttribute("Language"));
@@ -730,7 +730,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             this.TimeFormat = (TimeFormatType)Convert.ToInt16(element.GetAttribute("TimeDateFormat"));
             this.BacklightIntensityLevel = (BacklightIntensityLevelType)Convert.ToInt16(element.GetAttribute("BacklightLevel"));
 
-            element = (XmlElement)page["NetworkSettings"];
+            element = page["NetworkSettings"];
             
             this.ServerSettings.SetModemParameterString(0, element.GetAttribute("P1"));
             this.ServerSettings.SetModemParameterString(1, element.GetAttribute("P2"));
@@ -740,11 +740,11 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             this.ServerSettings.ServerIPAddress = element.GetAttribute("ServerIP");
             this.ServerSettings.ServerPortNumber = Convert.ToUInt16(element.GetAttribute("ServerPort"), cInfo);
 
-            element = (XmlElement)page["SMSSettings"];
+            element = page["SMSSettings"];
             this.SmsServerSettings.ServiceCenterAddress = element.GetAttribute("ServiceCenterAddress");
             this.SmsServerSettings.EmailGateway = element.GetAttribute("EmailGateway");
 
-            element = (XmlElement)page["UserParameters"];
+            element = page["UserParameters"];
             this.Location = element.GetAttribute("Location");
             this.GpsLatitude = Convert.ToSingle(element.GetAttribute("GPSLatitude"), cInfo);
             this.GpsLongitude = Convert.ToSingle(element.GetAttribute("GPSLongitude"), cInfo);
@@ -753,7 +753,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             this.Io9000Enabled = Convert.ToBoolean(element.GetAttribute("Io9000Enable"));
             this.UserPasswordforUiSecurity = Convert.ToUInt16(element.GetAttribute("UserPassword"));
 
-            element = (XmlElement)page["StatusDisplaySetup"];
+            element = page["StatusDisplaySetup"];
             this.SlideShowEnable = Convert.ToByte(element.GetAttribute("SlideShowEnable"), cInfo);
             this.SlideShowDisplayLoggedChannels = Convert.ToByte(element.GetAttribute("SlideShowDisplayLoggedChannels"), cInfo);
             this.SlideShowDisplayAlarms = Convert.ToByte(element.GetAttribute("SlideShowDisplayAlarms"), cInfo);
@@ -1074,7 +1074,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             fileData[5] = _version;
             // Header layout: 0 file number, 1-2 manufacturer, 3-4 instrument, 5 version, 6-9 body
             // length, 10-11 body CRC, 12-13 header CRC, giving Version1HeaderSize = 14.
-            Array.Copy(BitConverter.GetBytes((int)Version1BodySize), 0, fileData, 6, 4);
+            Array.Copy(BitConverter.GetBytes(Version1BodySize), 0, fileData, 6, 4);
 
 
             Array.Copy(BitConverter.GetBytes(Rs485InputBufferSize), 0, fileData, Version1HeaderSize, 2);
