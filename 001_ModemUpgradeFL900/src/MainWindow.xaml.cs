@@ -899,8 +899,7 @@ namespace ModemUpgradeFL900
                     {
                         CustomMessageBox readText = new CustomMessageBox();
                         bool? result = readText.ShowDialog();
-                        bool myBool = true;
-                        if (result == myBool)
+                        if (result == true)
                         {
                             CompletedExecution();
                         }
@@ -1049,15 +1048,13 @@ namespace ModemUpgradeFL900
                 case "CGMM":
                     // The reply ends with a blank line and OK. Removing "\r\n\r\nOK\r\n" and
                     // trimming leaves just the value, such as the model name.
-                    var t0 = receivedData.Replace("\r\n\r\nOK\r\n", "").Trim();
                     // modemType must be set here first, because the CFVR check, the SGACT choice
                     // and the file name in RunCommands all read it.
-                    modemType = t0;
+                    modemType = receivedData.Replace("\r\n\r\nOK\r\n", "").Trim();
                     break;
 
                 case "CGMR":
-                    var t1 = receivedData.Replace("\r\n\r\nOK\r\n", "").Trim();
-                    modemPatch = t1;
+                    modemPatch = receivedData.Replace("\r\n\r\nOK\r\n", "").Trim();
 
                     // These two patch strings are the only ones GetFileName has packages for.
                     if (modemPatch == "20.00.524" || modemPatch == "20.00.014")
@@ -1073,10 +1070,9 @@ namespace ModemUpgradeFL900
                     }
 
                 case "CFVR":
-                    var t2 = receivedData.Replace("\r\n\r\nOK\r\n", "").Trim();
                     // Drops the "#CFVR: " prefix so only the number remains; "#CFVR: 8" becomes
                     // "8".
-                    modemVersion = t2.Replace("#CFVR: ", "");
+                    modemVersion = receivedData.Replace("\r\n\r\nOK\r\n", "").Trim().Replace("#CFVR: ", "");
                     if (modemType.Contains("NA1"))
                     {
                         // Level 11 is the target of every package in GetFileName, so a modem
