@@ -879,19 +879,19 @@ namespace ModemUpgradeFL900
                 this.Dispatcher.BeginInvoke(new updatebar(UpdateProgress));
 
 
-                var modemVersionResult = ExecCommandForString(port, "at#cgmr", 3000); // CGMR
-                if (modemVersionResult == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
+                var modemPatchResult = ExecCommandForString(port, "at#cgmr", 3000); // CGMR
+                if (modemPatchResult == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
                 FilesExecuated = FilesExecuated + 1;
                 this.Dispatcher.BeginInvoke(new updatebar(UpdateProgress));
 
-                var modemTypeResult = ExecCommandForString(port, "at#cfvr", 3000); // CFVR
-                if (modemTypeResult == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
+                var modemVersionResult = ExecCommandForString(port, "at#cfvr", 3000); // CFVR
+                if (modemVersionResult == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
                 FilesExecuated = FilesExecuated + 1;
                 this.Dispatcher.BeginInvoke(new updatebar(UpdateProgress));
 
                 // After the update the level should read 11, the target of every package. Any
                 // other reply counts as a failed upgrade.
-                if (modemTypeResult.Contains("11"))
+                if (modemVersionResult.Contains("11"))
                 {
                     // The dialog and CompletedExecution touch controls, so they must run on the UI
                     // thread.
