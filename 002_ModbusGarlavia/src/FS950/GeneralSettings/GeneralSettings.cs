@@ -926,10 +926,10 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
         private void LoadFromStreamVersion1(Stream stream)
         {
             // Read in the entire structure (including 411 + 14 bytes)
-            byte[] fileData = new byte[411+14];
+            byte[] fileData = new byte[Version1BodySize + Version1HeaderSize];
             // The return value of Read is not checked; a short stream leaves the remaining bytes
             // zero, and the CRC checks below are what reject such data.
-            stream.Read(fileData, 0, 411+14);
+            stream.Read(fileData, 0, Version1BodySize + Version1HeaderSize);
 
             // Stored CRCs are byte-reversed on disk, so the freshly calculated value is reversed
             // to match before comparing, as a save caches it.
@@ -947,7 +947,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
 
             // The body spans offsets 14 through 424 (14 + 411 = 425 bytes in total), matching the
             // buffer length.
-            ushort calcBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, 14, 411));
+            ushort calcBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, Version1HeaderSize, Version1BodySize));
             if (_bodyCrc != calcBodyCrc)
             {
                 throw new InvalidOperationException("File body CRC mismatch.");
@@ -982,7 +982,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             // The stored body length must be exactly 411; the saver writes Version1BodySize as a
             // 4-byte int at offsets 6-9.
             uint length = BitConverter.ToUInt32(fileData, 6);
-            if (length != 411)
+            if (length != Version1BodySize)
             {
                 throw new InvalidOperationException("File body size mismatch.");
             }
@@ -1017,7 +1017,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             _languageId = fileData[51];
             // The 16-byte field is decoded as-is, so trailing NULs remain in _siteId; the field is
             // assigned directly rather than through the trimming setter.
-            _siteId = UTF8Encoding.UTF8.GetString(fileData, 52, 16);
+            _siteId = UTF8Encoding.UTF8.GetString(fileData, 52, SiteIdSize);
             _modbusAddress = fileData[68];
             _timeZone = (TimeZoneType)fileData[69];
             // The time offset sits at the end of the body (421-424), after the slide show bytes,
@@ -1033,7 +1033,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
 
             // As with the site id, NUL padding up to 30 bytes stays in _location because the
             // setter is bypassed.
-            _location = UTF8Encoding.UTF8.GetString(fileData, 375, 30);
+            _location = UTF8Encoding.UTF8.GetString(fileData, 375, LocationSize);
 
             GpsLatitude = BitConverter.ToSingle(fileData, 405);
             GpsLongitude = BitConverter.ToSingle(fileData, 409);
@@ -1058,7 +1058,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
         private void SaveToStreamVersion1(Stream stream)
         {
             // The entire structure (411 + 14 bytes)
-            byte[] fileData = new byte[411+14];
+            byte[] fileData = new byte[Version1BodySize + Version1HeaderSize];
 
             // Saving always stamps the identification fields and version 1 onto this instance,
             // even when it was loaded with other values.
@@ -1161,7 +1161,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             // Body CRC covers the 411 body bytes from offset 14 and is written at offset 10; it
             // must be computed before the header CRC, because the header CRC covers bytes 0-11,
             // which include this body CRC.
-            _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, 14, 411));
+            _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, Version1HeaderSize, Version1BodySize));
             // The CRC is stored byte-reversed relative to the value CalculateCrc returns; the
             // loader reverses the calculated value the same way before comparing, so both sides
             // must keep the same ReverseBytes step.
@@ -1172,7 +1172,7 @@ namespace Modbus.Garlavia.FS950.GeneralSettings
             _headerCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(fileData, 0, 12));            
             Array.Copy(BitConverter.GetBytes(_headerCrc.Value), 0, fileData, 12, 2);
 
-            stream.Write(fileData, 0, 411+14);
+            stream.Write(fileData, 0, Version1BodySize + Version1HeaderSize);
             // One extra zero byte follows the 425-byte record, so a saved stream is 426 bytes
             // long; the loader reads only 425 and never consumes it.
             stream.WriteByte(0);
