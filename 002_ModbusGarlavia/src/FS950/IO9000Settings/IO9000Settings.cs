@@ -636,7 +636,7 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
             }
 
             //File number.
-            FileNumber = (byte)inputBuffer[0];
+            FileNumber = inputBuffer[0];
 
             // Only file number 38 is accepted, which is what SaveToStreamVersion1 writes, so a
             // file written by this class loads back, but an instance left at the constructor's 25
@@ -655,7 +655,7 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
             }
 
             //Version.
-            _version = (byte)inputBuffer[5];
+            _version = inputBuffer[5];
 
             if (_version != Version1)
             {
