@@ -628,7 +628,7 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
             //Now check the body crc.
             _bodyCrc = BitConverter.ToUInt16(inputBuffer, 10);
             // The body CRC covers bytes 14 to 44, which is the whole body after the header.
-            ushort calculatedBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(inputBuffer, 14, Version1BodySize));
+            ushort calculatedBodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(inputBuffer, Version1HeaderSize, Version1BodySize));
 
             if (_bodyCrc != calculatedBodyCrc)
             {
@@ -782,7 +782,7 @@ namespace Modbus.Garlavia.FS950.IO9000Settings
             Array.Copy(BitConverter.GetBytes(_outputCCountsDac20mA), 0, outputBuffer, Version1HeaderSize + 29, 2);
 
             //Calculate the body CRC.
-            _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(outputBuffer, 14, Version1BodySize));
+            _bodyCrc = Utility.ReverseBytes(ModbusChecksum.CalculateCrc(outputBuffer, Version1HeaderSize, Version1BodySize));
 
             //Insert the body CRC into the output buffer.
             Array.Copy(BitConverter.GetBytes((UInt16)_bodyCrc), 0, outputBuffer, Version1HeaderSize - 4, 2);
