@@ -741,27 +741,27 @@ namespace ModemUpgradeFL900
                 this.Dispatcher.BeginInvoke(new updatebar(UpdateProgress));
 
                 // "error" comes back only when the port threw, so it is reported as a closed port.
-                var modemTypearun = ExecCommandForString(port, "AT+CGMM", 3000);
-                if (modemTypearun == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
+                var cgmmReply = ExecCommandForString(port, "AT+CGMM", 3000);
+                if (cgmmReply == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
                 else
                 {
-                    ValidateCommands("CGMM", modemTypearun);
+                    ValidateCommands("CGMM", cgmmReply);
                 }
 
                 FilesExecuated = FilesExecuated + 1;
                 this.Dispatcher.BeginInvoke(new updatebar(UpdateProgress));
 
-                var modempatch = ExecCommandForString(port, "AT+CGMR", 3000);
-                if (modempatch == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
-                bool isvalid = ValidateCommands("CGMR", modempatch);
+                var cgmrReply = ExecCommandForString(port, "AT+CGMR", 3000);
+                if (cgmrReply == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
+                bool isvalid = ValidateCommands("CGMR", cgmrReply);
                 if (!isvalid) { return; }
 
                 FilesExecuated = FilesExecuated + 1;
                 this.Dispatcher.BeginInvoke(new updatebar(UpdateProgress));
 
-                var modemversion = ExecCommandForString(port, "AT#CFVR", 3000);
-                if (modemversion == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
-                isvalid = ValidateCommands("CFVR", modemversion);
+                var cfvrReply = ExecCommandForString(port, "AT#CFVR", 3000);
+                if (cfvrReply == "error") { MessageBox.Show("Port is closed. Please power cycle the logger", "Error", MessageBoxButton.OK, MessageBoxImage.Hand); ResetControls(); return; }
+                isvalid = ValidateCommands("CFVR", cfvrReply);
                 if (!isvalid) { return; }
 
                 FilesExecuated = FilesExecuated + 1;
@@ -947,7 +947,7 @@ namespace ModemUpgradeFL900
                     // reply.
                     Thread.Sleep(threardTime);
 
-                    String xyz = String.Empty;
+                    String reply = String.Empty;
 
                     // The OTA update gets a further 20 seconds. It is then read until an OTAEV
                     // event, an error, or a read that returns nothing.
@@ -956,27 +956,27 @@ namespace ModemUpgradeFL900
                         Thread.Sleep(20000);
                         do
                         {
-                            xyz = port.ReadExisting();
-                            LogWrite(xyz, logCommand, "", "");
-                            if (xyz.Contains("OTAEV") || xyz.Contains("ERROR") || xyz.Contains("error")) { break; }
-                        } while (!xyz.Equals(string.Empty));
+                            reply = port.ReadExisting();
+                            LogWrite(reply, logCommand, "", "");
+                            if (reply.Contains("OTAEV") || reply.Contains("ERROR") || reply.Contains("error")) { break; }
+                        } while (!reply.Equals(string.Empty));
                     }
                     else
                     {
                         do
                         {
-                            xyz = port.ReadExisting();
-                            LogWrite(xyz, logCommand, "", "");
-                        } while (!((xyz.EndsWith("\r\nOK\r\n") || xyz.Equals(string.Empty) || xyz.EndsWith("\r\nNO CARRIER\r\n") || xyz.Contains("ERROR") || xyz.Contains("error"))));
+                            reply = port.ReadExisting();
+                            LogWrite(reply, logCommand, "", "");
+                        } while (!((reply.EndsWith("\r\nOK\r\n") || reply.Equals(string.Empty) || reply.EndsWith("\r\nNO CARRIER\r\n") || reply.Contains("ERROR") || reply.Contains("error"))));
                     }
                     // Only the last attempt can fail the command. An error reply on an earlier
                     // attempt just leads to another try.
-                    if (i == retryCount - 1 && xyz.ToLower().Contains("error"))
+                    if (i == retryCount - 1 && reply.ToLower().Contains("error"))
                     {
-                        LogWrite("ExecCommand Method", "", "Error in command " + logCommand, xyz);
+                        LogWrite("ExecCommand Method", "", "Error in command " + logCommand, reply);
                         // An error reply that contains "already" on the last attempt still counts
                         // as success.
-                        if (xyz.ToLower().Contains("already"))
+                        if (reply.ToLower().Contains("already"))
                         {
                             return true;
                         }
@@ -985,7 +985,7 @@ namespace ModemUpgradeFL900
                             return false;
                         }
                     }
-                    if (!(xyz.Contains("ERROR") || xyz.Equals(string.Empty) || xyz.Contains("error")))
+                    if (!(reply.Contains("ERROR") || reply.Equals(string.Empty) || reply.Contains("error")))
                     {
                         return true;
                     }
@@ -1019,17 +1019,17 @@ namespace ModemUpgradeFL900
                     port.Write("\r\n");
                     Thread.Sleep(threardTime);
 
-                    String xyz = String.Empty;
+                    String reply = String.Empty;
 
                     do
                     {
-                        xyz = port.ReadExisting();
-                        LogWrite(xyz, command, "", "");
-                    } while (!((xyz.EndsWith("\r\nOK\r\n") || xyz.Equals(string.Empty) || xyz.EndsWith("\r\nNO CARRIER\r\n") || xyz.Contains("ERROR") || xyz.Contains("error"))));
+                        reply = port.ReadExisting();
+                        LogWrite(reply, command, "", "");
+                    } while (!((reply.EndsWith("\r\nOK\r\n") || reply.Equals(string.Empty) || reply.EndsWith("\r\nNO CARRIER\r\n") || reply.Contains("ERROR") || reply.Contains("error"))));
 
-                    if (!(xyz.Contains("ERROR") || xyz.Equals(string.Empty) || xyz.Contains("error")))
+                    if (!(reply.Contains("ERROR") || reply.Equals(string.Empty) || reply.Contains("error")))
                     {
-                        return xyz;
+                        return reply;
                     }
                 }
                 return result;
