@@ -590,7 +590,7 @@ namespace Modbus.Garlavia.FS950.ProgramSettings
 
             data[dataPos + FlowSettingsOffsets.VelocityInputSourceOffset] = (Byte)_velocityInputSource;
 
-            Array.Copy(BitConverter.GetBytes((UInt16)(PrimaryDeviceType)PrimaryDeviceId), 0, data, dataPos + FlowSettingsOffsets.PrimaryDeviceIdOffset, sizeof(UInt16));
+            Array.Copy(BitConverter.GetBytes((UInt16)PrimaryDeviceId), 0, data, dataPos + FlowSettingsOffsets.PrimaryDeviceIdOffset, sizeof(UInt16));
 
             // Write the table height and column data to the primary device parameter list, which has more available cells.
             switch (PrimaryDeviceId)
