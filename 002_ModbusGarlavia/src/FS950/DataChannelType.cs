@@ -84,8 +84,7 @@ namespace Modbus.Garlavia.FS950
             ChannelType = channelType;
 
             // The id is the enum value, so it is only as stable as the ChannelType numbering.
-            short idField = (short)ChannelType;
-            Id = idField;
+            Id = (short)ChannelType;
         }
 
         /// <summary>
