@@ -897,8 +897,8 @@ namespace ModemUpgradeFL900
                     // thread.
                     Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Send, new Action(delegate ()
                     {
-                        CustomMessageBox readText = new CustomMessageBox();
-                        bool? result = readText.ShowDialog();
+                        CustomMessageBox doneBox = new CustomMessageBox();
+                        bool? result = doneBox.ShowDialog();
                         if (result == true)
                         {
                             CompletedExecution();
