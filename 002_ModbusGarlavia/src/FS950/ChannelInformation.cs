@@ -51,9 +51,9 @@ namespace Modbus.Garlavia.FS950
                 }
                 else
                 {
-                    // For IO-port channels the parameter value minus 23 selects the IO analog
-                    // input entry; a value below 23 gives a negative index.
-                    int channelIndex = (byte)logChannel.LogChannelParameter - 23;
+                    // For IO-port channels the parameter's offset from AnalogInputA (23) selects
+                    // the IO analog input entry; a value below it gives a negative index.
+                    int channelIndex = (byte)logChannel.LogChannelParameter - (byte)ChannelType.AnalogInputA;
                     ChannelParameter =
                         programSettings.Io9000AnalogInputSettings[channelIndex].ParameterType;
                 }
