@@ -1212,7 +1212,7 @@ namespace ModemUpgradeFL900
             // Rows 2 to 4 hold the baud, parity, stop-bit, address and retry fields. A height of 0
             // hides them.
             MainWindow1.Height = 400;
-            rowThrid.Height = new GridLength(50);
+            rowThird.Height = new GridLength(50);
             rowFourth.Height = new GridLength(50);
             rowFifth.Height = new GridLength(50);
         }
@@ -1220,7 +1220,7 @@ namespace ModemUpgradeFL900
         private void BtnAdvance_Unchecked(object sender, RoutedEventArgs e)
         {
             MainWindow1.Height = 250;
-            rowThrid.Height = new GridLength(0);
+            rowThird.Height = new GridLength(0);
             rowFourth.Height = new GridLength(0);
             rowFifth.Height = new GridLength(0);
         }
