@@ -50,7 +50,7 @@ namespace BrariDex.GeneralInfo
 
             _thread = new GeneralInfoPollThread(_modbusComm);
             _thread.OnDataEvent += OnDataUpdated;
-            _thread.OnCommErrorEvent += OnTheadCommErrror;
+            _thread.OnCommErrorEvent += OnThreadCommError;
         }
       #endregion
 
@@ -186,8 +186,8 @@ namespace BrariDex.GeneralInfo
         }
         #endregion
 
-        #region OnTheadCommErrror
-        private void OnTheadCommErrror(object sender, EventArgs e)
+        #region OnThreadCommError
+        private void OnThreadCommError(object sender, EventArgs e)
         {
         }
         #endregion
