@@ -242,7 +242,7 @@ namespace BrariDex.ScreenCapture
             if (maxBytes > 0)
             {
                 // Example: 512 of 2048 bytes gives 25.
-                ProgressPctComplete = Convert.ToSingle(((float)curBytes / (float)maxBytes) * 100f);
+                ProgressPctComplete = ((float)curBytes / (float)maxBytes) * 100f;
             }
         }
         #endregion Event Handlers
