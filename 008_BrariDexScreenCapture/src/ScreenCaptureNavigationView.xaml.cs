@@ -7,7 +7,7 @@ using BrariDex.Infrastructure;
 namespace BrariDex.ScreenCapture
 {
     [PartCreationPolicy(CreationPolicy.Shared)]
-    [ViewExport(RegionName = "MenuRegion")]
+    [ViewExport(RegionName = RegionNames.MenuRegion)]
     public partial class ScreenCaptureNavigationView : UserControl
     {
         public ScreenCaptureNavigationView()

@@ -45,7 +45,7 @@ namespace BrariDex.ScreenCapture
       private void OnShowView(object obj)
       {
           Uri uri = new Uri("ScreenCaptureView", UriKind.Relative);
-          this._regionManager.RequestNavigate("MainRegion", uri);
+          this._regionManager.RequestNavigate(RegionNames.MainRegion, uri);
       }
    }
 }

@@ -10,7 +10,7 @@ namespace BrariDex.ScreenCapture
     /// The Screen Capture View
     /// </summary>
     [PartCreationPolicy(CreationPolicy.Shared)]
-    [ViewExport(RegionName = "MainRegion")]
+    [ViewExport(RegionName = RegionNames.MainRegion)]
     public partial class ScreenCaptureView : UserControl
     {
         public ScreenCaptureView()
