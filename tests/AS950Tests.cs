@@ -86,7 +86,7 @@ namespace Tests
 			var strings = StringTable("Sampled", "Bottle full");
 			var first = new SampleLogRecord(null, 3000, 1, 1, 4, 250, 0, 0, 0).GetBytes(1);
 			var second = new SampleLogRecord(null, 3600, 2, 0, 5, 250, 1, 0, 1).GetBytes(1);
-			return LogFile(0x21, strings.Concat(first).Concat(second).ToArray(), strings);
+			return LogFile((byte)FileType.SampleLog, strings.Concat(first).Concat(second).ToArray(), strings);
 		}
 
 		[Fact]
@@ -160,7 +160,7 @@ namespace Tests
 			BitConverter.GetBytes(7.3f).CopyTo(ph, 61);
 			BitConverter.GetBytes(7.25f).CopyTo(ph, 121);
 			ph[125] = 0xFF;
-			var file = LogFile(0x23, FileLogRecordBytes(FileLogRecordType.Us9000, us).Concat(FileLogRecordBytes(FileLogRecordType.pH, ph)).ToArray());
+			var file = LogFile((byte)FileType.FileLog, FileLogRecordBytes(FileLogRecordType.Us9000, us).Concat(FileLogRecordBytes(FileLogRecordType.pH, ph)).ToArray());
 
 			var log = new FileLog();
 			log.LoadFromStream(new MemoryStream(file));
@@ -328,7 +328,7 @@ namespace Tests
 			var loaded = new IO9000Settings();
 			loaded.LoadFromStream(new MemoryStream(Saved(settings.SaveToStream)));
 
-			Assert.Equal(0x17, loaded.FileNumber);
+			Assert.Equal((byte)FileType.Io9000Settings, loaded.FileNumber);
 			Assert.Equal("0A0B0C0D0E0F", loaded.SerialNumber);
 			Assert.Equal(Y2KTime.Y2K.AddDays(5000), loaded.ManufacturingTime);
 			Assert.Equal(61000, loaded.OutputCCountsDac20mA);
