@@ -255,9 +255,9 @@ namespace Modbus.Garlavia.AS950.ProgramSettings
                 throw new ArgumentException("Size incorrect.", "data");
 
             data[0 + dataPos] = _numberOfSamples;
-            // Rounded to the nearest ten-thousandth and held to the ushort range, so the stored
-            // value lies between 0 and 6.5535.
-            Array.Copy(BitConverter.GetBytes((ushort)Math.Max(0d, Math.Min((double)ushort.MaxValue, Math.Round((double)_siteCoefficient * 10000d)))), 0, data, 1 + dataPos, 2);
+            // Rounded to the nearest ten-thousandth; the conversion to ushort saturates, so the
+            // stored value lies between 0 and 6.5535.
+            Array.Copy(BitConverter.GetBytes((ushort)Math.Round((double)_siteCoefficient * 10000d)), 0, data, 1 + dataPos, 2);
             Array.Copy(BitConverter.GetBytes(_lowLevelCutout), 0, data, 3 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_badVelocityMinimum), 0, data, 7 + dataPos, 4);
             Array.Copy(BitConverter.GetBytes(_badVelocityMaximum), 0, data, 11 + dataPos, 4);
