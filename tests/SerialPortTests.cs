@@ -1,6 +1,7 @@
 using System.Diagnostics;
 using System.IO.Ports;
 using System.Linq;
+using System.Threading.Tasks;
 using IODevice.IOSerial;
 using Xunit;
 
@@ -50,6 +51,10 @@ namespace Tests
 				Assert.True(a.Connected);
 				a.SerialBaudRate = 19200;
 				Assert.False(a.Connected);
+
+				// Dispose closes an open port.
+				b.Dispose();
+				Assert.False(b.Connected);
 			}
 		}
 
@@ -66,6 +71,12 @@ namespace Tests
 				// One pass a retry, each ending on the read timeout.
 				Assert.InRange(watch.ElapsedMilliseconds, 550, 3000);
 				Assert.Null(a.ReadAllBytes());
+
+				// Closed on another thread while a read waits, as a removed device closes it, the
+				// read ends with nothing.
+				var closing = Task.Delay(100).ContinueWith(t => a.SerialClose());
+				Assert.Equal(0u, a.Read(ref buffer, 4));
+				closing.Wait();
 
 				a.SerialClose();
 				Assert.False(a.Connected);

@@ -85,9 +85,14 @@ namespace IODevice.IOSerial
 
 		protected virtual void Dispose(bool disposing)
 		{
-			// Only the port monitor is released here. A second call does nothing.
+			// An open port is closed on Dispose, and the port monitor is released. A second call
+			// does nothing.
 			if (!_disposed)
 			{
+				if (disposing)
+				{
+					SerialClose();
+				}
 				_portMonitor.Dispose();
 				_disposed = true;
 			}
@@ -320,14 +325,17 @@ namespace IODevice.IOSerial
 			{
 				return 0;
 			}
+			// A removed device closes the port on the monitor thread and drops _serialPort, so
+			// this call keeps its own reference.
+			var serialPort = _serialPort;
 			uint uiActBytes = 0;
 			byte i = 0;
 			do
 			{
-				uiActBytes += _serialPort.Write(data[(int)uiActBytes..], uiBytes - uiActBytes);
+				uiActBytes += serialPort.Write(data[(int)uiActBytes..], uiBytes - uiActBytes);
 				// The loop stops once the total reaches uiBytes or the port drops. Otherwise it
 				// runs at most _numRetries + 1 passes.
-				if (!_serialPort.Connected || uiActBytes >= uiBytes)
+				if (!serialPort.Connected || uiActBytes >= uiBytes)
 				{
 					break;
 				}
@@ -365,20 +373,22 @@ namespace IODevice.IOSerial
 			{
 				return null;
 			}
+			// As in Write, this call keeps its own reference to the port.
+			var serialPort = _serialPort;
 			var bytes = new List<byte>();
 			byte i = 0;
 			do
 			{
 				try
 				{
-					while (_serialPort.Connected)
+					while (serialPort.Connected)
 					{
-						var data = _serialPort.ReadByte();
+						var data = serialPort.ReadByte();
 						bytes.Add(data);
 					}
 				}
 				catch { }
-				if (!_serialPort.Connected || bytes.Count != 0)
+				if (!serialPort.Connected || bytes.Count != 0)
 				{
 					break; // we were successful
 				}
@@ -422,6 +432,8 @@ namespace IODevice.IOSerial
 			{
 				return 0;
 			}
+			// As in Write, this call keeps its own reference to the port.
+			var serialPort = _serialPort;
 			uint uiActBytes = 0;
 			// Nothing is read unless uiBytes is above 0 and data holds at least uiBytes bytes. In
 			// that case the method returns 0.
@@ -432,17 +444,17 @@ namespace IODevice.IOSerial
 				{
 					try
 					{
-						while (_serialPort.Connected && uiActBytes < uiBytes)
+						while (serialPort.Connected && uiActBytes < uiBytes)
 						{
 							// A later pass continues at uiActBytes, so the buffer fills in order.
-							data[uiActBytes] = _serialPort.ReadByte();
+							data[uiActBytes] = serialPort.ReadByte();
 							uiActBytes++;
 						}
 					}
 					catch { }
 					// A pass that gets some bytes but fewer than uiBytes ends the loop, so a
 					// partial count can be returned.
-					if (!_serialPort.Connected || uiActBytes != 0)
+					if (!serialPort.Connected || uiActBytes != 0)
 					{
 						break; // we were successful
 					}
@@ -487,6 +499,8 @@ namespace IODevice.IOSerial
 			{
 				return 0;
 			}
+			// As in Write, this call keeps its own reference to the port.
+			var serialPort = _serialPort;
 			uint uiByteCnt = 0;
 			var sb = new StringBuilder();
 			byte i = 0;
@@ -499,17 +513,17 @@ namespace IODevice.IOSerial
 					{
 						// Each byte becomes the char with the same code, with no UTF-8 decoding. A
 						// delimiter above 255 therefore never matches.
-						j = Convert.ToChar(_serialPort.ReadByte());
+						j = Convert.ToChar(serialPort.ReadByte());
 						sb.Append(j);
 						uiByteCnt++;
-					} while ((_serialPort.Connected) && (j != delim));
+					} while ((serialPort.Connected) && (j != delim));
 					// The inner loop ends on the delimiter or when the port drops, and this break
 					// leaves the outer loop too. A retry happens only when ReadByte threw. The
 					// returned text includes the delimiter.
 					break; // read terminated with delim
 				}
 				catch {/*do nothing*/ }
-				if (!_serialPort.Connected || uiByteCnt != 0)
+				if (!serialPort.Connected || uiByteCnt != 0)
 				{
 					break;
 				}
@@ -533,6 +547,8 @@ namespace IODevice.IOSerial
 			{
 				return 0;
 			}
+			// As in Write, this call keeps its own reference to the port.
+			var serialPort = _serialPort;
 			uint uiByteCnt = 0;
 			byte i = 0;
 			var bytes = new List<byte>();
@@ -543,14 +559,14 @@ namespace IODevice.IOSerial
 				{
 					do
 					{
-						j = _serialPort.ReadByte();
+						j = serialPort.ReadByte();
 						bytes.Add(j);
 						uiByteCnt++;
-					} while ((_serialPort.Connected) && (j != delim));
+					} while ((serialPort.Connected) && (j != delim));
 					break; // read terminated with delim
 				}
 				catch {/*do nothing*/ }
-				if (!_serialPort.Connected || uiByteCnt != 0)
+				if (!serialPort.Connected || uiByteCnt != 0)
 				{
 					break;
 				}
