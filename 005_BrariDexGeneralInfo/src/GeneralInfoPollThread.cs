@@ -121,6 +121,12 @@ namespace BrariDex.GeneralInfo
                 throw new Exception("Thread is already running.");
             }
             _intervalMs = intervalMs;
+            // Any earlier stop request is cleared here, before the thread runs, so the same
+            // instance can be started again after Stop and a Stop that follows at once is kept.
+            lock (_StopLock)
+            {
+                _Stopping = false;
+            }
             _Thread = new Thread(ThreadWork);
             _Thread.Priority = threadPriority;
             _Thread.Start();
@@ -177,12 +183,9 @@ namespace BrariDex.GeneralInfo
             var comErr = false;
             try
             {
-                // Clears any earlier stop request so the same instance can be started again after
-                // Stop.
                 lock (_StopLock)
                 {
                     _Stopped = false;
-                    _Stopping = false;
                 }
                 while (!Stopping)
                 {
