@@ -65,7 +65,7 @@ namespace BrariDex.ModbusCommService
     /// registers; the flag swaps which register holds the high word.
     /// </summary>
     bool ReadSingleRegister(UInt16 regAddr, bool reverseWordOrder, out UInt32 value);
-    bool WriteSingleRegister(UInt16 regAddr, bool reverseWordOrder, UInt16 value);
+    bool WriteSingleRegister(UInt16 regAddr, bool reverseWordOrder, UInt32 value);
     bool ReadSingleRegister(UInt16 regAddr, bool reverseWordOrder, out float value);
     bool WriteSingleRegister(UInt16 regAddr, bool reverseWordOrder, float value);
     bool ReadSingleRegister(UInt16 regAddr, bool reverseWordOrder, out double value);

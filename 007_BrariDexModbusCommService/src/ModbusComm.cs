@@ -817,7 +817,7 @@ namespace BrariDex.ModbusCommService
             }
         }
 
-        public bool WriteSingleRegister(UInt16 regAddr, Boolean reverseWordOrder, UInt16 value)
+        public bool WriteSingleRegister(UInt16 regAddr, Boolean reverseWordOrder, UInt32 value)
         {
             lock (_commLock)
             {
