@@ -117,6 +117,16 @@ namespace Tests
 			Assert.Equal(UnitType.Inches, info.BaseUnit);
 			Assert.Equal(UnitType.Centimeters, info.UserUnit);
 
+			// An IO port analog input that reads volts keeps its reading in volts.
+			settings.LogChannels[3].LogChannelSource = ChannelSourceType.IoPort;
+			settings.LogChannels[3].LogChannelParameter = ChannelType.AnalogInputA;
+			settings.AnalogInputSettings[0].ParameterType = ChannelType.AnalogInputA;
+			settings.AnalogInputAUnit = UnitType.Volts;
+			var analog = new AlarmLog();
+			analog.LoadFromStream(new MemoryStream(file));
+			analog.ProgramSettings = settings;
+			Assert.Equal(UnitType.Volts, analog.AlarmRecords[1].GetChannelInfo().BaseUnit);
+
 			Assert.Equal(file, Saved(log.SaveToStream));
 		}
 

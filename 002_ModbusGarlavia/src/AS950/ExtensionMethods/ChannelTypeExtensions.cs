@@ -34,12 +34,12 @@ namespace Modbus.Garlavia.AS950.ExtensionMethods
                     return UnitType.GallonsPerMinute;
 
                 case ChannelType.PowerSupply:
+                case ChannelType.AnalogInputA:
+                case ChannelType.AnalogInputB:
                     return UnitType.Volts;
 
                 case ChannelType.Temperature:
                 case ChannelType.CabinetTemperature:
-                case ChannelType.AnalogInputA:
-                case ChannelType.AnalogInputB:
                     return UnitType.Celsius;
 
                 default:

@@ -36,8 +36,7 @@ namespace Modbus.Garlavia.FS950.ExtensionMethods
                     list.Add((UnitType)114);
                     break;
 
-                // The power supply and analog inputs offer only one unit. GetBaseUnit reports
-                // Celsius for the analog inputs, though.
+                // The power supply and analog inputs offer only one unit, volts.
                 case ChannelType.PowerSupply:
                 case ChannelType.AnalogInputA:
                 case ChannelType.AnalogInputB:
@@ -146,14 +145,12 @@ namespace Modbus.Garlavia.FS950.ExtensionMethods
                     return UnitType.GallonsPerMinute;
 
                 case ChannelType.PowerSupply:
-                    return UnitType.Volts;
-
-                // The analog inputs are grouped with temperature here, even though GetUnitList
-                // offers them a different unit.
-                case ChannelType.Temperature:
                 case ChannelType.AnalogInputA:
                 case ChannelType.AnalogInputB:
                 case ChannelType.AnalogInputOnBoard:
+                    return UnitType.Volts;
+
+                case ChannelType.Temperature:
                     return UnitType.Celsius;
 
                 case ChannelType.Volume:
