@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
+using Instrument;
 using Modbus;
 using Modbus.Garlavia;
 using Xunit;
@@ -41,6 +43,10 @@ namespace Tests
 				Assert.Equal(Codes.Success, master.ReadString(Dev, 40103, 3, out string text));
 				Assert.Equal("SITE01", text);
 				Assert.Equal(0x5445, bench.Instrument.Register(40104));
+				// An odd length keeps its last character, in the high byte.
+				Assert.Equal(Codes.Success, master.WriteString(Dev, 40103, 3, "SITE1"));
+				Assert.Equal(Codes.Success, master.ReadString(Dev, 40103, 3, out text));
+				Assert.Equal("SITE1", text);
 				Assert.Equal(Codes.Success, master.WriteFloat64(Dev, 40106, true, 1234.5678));
 				Assert.Equal(new ushort[] { 0x4093, 0x4A45, 0x6D5C, 0xFAAD }, Enumerable.Range(40106, 4).Select(r => bench.Instrument.Register((ushort)r)));
 				Assert.Equal(Codes.Success, master.ReadFloat64(Dev, 40106, true, out double dbl));
@@ -76,6 +82,15 @@ namespace Tests
 				var read = DateTime.MinValue;
 				Assert.Equal(Codes.Success, master.ReadTime(Dev, Registers.ControllerTime, false, ref read));
 				Assert.InRange((read - time).TotalSeconds, 0, 2);
+
+				// An instrument whose unlock fails (result 0) takes no serial number, and the
+				// write says so.
+				bench.Instrument.Functions[16] = pdu =>
+				{
+					bench.Instrument.Registers(SimulatedInstrument.ProgramSequenceResult, 0);
+					return pdu.Take(5).ToArray();
+				};
+				Assert.Equal(Codes.BadResponse, master.WriteSerialNumber(Dev, "111111111111"));
 			}
 		}
 
@@ -88,6 +103,21 @@ namespace Tests
 				var master = Master(bench);
 				Assert.Equal(Codes.Success, master.RunProgramSequence(Dev, 0x1234, 21, 1000, out ushort result));
 				Assert.Equal(42, result);
+
+				// A sequence still running reads 0 at first; the poll waits for its result.
+				bench.Instrument.Sequences[0x1235] = p =>
+				{
+					Task.Delay(300).ContinueWith(t => bench.Instrument.Registers(SimulatedInstrument.ProgramSequenceResult, 7));
+					return 0;
+				};
+				Assert.Equal(Codes.Success, master.RunProgramSequence(Dev, 0x1235, 0, 2000, out result));
+				Assert.Equal(7, result);
+
+				// A fire-and-forget sequence whose write is refused keeps the retry count.
+				var retries = master.Retries;
+				bench.Instrument.Functions[16] = pdu => throw new ModbusException(ModbusException.IllegalDataValue);
+				Assert.Equal(Codes.ModbusError, master.RunProgramSequence(Dev, 0x1234, 21, 0, out result, false));
+				Assert.Equal(retries, master.Retries);
 			}
 		}
 

@@ -143,6 +143,11 @@ namespace Modbus.Garlavia
 			{
 				mbCode = ModbusErrors.ModbusErrorCodes.SerialNumberWritesNotAllowed;
 			}
+			else if (mbCode == ModbusErrors.ModbusErrorCodes.Success)
+			{
+				// The unlock failed, so nothing was written.
+				mbCode = ModbusErrors.ModbusErrorCodes.BadResponse;
+			}
 			return mbCode;
 		}
 
@@ -257,7 +262,11 @@ namespace Modbus.Garlavia
 			buffer[0] = usProgSeqParam;
 			buffer[1] = usProgSeqCode;
 			mbCode = PresetMultipleRegisters(usDevAddr, Registers.ProgramSequenceParameter, 2, buffer);
-			if ( mbCode != ModbusErrors.ModbusErrorCodes.Success ) return mbCode;
+			if ( mbCode != ModbusErrors.ModbusErrorCodes.Success )
+			{
+				Retries = curRetries;
+				return mbCode;
+			}
 
 			if ( ulWaitForResultTimeout > 0 ) 
 			{
@@ -267,16 +276,16 @@ namespace Modbus.Garlavia
 				// The deadline is an int tick value, and the loop compares it directly with
 				// TickCount. A 5000 ms wait starting at tick 1000 polls until tick 6000.
 				deadlineTickCount = Environment.TickCount + (int)ulWaitForResultTimeout;  
-				// The loop exits on the first successful read of the result register, whatever
-				// value that read returns. A failed read is retried every DefaultFileXferCmdDelay
-				// ms until the deadline.
+				// The loop exits on the first successful read of a non-zero result. A failed read,
+				// or a zero result from a sequence still running, is retried every
+				// DefaultFileXferCmdDelay ms until the deadline.
 				do	// Poll Result Register until non-zero
 				{
 					mbCode = ReadUInt16(usDevAddr, Registers.ProgramSequenceResult, out buffer[0]);
 					if ( mbCode == ModbusErrors.ModbusErrorCodes.Success ) 
 					{
 						usProgSeqResult = buffer[0];
-						break;
+						if ( usProgSeqResult != 0 ) break;
 					}
 					Thread.Sleep(DefaultFileXferCmdDelay);
 				} 

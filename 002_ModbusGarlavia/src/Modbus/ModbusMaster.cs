@@ -912,13 +912,14 @@ namespace Modbus
 			int index = 0;
 			for (int i = 0; i < usNumRegisters; i++) {
 
-				// Only whole pairs of characters are written. For "ABC" in 2 registers, the first
-				// register holds 'A' and 'B', the trailing 'C' is dropped and the second register
-				// is 0.
+				// Characters are written two per register, high byte first. For "ABC" in 2
+				// registers, the first register holds 'A' and 'B', the second 'C' and a zero byte.
 				if (index + 2 <= value.Length) {
 					// Each character is cut to its low 8 bits, so characters above 255 are
 					// changed.
 					usRegValues[i] = Utility.MakeWord((byte) value[index + 1], (byte)value[index]);
+				} else if (index < value.Length) {
+					usRegValues[i] = Utility.MakeWord(0, (byte)value[index]);
 				} else {
 					usRegValues[i] = 0;
 				}

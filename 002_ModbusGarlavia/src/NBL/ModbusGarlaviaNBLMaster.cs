@@ -286,6 +286,11 @@ namespace Modbus.Garlavia.NBL
 			{
 				err = ModbusErrors.ModbusErrorCodes.SVCWritesNotAllowed;
 			}
+			else if (err == ModbusErrors.ModbusErrorCodes.Success)
+			{
+				// The unlock failed, so nothing was written.
+				err = ModbusErrors.ModbusErrorCodes.BadResponse;
+			}
 			return err;
         }
 
@@ -318,6 +323,11 @@ namespace Modbus.Garlavia.NBL
 			else if (wResult == ProgramSequenceCodes.EnableSerialNumberWrites.Result_SerialNumberWritesNotAllowed)
 			{
 				err = ModbusErrors.ModbusErrorCodes.SerialNumberWritesNotAllowed;
+			}
+			else if (err == ModbusErrors.ModbusErrorCodes.Success)
+			{
+				// The unlock failed, so nothing was written.
+				err = ModbusErrors.ModbusErrorCodes.BadResponse;
 			}
 
 			return err;
