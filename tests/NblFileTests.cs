@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
 using Garlavia.Melmedor.PrimaryDevice;
 using Modbus;
 using Modbus.Garlavia.NBL;
@@ -134,6 +136,10 @@ namespace Tests
 			template.LogChannels[5].ParameterType = TNBLDataParamTypes.eDataParamID.Level;
 			template.LogChannels[5].Unit = TNBLUnits.eNBLUnitID.Inches;
 			template.SystemAlarms.AddAlarmAction(TAlarmLogRec.eAlarmAction.TriggerSample);
+			var headFlow = template.FlowSettings[1];
+			headFlow.PrimaryDeviceID = PrimaryDeviceType.HeadFlow;
+			headFlow.MaxLevel = 24;
+			headFlow.SetTableValue(0, 10, 50);
 			return template;
 		}
 
@@ -174,6 +180,8 @@ namespace Tests
 			Assert.Equal(eLogChannel.Channel_5, loaded.ChannelAlarms[2].MeasurementSource);
 			Assert.Equal(TChannelAlarmSettings.eTriggerType.Invalid, loaded.ChannelAlarms[3].TriggerType);
 			Assert.Equal(PrimaryDeviceType.WeirVNotch, loaded.FlowSettings[0].PrimaryDeviceID);
+			Assert.Equal(24, loaded.FlowSettings[1].MaxLevel);
+			Assert.Equal(50, loaded.FlowSettings[1].GetTableValue(0, 10));
 			var flow = Flow(template.FlowSettings[0]);
 			Assert.True(flow > 0);
 			Assert.Equal(flow, Flow(loaded.FlowSettings[0]));
@@ -337,6 +345,65 @@ namespace Tests
 
 			bytes[5] ^= 1;
 			Assert.Throws<Exception>(() => new TFileLog().LoadFromStream(new MemoryStream(bytes)));
+		}
+
+		[Fact]
+		public void FileLogKeepsAnInPipeUS9000BodyThroughItsBytesAndXml()
+		{
+			// Layout 2, InPipe: an echo loss (distance 0), and an empty slot between two distances.
+			var raw = new byte[132];
+			BitConverter.GetBytes((ushort)2).CopyTo(raw, 0);
+			BitConverter.GetBytes((ushort)US9000SenixModelNumberType.TSPC_30S1).CopyTo(raw, 2);
+			raw[4] = (byte)US9000SensorType.InPipe;
+			BitConverter.GetBytes(35.25f).CopyTo(raw, 26);
+			raw[30] = 3;
+			BitConverter.GetBytes((ushort)3000).CopyTo(raw, 31);
+			BitConverter.GetBytes((ushort)4000).CopyTo(raw, 35);
+			var body = new US9000Body(new DateTime(2024, 3, 4, 5, 6, 7), TFileLog.eRecordType.US9000, TNBLDataSource.eDataSourceID.Port1);
+			Assert.True(body.LoadBody(raw, false));
+
+			var fileLog = new TFileLog();
+			fileLog.LoadFromStream(new MemoryStream(FileLog(body)));
+			var loaded = Assert.IsType<US9000Body>(Assert.Single(fileLog.FileBodyList));
+			Assert.True(loaded.EchoLoss);
+			Assert.Equal(30f, loaded.ZeroLevelDistance);
+			Assert.Equal(0f, loaded.DistanceSubMeasurements[1]);
+			Assert.Equal(raw, loaded.GetBytes());
+
+			var serializer = new XmlSerializer(typeof(US9000Body));
+			var xml = new StringWriter();
+			serializer.Serialize(xml, loaded);
+			var fromXml = (US9000Body)serializer.Deserialize(new StringReader(xml.ToString()));
+			Assert.Equal(raw, fromXml.GetBytes());
+			// Read again into a body that holds sub-measurements, the list is replaced.
+			using (var reader = XmlReader.Create(new StringReader(xml.ToString())))
+			{
+				fromXml.ReadXml(reader);
+			}
+			Assert.Equal(raw, fromXml.GetBytes());
+		}
+
+		[Fact]
+		public void ModemCaptureFileKeepsTheRecordsWhoseCrcHolds()
+		{
+			byte[] Capture(uint seconds, bool fromModem, string text)
+			{
+				var record = Join(BitConverter.GetBytes(seconds), new[] { (byte)(fromModem ? 1 : 0), (byte)text.Length },
+					text.Select(c => (byte)(c ^ 0x09)).ToArray(), new byte[2]);
+				var crc = ModbusChecksum.CalculateCrc(record, (uint)record.Length - 2);
+				record[record.Length - 2] = (byte)crc;
+				record[record.Length - 1] = (byte)(crc >> 8);
+				return record;
+			}
+			var damaged = Capture(60, false, "AT+CSQ");
+			damaged[7] ^= 1;
+			var file = new ModemCaptureFile();
+			file.LoadFromStream(new MemoryStream(Join(damaged, Capture(61, true, "+CSQ: 17,0"))));
+
+			var record = Assert.Single(file.Records);
+			Assert.Equal(Y2K.AddSeconds(61), record.Timestamp);
+			Assert.True(record.FromModem);
+			Assert.Equal("+CSQ: 17,0", record.Data);
 		}
 
 		private static byte[] AlarmRecord(DateTime time, TAlarmLogRec.eAlarmState state, string text, ushort alarmID, float value)

@@ -456,15 +456,15 @@ namespace Modbus.Garlavia.NBL.FileLog
 		private byte[] GetBytes_V2()
 		{
 			byte[] bytes = new byte[BODYSIZE_V2];
-			// This is the inverse of LoadBody_V2. For InPipe, 94.75 is written as 100.0. A
-			// sub-measurement of 0 is also shifted here, so it is written as non-zero.
+			// This is the inverse of LoadBody_V2. For InPipe, 94.75 is written as 100.0. An echo
+			// loss distance and an empty (0) sub-measurement are written without the offset.
 			float appliedOffset = (this.SensorType == US9000SensorType.InPipe) ? InPipeOffset : 0f;
 			Buffer.BlockCopy(BitConverter.GetBytes(this.BodyFormatVersion), 0, bytes, 0, 2);
 			Buffer.BlockCopy(BitConverter.GetBytes((ushort)this.SenixModelNumber), 0, bytes, 2, 2);
 			Buffer.BlockCopy(BitConverter.GetBytes((short)this.SensorType), 0, bytes, 4, 1);
 			Buffer.BlockCopy(BitConverter.GetBytes((short)this.FirmwareVersion), 0, bytes, 5, 1);
 			Buffer.BlockCopy(BitConverter.GetBytes(this.Temperature), 0, bytes, 6, 4);
-			Buffer.BlockCopy(BitConverter.GetBytes(this.DistanceFiltered + appliedOffset), 0, bytes, 10, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes(this.DistanceFiltered + (this.EchoLoss ? 0f : appliedOffset)), 0, bytes, 10, 4);
 			Buffer.BlockCopy(BitConverter.GetBytes(this.Level), 0, bytes, 14, 4);
 			Buffer.BlockCopy(BitConverter.GetBytes(this.Velocity), 0, bytes, 18, 4);
 			Buffer.BlockCopy(BitConverter.GetBytes(this.Flow), 0, bytes, 22, 4);
@@ -475,7 +475,8 @@ namespace Modbus.Garlavia.NBL.FileLog
 			int pos = 31;
 			for (byte i = 0; i < count; i += 1)
 			{
-				Buffer.BlockCopy(BitConverter.GetBytes(US9000Body.DistanceToScaledValue(this._distanceSubMeasurements[(int)i] + appliedOffset, this.SenixModelNumber)), 0, bytes, pos, 2);
+				float distance = this._distanceSubMeasurements[(int)i];
+				Buffer.BlockCopy(BitConverter.GetBytes(US9000Body.DistanceToScaledValue(distance == 0f ? 0f : distance + appliedOffset, this.SenixModelNumber)), 0, bytes, pos, 2);
 				pos += 2;
 			}
 			return bytes;
@@ -571,6 +572,9 @@ namespace Modbus.Garlavia.NBL.FileLog
 			this.m_RecordType = (TFileLog.eRecordType)int.Parse(reader.ReadElementString("RecordType"), culture);
 			this.m_DataSource = (TNBLDataSource.eDataSourceID)int.Parse(reader.ReadElementString("DataSource"), culture);
 			this.BodyFormatVersion = ushort.Parse(reader.ReadElementString("BodyFormatVersion"), culture);
+			// The sensor type is set before the distances, which are read as they are kept.
+			this.SenixModelNumber = (US9000SenixModelNumberType)int.Parse(reader.ReadElementString("SenixModelNumber"), culture);
+			this.SensorType = (US9000SensorType)int.Parse(reader.ReadElementString("SensorType"), culture);
 			this.FirmwareVersion = byte.Parse(reader.ReadElementString("FirmwareVersion"), culture);
 			this.EchoLoss = bool.Parse(reader.ReadElementString("EchoLoss"));
 			this.Temperature = float.Parse(reader.ReadElementString("Temperature"), culture);
@@ -580,8 +584,8 @@ namespace Modbus.Garlavia.NBL.FileLog
 			this.Velocity = float.Parse(reader.ReadElementString("Velocity"), culture);
 			this.Flow = float.Parse(reader.ReadElementString("Flow"), culture);
 			// The values are space-separated and already corrected, so no offset is applied here.
-			// The XML carries no SensorType or SenixModelNumber.
 			string text = reader.ReadElementString("DistanceSubMeasurements");
+			this._distanceSubMeasurements.Clear();
 			char[] separator = new char[]
 			{
 				' '
@@ -602,6 +606,8 @@ namespace Modbus.Garlavia.NBL.FileLog
 			writer.WriteElementString("RecordType", ((int)this.RecordType).ToString(culture));
 			writer.WriteElementString("DataSource", ((int)this.DataSource).ToString(culture));
 			writer.WriteElementString("BodyFormatVersion", this.BodyFormatVersion.ToString(culture));
+			writer.WriteElementString("SenixModelNumber", ((int)this.SenixModelNumber).ToString(culture));
+			writer.WriteElementString("SensorType", ((int)this.SensorType).ToString(culture));
 			writer.WriteElementString("FirmwareVersion", this.FirmwareVersion.ToString(culture));
 			writer.WriteElementString("EchoLoss", this.EchoLoss.ToString());
 			writer.WriteElementString("Temperature", this.Temperature.ToString(culture));

@@ -109,15 +109,16 @@ namespace Modbus.Garlavia.NBL.ModemDiagnostics
                         var size = binaryReader.BaseStream.Position - offset;
                         // Seeking back and re-reading the whole record, checksum included, puts
                         // its raw bytes in messageBuffer. The position ends up just past the
-                        // record again.
+                        // record again. The CRC covers every byte before the checksum, and a
+                        // record that fails it is passed over.
                         binaryReader.BaseStream.Seek(offset, SeekOrigin.Begin);
                         var messageBuffer = binaryReader.ReadBytes((int)size);
-                        if (Utility.MakeWord(messageBuffer[size - 2], messageBuffer[size - 1]) == readChecksum)
+                        if (ModbusChecksum.CalculateCrc(messageBuffer, (uint)(size - 2)) == readChecksum)
                         {
                             var record = new CaptureRecord(ticks, source, dataBuffer);
                             this.Records.Add(record);
-                            offset = binaryReader.BaseStream.Position;
                         }
+                        offset = binaryReader.BaseStream.Position;
                     }
                 }
             }

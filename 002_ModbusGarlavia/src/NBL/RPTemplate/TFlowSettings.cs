@@ -555,9 +555,9 @@ namespace Modbus.Garlavia.NBL.RPTemplate
 					Arguments[i].MeasurementUnit = (TNBLUnits.eNBLUnitID)data[offset++];
 				}
 
-				// Version 1 reads the maxima and table only for a level-and-area device. For other
-				// devices the table stays unread, though the save still writes it.
-				if (PrimaryDeviceID == PrimaryDeviceType.AreaVelocityLevelArea)
+				// Version 1 reads the maxima and table only for a device with a table, level-area
+				// or head-flow.
+				if (_table != null)
 				{
 					MaxLevel = System.BitConverter.ToSingle(data, 21 + dataPos);
 					maxColumnValues[0] = System.BitConverter.ToSingle(data, 25 + dataPos);
