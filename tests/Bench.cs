@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Instrument;
 using IODevice.IOSerial;
 
@@ -34,6 +35,17 @@ namespace Tests
 			}
 			_serial = serial;
 			return serial;
+		}
+
+		/// <summary>Multiple-register writes are acknowledged but not stored, and the program
+		/// sequence result reads 0, failed.</summary>
+		public void FailProgramSequences()
+		{
+			Instrument.Functions[16] = pdu =>
+			{
+				Instrument.Registers(SimulatedInstrument.ProgramSequenceResult, 0);
+				return pdu.Take(5).ToArray();
+			};
 		}
 
 		public void Dispose()

@@ -85,11 +85,7 @@ namespace Tests
 
 				// An instrument whose unlock fails (result 0) takes no serial number, and the
 				// write says so.
-				bench.Instrument.Functions[16] = pdu =>
-				{
-					bench.Instrument.Registers(SimulatedInstrument.ProgramSequenceResult, 0);
-					return pdu.Take(5).ToArray();
-				};
+				bench.FailProgramSequences();
 				Assert.Equal(Codes.BadResponse, master.WriteSerialNumber(Dev, "111111111111"));
 			}
 		}

@@ -131,11 +131,7 @@ namespace Tests
 				Assert.Equal(Codes.ModbusError, master.WriteUInt16(Dev, NBLRegisters.ModelType, 1));
 
 				// An unlock that fails (result 0) is reported, not taken for a write.
-				bench.Instrument.Functions[16] = pdu =>
-				{
-					bench.Instrument.Registers(SimulatedInstrument.ProgramSequenceResult, 0);
-					return pdu.Take(5).ToArray();
-				};
+				bench.FailProgramSequences();
 				Assert.Equal(Codes.BadResponse, master.WriteModelType(Dev, eModelType.FL904));
 			}
 		}
